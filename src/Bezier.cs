@@ -1,0 +1,53 @@
+using UnityEngine;
+
+/// <summary>
+/// Evaluates quadratic and cubic Bezier curves and their derivatives in local space; t is clamped
+/// to 0..1 by every method except the quadratic derivative.
+/// </summary>
+public static class Bezier {
+	
+	public static Vector3 GetPoint (Vector3 p0, Vector3 p1, Vector3 p2, float t) {
+		t = Mathf.Clamp01(t);
+		float oneMinusT = 1f - t;
+		return
+			oneMinusT * oneMinusT * p0 +
+			2f * oneMinusT * t * p1 +
+			t * t * p2;
+	}
+	
+	public static Vector3 GetPoint (
+		Vector3 p0, Vector3 p1, Vector3 p2, Vector3 p3, float t
+	) {
+		t = Mathf.Clamp01(t);
+		float oneMinusT = 1f - t;
+		return
+			oneMinusT * oneMinusT * oneMinusT * p0 +
+			3f * oneMinusT * oneMinusT * t * p1 +
+			3f * oneMinusT * t * t * p2 +
+			t * t * t * p3;
+	}
+	
+	/// <summary>
+	/// t is not clamped here, so values outside 0..1 extrapolate the tangent linearly.
+	/// </summary>
+	public static Vector3 GetFirstDerivative (
+		Vector3 p0, Vector3 p1, Vector3 p2, float t
+	) {
+		return
+			2f * (1f - t) * (p1 - p0) +
+			2f * t * (p2 - p1);
+	}
+	
+	public static Vector3 GetFirstDerivative (
+		Vector3 p0, Vector3 p1, Vector3 p2, Vector3 p3, float t
+	) {
+		t = Mathf.Clamp01(t);
+		float oneMinusT = 1f - t;
+		// At t = 0 this gives 3 * (p1 - p0), so coincident p0 and p1 yield a zero tangent at the
+		// start.
+		return
+			3f * oneMinusT * oneMinusT * (p1 - p0) +
+			6f * oneMinusT * t * (p2 - p1) +
+			3f * t * t * (p3 - p2);
+	}
+}

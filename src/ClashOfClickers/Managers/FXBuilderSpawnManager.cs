@@ -1,0 +1,48 @@
+#region USING_DIRECTIVES
+
+using ClashOfClickers.Pooling;
+using UnityEngine;
+using TaldeNor.DesignPatterns;
+
+#endregion // USING_DIRECTIVES
+
+namespace ClashOfClickers.Managers {
+    /// <summary>
+    /// this class manages the pool of FXBuilder
+    /// </summary>
+    public class FXBuilderSpawnManager : SpawnManager {
+
+        public FXBuilderSpawnManager() : base() { }
+
+        /// <summary>
+        /// Empty, and base.Init is not called.
+        /// </summary>
+        public override void Init() { }
+
+        public override void AddListeners() {
+            Singleton<GameBuilderManager>.Instance.OnBoardBuilderAlly -= OnBoardBuilderAllyHandler;
+            Singleton<GameBuilderManager>.Instance.OnBoardBuilderAlly += OnBoardBuilderAllyHandler;
+        }
+
+        public override void RemoveListeners() {
+            Singleton<GameBuilderManager>.Instance.OnBoardBuilderAlly -= OnBoardBuilderAllyHandler;
+        }
+
+        public override void ReleaseAll() {
+            // Forward loop; every entry is released as a BuilderFXBoard, whatever type it has.
+            for (int i = 0; i < _currentSpawns.Count; ++i) {
+                Release(PoolObjType.BuilderFXBoard, _currentSpawns[i]);
+            }
+        }
+
+        public void ReleaseFX(PoolObjType type, Transform t) {
+            Release(type, t);
+        }
+
+        private void OnBoardBuilderAllyHandler(BuilderUnits sender, System.EventArgs e) {
+            PoolObj obj = Spawn(PoolObjType.BuilderFXBoard, sender.transform.position, Quaternion.identity);
+            obj.Obj.GetComponent<BuilderFX>().Init(this);
+        }
+
+    }
+}
