@@ -25,7 +25,7 @@ using UnityEngine;
 
 			// State is reset only when enabled while the builder is Idle; enabling in any other
 			// state keeps the previous path, progress and state.
-			if( GameBuilderManager.Instance.State == GameBuilderManager.GameBuilderState.Idle )
+			if( GameBuilderManager.Instance.State == GameBuilderManager.GameBuilderState.Playing )
 			{
 				_angle          = 0;
 				_secondsWaiting = 0;
@@ -71,7 +71,7 @@ using UnityEngine;
 
 		protected override void UpdateIA()
 		{
-			if( GameBuilderManager.Instance.State == GameBuilderManager.GameBuilderState.Idle 
+			if( GameBuilderManager.Instance.State == GameBuilderManager.GameBuilderState.Playing 
 				|| GameBuilderManager.Instance.State == GameBuilderManager.GameBuilderState.GoToPrefight
 				|| GameBuilderManager.Instance.State == GameBuilderManager.GameBuilderState.Prefight)
 			{

@@ -36,7 +36,7 @@ using UnityEngine;
 
 		void FixedUpdate ()
 		{
-			if( GameBuilderManager.Instance.State == GameBuilderManager.GameBuilderState.Idle 
+			if( GameBuilderManager.Instance.State == GameBuilderManager.GameBuilderState.Playing 
 				|| GameBuilderManager.Instance.State == GameBuilderManager.GameBuilderState.GoToPrefight
 				|| GameBuilderManager.Instance.State == GameBuilderManager.GameBuilderState.Prefight)
 			{

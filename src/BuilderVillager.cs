@@ -30,7 +30,7 @@ using UnityEngine;
 		{
 			base.OnEnableInit();
 
-			if( GameBuilderManager.Instance.State == GameBuilderManager.GameBuilderState.Idle )
+			if( GameBuilderManager.Instance.State == GameBuilderManager.GameBuilderState.Playing )
 			{
 				// -----------------------------------------
 				// 2 - Trabajadores - Mirando a la zona de acción

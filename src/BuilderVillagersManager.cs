@@ -1,4 +1,3 @@
-using ClashOfClickers.Documents.Platform;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -3,7 +3,7 @@ using TaldeNor.DesignPatterns;
 using TaldeNor.Audio;
 using ClashOfClickers;
 using ClashOfClickers.Managers;
-using ClashOfClickers.UI.BuilderScreenController;
+using static ClashOfClickers.UI.BuilderScreenController;
 
 /// <summary>
 /// A crow that flies along one randomly chosen path, only while the builder screen is idle.
@@ -31,7 +31,7 @@ public class Crow : BuilderUnits
         base.OnEnableInit();
         // The state is decided once when the crow is enabled. A crow enabled outside Idle stays
         // inactive until it is enabled again.
-        if (Singleton<GameBuilderManager>.Instance.State == GameBuilderManager.GameState.Idle)
+        if (Singleton<GameBuilderManager>.Instance.State == GameBuilderManager.GameBuilderState.Playing)
         {
             _state = CrowState.Active;
 
@@ -55,7 +55,7 @@ public class Crow : BuilderUnits
     /// </summary>
     protected override void UpdateIA()
     {
-        if (Singleton<GameBuilderManager>.Instance.State == GameBuilderManager.GameState.Idle)
+        if (Singleton<GameBuilderManager>.Instance.State == GameBuilderManager.GameBuilderState.Playing)
         {
 
             // If the crow is not active, it is kept inactive and does not move.

@@ -139,9 +139,9 @@ public abstract class Fighter : MonoBehaviour
 
     private void OnEnable()
     {
-        // Runs only while the battle is Loaded or Playing; when enabled in another state the
+        // Runs only while the battle is PreTransition or Playing; when enabled in another state the
         // fighter keeps its listeners off and is not reset.
-        if (_GameBattleManagerInstance.State == GameBattleManager.GameBattleState.Playing || _GameBattleManagerInstance.State == GameBattleManager.GameBattleState.Loaded)
+        if (_GameBattleManagerInstance.State == GameBattleManager.GameBattleState.Playing || _GameBattleManagerInstance.State == GameBattleManager.GameBattleState.PreTransition)
         {
             if (!_awake)
             {

@@ -5,10 +5,9 @@ using System.Collections.Generic;
 
 using ClashOfClickers;
 using ClashOfClickers.Documents;
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using TaldeNor.DesignPatterns;
 using ClashOfClickers.Managers;
-using ClashOfClickers.Objects;
 
 public class FormulaManager
 {

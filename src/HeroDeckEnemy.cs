@@ -2,12 +2,7 @@ using UnityEngine;
 
 using TaldeNor.DesignPatterns;
 
-using ClashOfClickers.Constants;
-using ClashOfClickers.Controllers;
-using ClashOfClickers.Items;
 using ClashOfClickers.Managers;
-using ClashOfClickers.OrderState;
-using ClashOfClickers.Zones;
 using ClashOfClickers.Documents;
 
 /// <summary>

@@ -4,12 +4,7 @@ using UnityEngine;
 
 using TaldeNor.DesignPatterns;
 
-using ClashOfClickers.Constants;
-using ClashOfClickers.Controllers;
-using ClashOfClickers.Items;
 using ClashOfClickers.Managers;
-using ClashOfClickers.OrderState;
-using ClashOfClickers.Zones;
 
 /// <summary>
 /// Player hero slot that reads alive state, rank and skills from the user's ally hero data for

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using AlleTro;
-using ClashOfClickers.Constants;
 using ClashOfClickers.Managers;
 using AlleTro.IAPValidator;
 

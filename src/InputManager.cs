@@ -3,10 +3,8 @@ using System;
 using UnityEngine;
 
 using TaldeNor.DesignPatterns;
+using ClashOfClickers.Managers;
 
-using ClashOfClickers.Constants;
-using ClashOfClickers.Items;
-using ClashOfClickers.Zones;
 
 /// <summary>
 /// Counts taps per frame and converts accumulated swipe distance into extra taps, and raycasts
@@ -157,7 +155,7 @@ public class InputManager : Singleton<InputManager>
         return null;
     }
 
-    public int GetLastFrameTaps(bool addSwipeToTaps)
+    public int GetLastFrameTaps(bool addSwipeToTaps = false)
     {
         return addSwipeToTaps ? _lastFrameTaps + _lastFrameSwipeTaps : _lastFrameTaps;
     }

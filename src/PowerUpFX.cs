@@ -1,5 +1,4 @@
 using ClashOfClickers.Pooling;
-using BattleEventHandler = ClashOfClickers.Managers.BattleEventHandler;
 using FXPowerUpsSpawnManager = ClashOfClickers.Managers.FXPowerUpsSpawnManager;
 using UnityEngine;
 

@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using TaldeNor.DesignPatterns;
 using ClashOfClickers;
-using ClashOfClickers.Debug;
 using UnityEngine;
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using ClashOfClickers.UI;
 using ClashOfClickers.Managers;
 

@@ -47,12 +47,7 @@ public class ResurrectionBuddyFX : PowerUpFX
         OnFXFinished(_poolObjType);
     }
 
-    /// <summary>
-    /// This hides the base method rather than overriding it. OnCurveFinished calls this version,
-    /// while calls made through a PowerUpFX reference reach the base method and skip the
-    /// dead-spirit spawn.
-    /// </summary>
-    public void OnFXFinished(PoolObjType type)
+    public override void OnFXFinished(PoolObjType type)
     {
         // Spawns the resurrection dead effect at the point where the buddy finishes before this
         // object is released.

@@ -1,4 +1,5 @@
 using TaldeNor.DesignPatterns;
+using ClashOfClickers.Managers;
 using UnityEngine;
 
 public class UpdateBuildSplashNumber : MonoBehaviour

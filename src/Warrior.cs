@@ -1,11 +1,10 @@
 using ClashOfClickers.Managers;
 using TaldeNor.DesignPatterns;
 using UnityEngine;
-using ClashOfClickers.Utils;
 using System.Collections.Generic;
 using ClashOfClickers.Documents;
 using TaldeNor.CustomExtensions;
-using ClashOfClickers.Sounds;
+using static ClashOfClickers.Sounds;
 using TaldeNor.Audio;
 using ClashOfClickers.Pooling;
 

@@ -2,7 +2,7 @@ using ClashOfClickers.Documents;
 using ClashOfClickers.Event;
 using ClashOfClickers.Managers;
 using ClashOfClickers.Pooling;
-using ClashOfClickers.Sounds;
+using static ClashOfClickers.Sounds;
 using TaldeNor.Audio;
 using TaldeNor.CustomExtensions;
 using TaldeNor.DesignPatterns;

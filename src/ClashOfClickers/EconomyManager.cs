@@ -1,7 +1,6 @@
-namespace ClashOfClickers {
-	using ClashOfClickers.Audioes;
+namespace ClashOfClickers.Managers {
 	using ClashOfClickers.Documents;
-	using ClashOfClickers.Documents.User;
+	using static ClashOfClickers.Documents.User;
 	using ClashOfClickers.Managers;
 	using ClashOfClickers.UI;
 	using AlleTro;
@@ -133,7 +132,7 @@ namespace ClashOfClickers {
 				// Starter pack checks run only while the builder shop screen exists, the pack is
 				// enabled, not yet owned, and the HQ is in queue mode; otherwise the active flag
 				// keeps its last value.
-				if (BuilderShopMainScreenController.ScreenController != null && GlobalParameters.StarterPackEnabled && !UserManager.Instance.HasStarterPack && GameBuilderManager.Instance.State == GameBuilderManager.HQState.IN_QUEUE_MODE)
+				if (BuilderShopMainScreenController.ScreenController != null && GlobalParameters.StarterPackEnabled && !UserManager.Instance.HasStarterPack && GameBuilderManager.Instance.State == GameBuilderManager.GameBuilderState.Playing)
 				{
 					CheckStarterPack();
 				}
@@ -191,8 +190,7 @@ namespace ClashOfClickers {
 			// Before any upgrade produces, a tap yields the flat PassiveResourceProduction instead
 			// of zero.
 			if (_totalResourcesProductionRatio == new CocInt(0)){
-				CocInt gainResult = new CocInt(GlobalParameters.PassiveResourceProduction);
-				return gainResult;
+				return new CocInt(GlobalParameters.PassiveResourceProduction);
 			}
 			float modifier = 1 + OfferingManager.Instance.TemporalBonusSwipeProduction;
 			modifier += BehaviourModifiersManager.Instance.ActiveProductionModifierValue;

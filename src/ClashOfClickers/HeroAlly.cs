@@ -1,6 +1,6 @@
 namespace ClashOfClickers {
     using ClashOfClickers.Documents;
-    using ClashOfClickers.Documents.User;
+    using static ClashOfClickers.Documents.User;
     using ClashOfClickers.Event;
     using ClashOfClickers.Managers;
     using ClashOfClickers.Pooling;

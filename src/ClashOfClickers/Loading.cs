@@ -2,7 +2,7 @@ using TaldeNor;
 using TaldeNor.DesignPatterns;
 using TaldeNor.UI;
 
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using ClashOfClickers.Managers;
 
 using System;

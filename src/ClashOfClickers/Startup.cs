@@ -275,7 +275,7 @@ namespace ClashOfClickers {
 
                 // The builder is reset to Normal mode before it is shown, so no tutorial layout
                 // carries over.
-                builderScreenController.ConfigureBuilder (Managers.GameBuilderManager.BuilderMode.Normal, cleanBuilder: true);
+                builderScreenController.ConfigureBuilder (Managers.GameBuilderManager.BuilderMode.Normal, enablePrefight: true);
 
                 TaldeNor.UI.ScreenManager.Instance.ShowScreen (builderScreenController, new TaldeNor.UI.ScreenManager.ShowParameters (5, 0f, 0f, true, TaldeNor.UI.ScreenManager.ShowMode.Push, 0f, null, null));
                 TaldeNor.UI.ScreenManager.Instance.ShowScreen (builderHUDScreenController, new TaldeNor.UI.ScreenManager.ShowParameters (20, 0f, 0f, true, TaldeNor.UI.ScreenManager.ShowMode.Push, 0f, null, null));

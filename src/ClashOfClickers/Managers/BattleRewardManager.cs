@@ -2,7 +2,7 @@
 
 using System.Collections.Generic;
 using ClashOfClickers.Documents;
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using TaldeNor.Audio;
 using TaldeNor.DesignPatterns;
 using UnityEngine;

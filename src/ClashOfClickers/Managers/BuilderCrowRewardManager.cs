@@ -1,4 +1,3 @@
-using ClashOfClickers.Documents.Platform;
 using TaldeNor.DesignPatterns;
 using UnityEngine;
 
@@ -44,11 +43,11 @@ namespace ClashOfClickers.Managers
         {
             if(_canSpawnCrow)
             {
-                if(Singleton<GameBuilderManager>.Instance.State == GameBuilderManager.GameState.NORMAL)
+                if(Singleton<GameBuilderManager>.Instance.State == GameBuilderManager.GameBuilderState.Playing)
                 {
                     if(Singleton<GameBuilderManager>.Instance.IsModeNormal())
                     {
-                        // The timer only runs while the game is in NORMAL state and normal mode,
+                        // The timer only runs while the game is in Playing state and normal mode,
                         // so time spent elsewhere does not count toward the delay.
                         _enableTime -= Time.deltaTime;
                         if (_enableTime < 0)

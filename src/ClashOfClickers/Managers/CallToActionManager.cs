@@ -7,7 +7,7 @@ using System;
 namespace ClashOfClickers.Managers
 {
     using ClashOfClickers.UI;
-    using Documents.User;
+    using static ClashOfClickers.Documents.User;
     using System;
     using System.Collections.Generic;
     using UnityEngine;

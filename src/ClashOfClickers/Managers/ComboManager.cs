@@ -97,7 +97,7 @@ namespace ClashOfClickers.Managers
 		{		
 			if(
 				(_comboType == ComboType.Fight && Singleton<GameBattleManager>.Instance.State == GameBattleManager.GameBattleState.Playing) ||
-				(_comboType == ComboType.Totem && Singleton<GameBuilderManager>.Instance.State == GameBuilderManager.GameBuilderState.Idle)	
+				(_comboType == ComboType.Totem && Singleton<GameBuilderManager>.Instance.State == GameBuilderManager.GameBuilderState.Playing)	
 			)
 			{
 				//Update the player's input

@@ -1,7 +1,6 @@
 #region USING_DIRECTIVES
 
 using System.Collections.Generic;
-using ClashOfClickers.AI;
 using ClashOfClickers.Event;
 using ClashOfClickers.Pooling;
 using ClashOfClickers.UI;

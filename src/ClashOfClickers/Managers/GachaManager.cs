@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ClashOfClickers.Documents;
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using TaldeNor.DesignPatterns;
 using UnityEngine;
 
@@ -175,7 +175,7 @@ namespace ClashOfClickers.Managers
         /// Compares the current price with the balance of the gacha's currency; a free gacha is
         /// always affordable whatever its price.
         /// </summary>
-        public bool CanBuyGacha(int gachaIndex, bool isMultiple)
+        public bool CanBuyGacha(int gachaIndex, bool isMultiple = false)
         {
             GachaCurrency currency =
                 (GachaCurrency) EconomyManager.Instance.GetGacha(gachaIndex).Currency;

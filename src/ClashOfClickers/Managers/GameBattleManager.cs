@@ -4,7 +4,6 @@ using PluginsTemplate.Managers;
 using UnityEngine;
 using TaldeNor.DesignPatterns;
 using ClashOfClickers.Event;
-using Parse;
 using ClashOfClickers.UI;
 using TaldeNor;
 

@@ -2,17 +2,10 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using TaldeNor.DesignPatterns;
-using TaldeNor.Utils.CoreAnimation;
 using TaldeNor.Audio;
-using TaldeNor.Social;
-using TaldeNor.Logger;
-using TaldeNor.Advertising;
-using TaldeNor.Analytics;
-using TaldeNor.CloudISO;
-using TaldeNor.i18n;
 using ClashOfClickers.Pooling;
 using ClashOfClickers.UI;
-using ClashOfClickers.UI.BuilderScreenController;
+using static ClashOfClickers.UI.BuilderScreenController;
 
 namespace ClashOfClickers.Managers
 {
@@ -502,7 +495,7 @@ namespace ClashOfClickers.Managers
 			return Singleton<UserManager>.Instance.Resource1 >= Singleton<EconomyManager>.Instance.GetBuildingCostAtCurrentLevel (true);
 		}
 
-		public void ProduceUnit(BuildingType type, int amount, int previousAmount, CocInt prodResource1, int strengthUnit)
+		public void ProduceUnit(BuildingType type, int amount, int previousAmount, CocInt prodResource1, int strengthUnit = 1)
         {
             switch (type)
             {
@@ -670,7 +663,7 @@ namespace ClashOfClickers.Managers
         /// Reverses a production: it lowers strength by the same strength times amount and negates
         /// the unit counts and weights. It also refreshes both the HUD and the prefight screen.
         /// </summary>
-        public void UnProduceUnit(BuildingType type, int amount, int previousAmount, CocInt prodResource1, int strengthUnit)
+        public void UnProduceUnit(BuildingType type, int amount, int previousAmount, CocInt prodResource1, int strengthUnit = 1)
         {
             switch (type)
             {
@@ -738,7 +731,7 @@ namespace ClashOfClickers.Managers
             Singleton<EconomyManager>.Instance.CheckIfC1EconomyChanged();
         }
 
-		public void UpdateResource2(CocInt amount, bool updateTotal, bool updateBackPrestige, string source)
+		public void UpdateResource2(CocInt amount, bool updateTotal = true, bool updateBackPrestige = true, string source = null)
         {
             Singleton<UserManager>.Instance.ModifyResource2(amount, source);
             if (updateTotal)

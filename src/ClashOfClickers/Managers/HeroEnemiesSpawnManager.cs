@@ -1,6 +1,5 @@
 #region USING_DIRECTIVES
 
-using ClashOfClickers.CA;
 using ClashOfClickers.Event;
 using ClashOfClickers.Pooling;
 using UnityEngine;

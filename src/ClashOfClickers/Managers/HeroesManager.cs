@@ -1,12 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
 using ClashOfClickers.Documents;
-using ClashOfClickers.Documents.Collections;
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using ClashOfClickers.Event;
 using TaldeNor.DesignPatterns;
 using TaldeNor.UI;
-using TaldeNor.Input;
 using ClashOfClickers.UI;
 using PluginsTemplate.Managers;
 using System;

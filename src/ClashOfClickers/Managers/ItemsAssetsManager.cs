@@ -2,7 +2,7 @@ using TaldeNor.DesignPatterns;
 using UnityEngine;
 using UnityEngine.UI;
 
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 
 namespace ClashOfClickers.Managers
 {

@@ -1,4 +1,4 @@
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using TaldeNor.DesignPatterns;
 using System;
 using UnityEngine;

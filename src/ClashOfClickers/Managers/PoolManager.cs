@@ -14,18 +14,18 @@ namespace ClashOfClickers.Managers
         #region Types
         public enum HeroType
         {
-            BERSERKER_NORMAL,
-            FREYJA_NORMAL,
-            GIANTS_FIRE_NORMAL,
-            GIANTS_ICE_NORMAL,
-            ODIN_NORMAL,
-            VALKYRIE_NORMAL,
-            BERSERKER_PREMIUM,
-            FREYJA_PREMIUM,
-            GIANTS_FIRE_PREMIUM,
-            GIANTS_ICE_PREMIUM,
-            ODIN_PREMIUM,
-            VALKYRIE_PREMIUM
+            BERSERKER,
+            FREYJA,
+            GIANT_FIRE,
+            GIANT_ICE,
+            ODIN,
+            VALKYRIA,
+            BERSERKERGOLD,
+            FREYJAGOLD,
+            GIANT_FIREGOLD,
+            GIANT_ICEGOLD,
+            ODINGOLD,
+            VALKYRIAGOLD
         }
 
         public enum Army

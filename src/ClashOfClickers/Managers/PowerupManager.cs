@@ -4,8 +4,7 @@ using System.Collections.Generic;
 using TaldeNor.DesignPatterns;
 using ClashOfClickers.Event;
 using ClashOfClickers;
-using ClashOfClickers.Debug;
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 
 namespace ClashOfClickers.Managers
 {

@@ -3,7 +3,6 @@ using ClashOfClickers;
 using System;
 using TaldeNor.DesignPatterns;
 using System.Collections.Generic;
-using ClashOfClickers.Debug;
 using PluginsTemplate.Managers;
 
 namespace ClashOfClickers.Managers
@@ -11,7 +10,7 @@ namespace ClashOfClickers.Managers
     public class PurchasesManager : Singleton<PurchasesManager>
     {
         private const int GemProductsCount = 5;
-        private const int StarterPackProductIndex = 5;
+        public const int StarterPackProductIndex = 5;
 
         List<string> _boughtProductIds;
 

@@ -1,15 +1,13 @@
 using UnityEngine;
 using System;
-using Parse;
 using Facebook.Unity;
 using TaldeNor.DesignPatterns;
 using TaldeNor.UI;
 using TaldeNor.Audio;
 using PluginsTemplate.Managers;
 using ClashOfClickers.Pooling;
-using ClashOfClickers.Network.Commands;
 using ClashOfClickers.Event;
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using UnityEngine.SceneManagement;
 using ClashOfClickers.UI;
 

@@ -1,11 +1,6 @@
 using UnityEngine;
-using TaldeNor.Core;
 using TaldeNor.DesignPatterns;
-using TaldeNor.Managers;
 using ClashOfClickers.Documents;
-using ClashOfClickers.Asserts;
-using TaldeNor.Core.Observer;
-using TaldeNor.Tracking;
 
 namespace ClashOfClickers.Managers
 {

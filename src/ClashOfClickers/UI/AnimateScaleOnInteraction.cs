@@ -5,9 +5,7 @@ using UnityEngine.UI;
 using TaldeNor.DesignPatterns;
 using TaldeNor.UI;
 
-using ClashOfClickers.Constants;
 using ClashOfClickers.Managers;
-using ClashOfClickers.Zones;
 
 namespace ClashOfClickers.UI
 {

@@ -2,17 +2,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using TaldeNor.UI;
-using TaldeNor.Serialization;
-using TaldeNor.Facebook;
-using TaldeNor.Database.Cloud;
-using TaldeNor.Authentication;
 using TaldeNor.Audio;
-using ClashOfClickers.Database;
 using ClashOfClickers.Documents;
 using ClashOfClickers.Managers;
-using ClashOfClickers.Managers.Constructions;
 using ClashOfClickers.Pooling;
-using TaldeNor.Event;
 using ClashOfClickers.Event;
 
 namespace ClashOfClickers.UI

@@ -10,8 +10,7 @@ using TaldeNor.DesignPatterns;
 
 using ClashOfClickers.Managers;
 using ClashOfClickers.Documents;
-using ClashOfClickers.Documents.User;
-using ClashOfClickers.Server;
+using static ClashOfClickers.Documents.User;
 
 namespace ClashOfClickers.UI
 {
@@ -357,7 +356,7 @@ namespace ClashOfClickers.UI
                                                     origin2 * Vector3.one,
                                                     destiny2 * Vector3.one,
                                                     0.5f,
-                                                    activate ? TweenManager.Easing.ElasticOut : TweenManager.Easing.EaseInQuad,
+                                                    activate ? TweenManager.Easing.EaseOutElastic : TweenManager.Easing.EaseInQuad,
                                                     0,
                                                     TweenManager.LoopMode.None,
                                                     100000.0f,
@@ -433,7 +432,7 @@ namespace ClashOfClickers.UI
                 if (tint == true)
                 {
                     // Affecting the character is the only case left.
-                    if (skillType == (int)HeroesManager.SkillType.Active)
+                    if (skillType == (int)HeroesManager.SkillType.Combat)
                     {
                         skillIconControl.Configure((HeroesManager.SkillType)skillType, skillNum, SkillIconControl.ColorState.AFECTTING_ALLY);
                     }

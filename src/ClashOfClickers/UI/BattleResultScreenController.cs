@@ -3,7 +3,6 @@ using ClashOfClickers.Managers;
 using TaldeNor.Audio;
 using TaldeNor.DesignPatterns;
 using TaldeNor.UI;
-using PluginsPlataform.HandlersServices;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Reports;

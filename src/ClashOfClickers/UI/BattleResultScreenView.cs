@@ -4,7 +4,7 @@ using TaldeNor.UI;
 using TaldeNor.DesignPatterns;
 using ClashOfClickers.Managers;
 using ClashOfClickers.Documents;
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using TaldeNor.Audio;
 
 namespace ClashOfClickers.UI

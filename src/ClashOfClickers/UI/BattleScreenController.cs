@@ -168,7 +168,7 @@ namespace ClashOfClickers.UI
         {
             // The battle is driven from this screen's frame loop, so pausing or disabling this
             // object freezes every battle state.
-            if(GameBattleManager.Instance.State == GameBattleManager.GameBattleState.PreTransitions){
+            if(GameBattleManager.Instance.State == GameBattleManager.GameBattleState.PreTransition){
                 GameBattleManager.Instance.UpdatePreTransition(Time.deltaTime);
                 // The HUD reference is taken in OnScreenLoaded and may still be null, so HUD
                 // updates are skipped rather than failing.

@@ -199,7 +199,7 @@ namespace ClashOfClickers.UI
         /// </summary>
         /// <param name="gachaIndex">Index of the gacha.</param>
         /// <param name="isMultiple">If set to <c>true</c> is the summon multiple.</param>
-        public void BuyGachaAndShowAnimation(int gachaIndex, bool isMultiple)
+        public void BuyGachaAndShowAnimation(int gachaIndex, bool isMultiple = false)
         {
             // Purchase order: start the intro clip, lock the summon tap for its length, buy, then
             // refresh the shop and hero panels so they show the new state.

@@ -6,7 +6,7 @@ using TaldeNor.UI;
 
 using ClashOfClickers.Documents;
 using ClashOfClickers.Managers;
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using TaldeNor.Audio;
 
 namespace ClashOfClickers.UI
@@ -191,9 +191,9 @@ namespace ClashOfClickers.UI
 
                     _currencyIconSprite.sprite = Singleton<GachaManager>.Instance.CurrencyIcons[(int)gachaCost];
 
-                    // A NONE cost has no balance to show, so the currency display is hidden even
+                    // A FREE cost has no balance to show, so the currency display is hidden even
                     // after its icon was assigned above.
-                    if (gachaCost == GachaManager.GachaCurrency.NONE)
+                    if (gachaCost == GachaManager.GachaCurrency.FREE)
                     {
                         _currencyGameObject.SetActive(false);
                     }
@@ -232,12 +232,12 @@ namespace ClashOfClickers.UI
                     if (gachaCost == GachaManager.GachaCurrency.HARD1)
                     {
                         _summonAgainPrice.color = Singleton<GachaManager>.Instance.CanBuyGacha(index) ? _availableBuyColor : _notAvailableBuyColor;
-                        _summonAgainButton.SetState(Singleton<GachaManager>.Instance.IsGachaAvailable(index) ? CocButton.State.ALWAYS_ENABLED : CocButton.State.GREY);
+                        _summonAgainButton.SetState(Singleton<GachaManager>.Instance.IsGachaAvailable(index) ? CocButton.State.ON : CocButton.State.OFF);
                     }
                     else
                     {
                         _summonAgainPrice.color = _availableBuyColor;
-                        _summonAgainButton.SetState(Singleton<GachaManager>.Instance.IsGachaAvailable(index) && Singleton<GachaManager>.Instance.CanBuyGacha(index) ? CocButton.State.ALWAYS_ENABLED : CocButton.State.GREY);
+                        _summonAgainButton.SetState(Singleton<GachaManager>.Instance.IsGachaAvailable(index) && Singleton<GachaManager>.Instance.CanBuyGacha(index) ? CocButton.State.ON : CocButton.State.OFF);
                     }
 
                     // The multi-draw button exists only for gachas whose Multiple is above 1; a
@@ -255,12 +255,12 @@ namespace ClashOfClickers.UI
                             // The second argument true checks affordability of the multi-draw
                             // price rather than the single one.
                             _summonMorePrice.color = Singleton<GachaManager>.Instance.CanBuyGacha(index, true) ? _availableBuyColor : _notAvailableBuyColor;
-                            _summonMoreButton.SetState(Singleton<GachaManager>.Instance.IsGachaAvailable(index) ? CocButton.State.ALWAYS_ENABLED : CocButton.State.GREY);
+                            _summonMoreButton.SetState(Singleton<GachaManager>.Instance.IsGachaAvailable(index) ? CocButton.State.ON : CocButton.State.OFF);
                         }
                         else
                         {
                             _summonMorePrice.color = _availableBuyColor;
-                            _summonMoreButton.SetState(Singleton<GachaManager>.Instance.IsGachaAvailable(index) && Singleton<GachaManager>.Instance.CanBuyGacha(index, true) ? CocButton.State.ALWAYS_ENABLED : CocButton.State.GREY);
+                            _summonMoreButton.SetState(Singleton<GachaManager>.Instance.IsGachaAvailable(index) && Singleton<GachaManager>.Instance.CanBuyGacha(index, true) ? CocButton.State.ON : CocButton.State.OFF);
                         }
                     }
                     else
@@ -316,7 +316,7 @@ namespace ClashOfClickers.UI
             _rewardItemBackground.gameObject.SetActive(false);
 
             DocGachaReward reward = Singleton<GachaManager>.Instance.LastRewards[rewardToShowIndex];
-            if (reward.Type == Reward.HERO)
+            if (reward.Type == (int)GachaManager.GachaRewardType.HERO)
             {
                 //Set Hero Reward
                 _rewardHeroSprite.SetActive(true);
@@ -360,14 +360,14 @@ namespace ClashOfClickers.UI
                 Singleton<AudioManager>.Instance.PlayAudio(Sounds.GachaMachine, loop: false, vol: 1f, pan: 0f);
                 _heroRewardIndex = -1;
 
-                if (reward.Type == Reward.HARDCURRENCY)
+                if (reward.Type == (int)GachaManager.GachaRewardType.HARD_CURRENCY)
                 {
                     _rewardItemInfoName.text = Singleton<TextsInGameData>.Instance.SHOP_GACHA_REWARD_HARDCURRENCY_LABEL;
                     _rewardItemInfoExplanation.text = Singleton<TextsInGameData>.Instance.SHOP_GACHA_REWARD_HARDCURRENCY_DESCRIPTION;
                     _rewardItemSprite.sprite = _hardCurrencySprite;
                     _rewardItemInfoCount.text = "x" + reward.Count;
                 }
-                else if (reward.Type == Reward.ITEM)
+                else if (reward.Type == (int)GachaManager.GachaRewardType.ITEM)
                 {
                     _rewardItemInfoName.text = Singleton<TextsInGameData>.Instance.GetShopPowerupsItemName(reward.SubType);
                     _rewardItemInfoExplanation.text = Singleton<TextsInGameData>.Instance.SHOP_GACHA_REWARD_ITEM_LABEL_DESCRIPTION;
@@ -376,7 +376,7 @@ namespace ClashOfClickers.UI
                     _rewardItemSprite.sprite = _itemSprite[reward.SubType];
                     _rewardItemInfoCount.text = "x" + reward.Count;
                 }
-                else if (reward.Type == Reward.SOFT2)
+                else if (reward.Type == (int)GachaManager.GachaRewardType.SOFT2)
                 {
 					_rewardItemInfoName.text = Singleton<TextsInGameData>.Instance.SHOP_GACHA_REWARD_SOFT2_LABEL;
 					_rewardItemInfoExplanation.text = Singleton<TextsInGameData>.Instance.SHOP_GACHA_REWARD_SOFT2_LABEL_DESCRIPTION;
@@ -386,7 +386,7 @@ namespace ClashOfClickers.UI
 					// 3000.
 					_rewardItemInfoCount.text = "x" + (reward.Count * Singleton<EconomyManager>.Instance.GetRewardForStage(Singleton<UserManager>.Instance.Stage) * 0.01f).ToPrettyString();
                 }
-                else if (reward.Type == Reward.COLLECTIBLES)
+                else if (reward.Type == (int)GachaManager.GachaRewardType.INVENTORY_ITEM)
                 {
                     _rewardItemInfoName.text = Singleton<TextsInGameData>.Instance.GetInventoryItemName((UserInventory.Items)reward.SubType);
                     _rewardItemInfoExplanation.text = Singleton<TextsInGameData>.Instance.GetInventoryItemDescription((UserInventory.Items)reward.SubType);

@@ -236,13 +236,13 @@ namespace ClashOfClickers.UI
         public void OpenPrestigeMenu(bool closeIfOpen = false)
         {
             // Si no esta bloqueado el boton y no estamos en transición abrimos el panel
-            if (UserManager.Instance.AllowBuilderMenu[(int)BuilderManager.BuilderMenu.Prestige] && !Singleton<ScreenManager>.Instance.IsInTransitionOrLoadingState())
+            if (UserManager.Instance.AllowBuilderMenu[(int)UserManager.BuilderButtonType.Prestige] && !Singleton<ScreenManager>.Instance.IsInTransitionOrLoadingState())
             {
                 // closeIfOpen true, as the buttons pass, makes a second press on the same button
                 // close the panel.
                 ShowNewMenuOrClose<BuilderPanelPrestigeScreenController>((int)ScreenManager.Channel.BuilderPanelPrestige, closeIfOpen);
             }
-            else if(!UserManager.Instance.AllowBuilderMenu[(int)BuilderManager.BuilderMenu.Prestige] && !UserManager.Instance.TutorialProgress.CompletedFreeTutorials[3])
+            else if(!UserManager.Instance.AllowBuilderMenu[(int)UserManager.BuilderButtonType.Prestige] && !UserManager.Instance.TutorialProgress.CompletedFreeTutorials[3])
             {
                 // Si está bloqueado sacamos un letrero que lo indica
                 StopCoroutine("ShowLockedText");
@@ -257,7 +257,7 @@ namespace ClashOfClickers.UI
         public void OpenUpgradesMenu(bool closeIfOpen = false)
         {
             // Si no esta bloqueado el boton y no estamos en transición abrimos el panel
-            if (UserManager.Instance.AllowBuilderMenu[(int)BuilderManager.BuilderMenu.Upgrades] && !Singleton<ScreenManager>.Instance.IsInTransitionOrLoadingState())
+            if (UserManager.Instance.AllowBuilderMenu[(int)UserManager.BuilderButtonType.Upgrades] && !Singleton<ScreenManager>.Instance.IsInTransitionOrLoadingState())
             {
                 ShowNewMenuOrClose<BuilderPanelUpgradesScreenController>((int)ScreenManager.Channel.BuilderPanelUpgrades, closeIfOpen);
             }
@@ -269,7 +269,7 @@ namespace ClashOfClickers.UI
         public void OpenShipMenu(bool closeIfOpen = false)
         {
             // Si no esta bloqueado el boton y no estamos en transición abrimos el panel
-            if (UserManager.Instance.AllowBuilderMenu[(int)BuilderManager.BuilderMenu.Ship] && !Singleton<ScreenManager>.Instance.IsInTransitionOrLoadingState())
+            if (UserManager.Instance.AllowBuilderMenu[(int)UserManager.BuilderButtonType.Ship] && !Singleton<ScreenManager>.Instance.IsInTransitionOrLoadingState())
             {
                 ShowNewMenuOrClose<BuilderShipUpgradesScreenController>((int)ScreenManager.Channel.BuilderShipUpgrades, closeIfOpen);
             }
@@ -281,7 +281,7 @@ namespace ClashOfClickers.UI
         public void OpenHeroesMenu(bool closeIfOpen = false)
         {
             // Si no esta bloqueado el boton y no estamos en transición abrimos el panel
-            if (UserManager.Instance.AllowBuilderMenu[(int)BuilderManager.BuilderMenu.Heroes] && !Singleton<ScreenManager>.Instance.IsInTransitionOrLoadingState())
+            if (UserManager.Instance.AllowBuilderMenu[(int)UserManager.BuilderButtonType.Heroes] && !Singleton<ScreenManager>.Instance.IsInTransitionOrLoadingState())
             {
                 ShowNewMenuOrClose<BuilderPanelHeroesScreenController>((int)ScreenManager.Channel.BuilderPanelHeroes, closeIfOpen);
             }
@@ -293,7 +293,7 @@ namespace ClashOfClickers.UI
         public void OpenShopMenu(bool closeIfOpen = false)
         {
             // Si no esta bloqueado el boton y no estamos en transición abrimos el panel
-            if (UserManager.Instance.AllowBuilderMenu[(int)BuilderManager.BuilderMenu.Shop] && !Singleton<ScreenManager>.Instance.IsInTransitionOrLoadingState())
+            if (UserManager.Instance.AllowBuilderMenu[(int)UserManager.BuilderButtonType.Shop] && !Singleton<ScreenManager>.Instance.IsInTransitionOrLoadingState())
             {
                 ShowNewMenuOrClose<BuilderShopMainScreenController>((int)ScreenManager.Channel.BuilderPanelShop, closeIfOpen);
             }

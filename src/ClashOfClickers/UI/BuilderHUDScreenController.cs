@@ -5,15 +5,13 @@ namespace ClashOfClickers.UI {
 	using UnityEngine;
 	using UnityEngine.UI;
 
-	using TaldeNor.AsyncTasks;
 	using TaldeNor.Audio;
 	using TaldeNor.DesignPatterns;
-	using TaldeNor.Sync;
 	using TaldeNor.UI;
 	using TaldeNor.Utils;
 
 	using ClashOfClickers;
-	using ClashOfClickers.Documents.User;
+	using static ClashOfClickers.Documents.User;
 	using ClashOfClickers.Managers;
 	using ClashOfClickers.Pooling;
 	using Reports;
@@ -208,8 +206,8 @@ namespace ClashOfClickers.UI {
 			_transitionTime = 0.2f;
 
 			// While the HUD is active, the selected panel index means "no builder panel open";
-			// deactivation sets it to EMPTY.
-			_panelSelectedIndex = (int)SCREENS.BUILDER__END;
+			// deactivation sets it to 0 too.
+			_panelSelectedIndex = 0;
 			_moreButtonState = false;
 
 			UpdateBalanceSignal();
@@ -281,7 +279,7 @@ namespace ClashOfClickers.UI {
 		/// ------------------------------------------------------------------------
 		public override void OnScreenDeactivate()
 		{
-			_panelSelectedIndex = (int)SCREENS.EMPTY;
+			_panelSelectedIndex = 0;
 
 			Singleton<AudioManager>.Instance.StopAudio(Sounds.AudioBuilderMusic);
 
@@ -454,7 +452,7 @@ namespace ClashOfClickers.UI {
 		public void UpdateProgress(){
 			_builderHUDScreenView.UpdateBattleStage(Singleton<UserManager>.Instance.Stage);
 		}
-		public void BlockInput(bool block, bool animate){
+		public void BlockInput(bool block, bool animate = true){
 			_builderHUDScreenView.ShowBlockingForeground(block, animate);
 		}
 		public void UpdateStrength( int increment, int strength, float durationSeconds){
@@ -766,7 +764,7 @@ namespace ClashOfClickers.UI {
 					Singleton<ScreenManager>.Instance.CloseScreen(PopupsScreenController.ScreenController);
 
 				// prepare transitions
-				Singleton<ScreenManager>.Instance.ShowScreen(PopupsScreenController.ScreenController, new ScreenManager.ShowParameters((int)SCREENS.SETTINGS, 0f, 0f, /*animateTransition*/ true, ScreenManager.ShowMode.Push, 0f, null, null));
+				Singleton<ScreenManager>.Instance.ShowScreen(PopupsScreenController.ScreenController, new ScreenManager.ShowParameters(75, 0f, 0f, /*animateTransition*/ true, ScreenManager.ShowMode.Push, 0f, null, null));
 			}
  			PopupsScreenController.SettingsPopup.Show(true, true, null);
 		}
@@ -776,20 +774,20 @@ namespace ClashOfClickers.UI {
 
 			if (Singleton<ScreenManager>.Instance.IsScreenVisible<BuilderPanelHeroesScreenController>())
 			{
-				Singleton<ScreenManager>.Instance.CloseScreen((int)SCREENS.BUILDER__HEROES, new ScreenTransitionAlpha(), 0.2f);
+				Singleton<ScreenManager>.Instance.CloseScreen((int)ScreenManager.Channel.BuilderPanelHeroes, new ScreenTransitionAlpha(), 0.2f);
 			}else{
 				BuilderPanelHeroesScreenController screenController = Singleton<ScreenManager>.Instance.LoadAsyncOrGetScreen<BuilderPanelHeroesScreenController>(true);
-				Singleton<ScreenManager>.Instance.ShowScreen(screenController, new ScreenManager.ShowParameters((int)SCREENS.BUILDER__HEROES, 0f, 0f, true, ScreenManager.ShowMode.Push, _transitionTime, _transitionIn, _transitionOut));
+				Singleton<ScreenManager>.Instance.ShowScreen(screenController, new ScreenManager.ShowParameters((int)ScreenManager.Channel.BuilderPanelHeroes, 0f, 0f, true, ScreenManager.ShowMode.Push, _transitionTime, _transitionIn, _transitionOut));
 			}
 		}
 		private void OnTestPrestigeButtonClick(IControlInput controlInput, UnityEngine.EventSystems.PointerEventData eventData)
 		{
 			if (Singleton<ScreenManager>.Instance.IsScreenVisible<BuilderPanelPrestigeScreenController>())
 			{
-				Singleton<ScreenManager>.Instance.CloseScreen((int)SCREENS.BUILDER__PRESTIGE, new ScreenTransitionAlpha(), 0.2f);
+				Singleton<ScreenManager>.Instance.CloseScreen((int)ScreenManager.Channel.BuilderPanelPrestige, new ScreenTransitionAlpha(), 0.2f);
 			}else{
 				BuilderPanelPrestigeScreenController screenController = Singleton<ScreenManager>.Instance.LoadAsyncOrGetScreen<BuilderPanelPrestigeScreenController>(true);
-				Singleton<ScreenManager>.Instance.ShowScreen(screenController, new ScreenManager.ShowParameters((int)SCREENS.BUILDER__PRESTIGE, 0f, 0f, true, ScreenManager.ShowMode.Push, _transitionTime, _transitionIn, _transitionOut));
+				Singleton<ScreenManager>.Instance.ShowScreen(screenController, new ScreenManager.ShowParameters((int)ScreenManager.Channel.BuilderPanelPrestige, 0f, 0f, true, ScreenManager.ShowMode.Push, _transitionTime, _transitionIn, _transitionOut));
 			}
 		}
 		private void OnQAorbesButtonClick(IControlInput controlInput, UnityEngine.EventSystems.PointerEventData eventData)
@@ -872,7 +870,7 @@ namespace ClashOfClickers.UI {
 			if(!Singleton<ScreenManager>.Instance.IsInTransitionOrLoadingState ()){
 				if (Singleton<UserManager>.Instance.HasUnits ()) {
 					ToggleButtonsForPreFight (true);
-					_panelSelectedIndex = (int)SCREENS.BUILDER__PREFIGHT;
+					_panelSelectedIndex = 15;
 					NotifyMenuOpen ();
 
 					if (Singleton<GameBuilderManager>.Instance.EnablePrefight) {
@@ -903,8 +901,8 @@ namespace ClashOfClickers.UI {
 			// and click sound depend on the transition state.
 			Singleton<GameBuilderManager>.Instance.ResumePlaying() ;
 			ToggleButtonsForPreFight(false);
-			Singleton<ScreenManager>.Instance.CloseScreen((int)SCREENS.BUILDER__PREFIGHT);
-			_panelSelectedIndex = (int)SCREENS.BUILDER__END;
+			Singleton<ScreenManager>.Instance.CloseScreen(15);
+			_panelSelectedIndex = 0;
 			NotifyMenuClosed ();
 			Singleton<AnalyticsManager>.Instance.SendScreen("BuilderScreen", true);
 			Reports.BreadCrumbsReport.Log("BuilderScreen");
@@ -1216,7 +1214,7 @@ namespace ClashOfClickers.UI {
 		private ScreenTransitionHorizontal _transitionOut;
 		private float _transitionTime;
 		/// <summary>
-		/// Holds a SCREENS value cast to int, so it can be compared with the screen ids used
+		/// Holds the channel of the open panel (0 for none), so it can be compared with the screen ids used
 		/// elsewhere.
 		/// </summary>
 		private int _panelSelectedIndex;

@@ -3,19 +3,10 @@ using UnityEngine.UI;
 using System;
 using TaldeNor.DesignPatterns;
 using TaldeNor.UI;
-using TaldeNor.Language;
 using TaldeNor.Audio;
-using Parse;
 
-using ClashOfClickers.Controllers;
 using ClashOfClickers.Documents;
-using ClashOfClickers.States;
-using ClashOfClickers.Skills;
 using ClashOfClickers.Managers;
-using ClashOfClickers.Controllers.Enemies;
-using ClashOfClickers.GameObjects;
-using ClashOfClickers.Controllers.Skills;
-using ClashOfClickers.Analytics;
 
 namespace ClashOfClickers.UI
 {

@@ -1,5 +1,5 @@
 using ClashOfClickers;
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using ClashOfClickers.Event;
 using ClashOfClickers.Managers;
 using TaldeNor.Audio;

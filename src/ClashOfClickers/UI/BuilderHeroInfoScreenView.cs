@@ -10,8 +10,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
 using ClashOfClickers.Managers;
-using ClashOfClickers.Managers.HudManager;
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using ClashOfClickers.Documents;
 
 namespace ClashOfClickers.UI
@@ -274,7 +273,7 @@ namespace ClashOfClickers.UI
       _skillsRequisitesItems = Singleton<HeroesManager>.Instance.GetSkillItemsRequisites(_heroData);
 			_affinities = Singleton<EconomyManager>.Instance.GetHeroesAffinity((int)_heroData.Type);
 
-      _card.GetComponent<HeroCardControl>().Configure(heroId, null, null, null, null, null, animEnabled: false, draggable: true);
+      _card.GetComponent<HeroCardControl>().Configure(heroId, null, null, null, null, null, false, true);
       _card.GetComponent<HeroCardControl>().UpdateDinamicInfo();
       RefreshSheetSkills();
 
@@ -515,7 +514,7 @@ namespace ClashOfClickers.UI
 
     public void RefreshSelectionPanel(bool animate = true)
     {
-      _heroCardSelectionPanel.Configure(_heroId, null, null, null, null, null, animEnabled: false);
+      _heroCardSelectionPanel.Configure(_heroId, null, null, null, null, null, false);
       _heroNameSelectionPanel.text = _heroNameText.text;
       _raritySelectionPanel.text = _rarityText.text;
       
@@ -958,11 +957,11 @@ namespace ClashOfClickers.UI
       DocHero docHero = Singleton<EconomyManager>.Instance.GetHeroes((int)_heroData.Type);
 
       bool selfSkill = Singleton<BehaviourModifiersManager>.Instance.IsSkillAffectingSelf((BehaviourModifiersManager.HeroSkill)docHero.Skill1);
-      _sheetSkillsIcons[0].Configure((HeroesManager.SkillType)docHero.Skill1Type, docHero.Skill1, (selfSkill) ? SkillIconControl.ColorState.GREEN : SkillIconControl.ColorState.RED);
+      _sheetSkillsIcons[0].Configure((HeroesManager.SkillType)docHero.Skill1Type, docHero.Skill1, (selfSkill) ? SkillIconControl.ColorState.AFECTTING_ALLY : SkillIconControl.ColorState.AFFECTING_ENEMY);
       selfSkill = Singleton<BehaviourModifiersManager>.Instance.IsSkillAffectingSelf((BehaviourModifiersManager.HeroSkill)docHero.Skill2);
-      _sheetSkillsIcons[1].Configure((HeroesManager.SkillType)docHero.Skill2Type, docHero.Skill2, (selfSkill) ? SkillIconControl.ColorState.GREEN : SkillIconControl.ColorState.RED);
+      _sheetSkillsIcons[1].Configure((HeroesManager.SkillType)docHero.Skill2Type, docHero.Skill2, (selfSkill) ? SkillIconControl.ColorState.AFECTTING_ALLY : SkillIconControl.ColorState.AFFECTING_ENEMY);
       selfSkill = Singleton<BehaviourModifiersManager>.Instance.IsSkillAffectingSelf((BehaviourModifiersManager.HeroSkill)docHero.Skill3);
-      _sheetSkillsIcons[2].Configure((HeroesManager.SkillType)docHero.Skill3Type, docHero.Skill3, (selfSkill) ? SkillIconControl.ColorState.GREEN : SkillIconControl.ColorState.RED);
+      _sheetSkillsIcons[2].Configure((HeroesManager.SkillType)docHero.Skill3Type, docHero.Skill3, (selfSkill) ? SkillIconControl.ColorState.AFECTTING_ALLY : SkillIconControl.ColorState.AFFECTING_ENEMY);
 
       for (int i = 0; i < _heroData.GetNumSkills(); ++i)
       {
@@ -976,7 +975,7 @@ namespace ClashOfClickers.UI
 
     private void RefreshSheetSkill(DocHero hero, int skillId, int skillType, int ind)
     {
-      if(skillType == (int)HeroesManager.SkillType.META_SKILL)
+      if(skillType == (int)HeroesManager.SkillType.PowerUp)
       {
         // Meta skill entries are looked up by the skill id offset by the hero's rank, so each
         // rarity reads a different entry.
@@ -1007,7 +1006,7 @@ namespace ClashOfClickers.UI
       else 
       {
         DocBehaviourModifier behaviorModifier = Singleton<EconomyManager>.Instance.GetBehaviourModifiers(skillId);
-        HeroesManager.SkillType skillType1 = Singleton<BehaviourModifiersManager>.Instance.GetIndexSkillByName(behaviorModifier.Type);
+        BehaviourModifiersManager.HeroSkill skillType1 = Singleton<BehaviourModifiersManager>.Instance.GetIndexSkillByName(behaviorModifier.Type);
         _skillNames[ind].text = Singleton<TextsInGameData>.Instance.GetHeroSkillName((int)skillType1);
         // The shown value is taken from the entry for the skill's current level, scaled by 100 and
         // rounded to two decimals.
@@ -1094,11 +1093,11 @@ namespace ClashOfClickers.UI
       DocHero docHero = Singleton<EconomyManager>.Instance.GetHeroes((int)_heroData.Type);
 
       bool selfSkill = Singleton<BehaviourModifiersManager>.Instance.IsSkillAffectingSelf((BehaviourModifiersManager.HeroSkill)docHero.Skill1);
-      _skillsIcons[0].Configure((HeroesManager.SkillType)docHero.Skill1Type, docHero.Skill1, (selfSkill)? SkillIconControl.ColorState.GREEN : SkillIconControl.ColorState.RED);
+      _skillsIcons[0].Configure((HeroesManager.SkillType)docHero.Skill1Type, docHero.Skill1, (selfSkill)? SkillIconControl.ColorState.AFECTTING_ALLY : SkillIconControl.ColorState.AFFECTING_ENEMY);
       selfSkill = Singleton<BehaviourModifiersManager>.Instance.IsSkillAffectingSelf((BehaviourModifiersManager.HeroSkill)docHero.Skill2);
-      _skillsIcons[1].Configure((HeroesManager.SkillType)docHero.Skill2Type, docHero.Skill2, (selfSkill) ? SkillIconControl.ColorState.GREEN : SkillIconControl.ColorState.RED);
+      _skillsIcons[1].Configure((HeroesManager.SkillType)docHero.Skill2Type, docHero.Skill2, (selfSkill) ? SkillIconControl.ColorState.AFECTTING_ALLY : SkillIconControl.ColorState.AFFECTING_ENEMY);
       selfSkill = Singleton<BehaviourModifiersManager>.Instance.IsSkillAffectingSelf((BehaviourModifiersManager.HeroSkill)docHero.Skill3);
-      _skillsIcons[2].Configure((HeroesManager.SkillType)docHero.Skill3Type, docHero.Skill3, (selfSkill) ? SkillIconControl.ColorState.GREEN : SkillIconControl.ColorState.RED);
+      _skillsIcons[2].Configure((HeroesManager.SkillType)docHero.Skill3Type, docHero.Skill3, (selfSkill) ? SkillIconControl.ColorState.AFECTTING_ALLY : SkillIconControl.ColorState.AFFECTING_ENEMY);
 
       for (int i = 0; i < _heroData.GetNumSkills(); ++i)
       {

@@ -11,12 +11,8 @@ using ClashOfClickers.Managers;
 using PluginsTemplate.Managers;
 using ClashOfClickers.Documents;
 using ClashOfClickers.Event;
-using ClashOfClickers.Documents.Leagues;
 using Reports;
-using ClashOfClickers.Documents.User;
-using LockerRoom.Architecture;
-using ZAsset;
-using Utils;
+using static ClashOfClickers.Documents.User;
 
 
 namespace ClashOfClickers.UI
@@ -264,7 +260,7 @@ namespace ClashOfClickers.UI
         /// <summary>
         /// Go to page that contains card of hero with id.
         /// </summary>
-        public void GoToPageThatContainsCardOfHeroWithId(int heroId, bool animate)
+        public void GoToPageThatContainsCardOfHeroWithId(int heroId, bool animate = false)
         {
             // Heroes in the deck are skipped, so the page stays unchanged for them; only
             // collection cards are searched.
@@ -309,7 +305,7 @@ namespace ClashOfClickers.UI
             // HUD menu is closed through its controller.
             if (Singleton<ScreenManager>.Instance.IsScreenVisible<BuilderPrefightScreenController>())
             {
-                Singleton<ScreenManager>.Instance.CloseScreen(ScreenType.BuilderMenuHeroes);
+                Singleton<ScreenManager>.Instance.CloseScreen(33);
             }
             else
             {
@@ -408,7 +404,7 @@ namespace ClashOfClickers.UI
         {
             BuilderHeroInfoScreenController info = Singleton<ScreenManager>.Instance.LoadAsyncOrGetScreen<BuilderHeroInfoScreenController>(true);
             // New instance of show parameters because it has to be clean
-            Singleton<ScreenManager>.Instance.ShowScreen(info, new ScreenManager.ShowParameters(ScreenType.BuilderHeroInfo));
+            Singleton<ScreenManager>.Instance.ShowScreen(info, new ScreenManager.ShowParameters(62));
             info.ConfigurePanel(heroId);
             Singleton<AudioManager>.Instance.PlayAudio(Sounds.AudioUIUpgradeOrbs);
 

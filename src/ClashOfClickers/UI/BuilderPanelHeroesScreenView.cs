@@ -156,7 +156,9 @@ namespace ClashOfClickers.UI {
         /// re-parented, so existing cards also move to their new place.
         /// </summary>
         void InstantiateAndConfigureHeroCards(){
-            foreach (KeyValuePair<int, ClashOfClickers.Documents.User.HeroData> item in UserManager.Instance.GetAllyHeroDataEnumerator()) {
+            var allyHeroes = UserManager.Instance.GetAllyHeroDataEnumerator();
+            while (allyHeroes.MoveNext()) {
+                KeyValuePair<int, ClashOfClickers.Documents.User.HeroData> item = allyHeroes.Current;
                 if (!_heroCardsDic.ContainsKey(item.Value.Id)) {
                     HeroCardControl heroCardControlView = Instantiate(_heroCardControlPrefab);
                     heroCardControlView.Configure(item.Value.Id, _panelHeroesScrollRect, OnCardClick, null, OnCardBeginDrag, OnCardEndDrag);

@@ -100,7 +100,7 @@ namespace ClashOfClickers.UI {
             BuilderSkillTreeScreenController screenController = Singleton<ScreenManager>.Instance.LoadAsyncOrGetScreen<BuilderSkillTreeScreenController>(true);
             Singleton<ScreenManager>.Instance.ShowScreen(screenController,
                 new ScreenManager.ShowParameters(
-                    (int)ScreenManager.Type.SkillTree,
+                    61,
                     0,
                     0,
                     keepParameters: true,

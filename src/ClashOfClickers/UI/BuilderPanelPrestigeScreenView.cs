@@ -1,4 +1,3 @@
-using ClashOfClickers.Audio;
 using ClashOfClickers.Documents;
 using ClashOfClickers.Managers;
 using TaldeNor.DesignPatterns;
@@ -71,7 +70,7 @@ namespace ClashOfClickers.UI
         public void Init() {
             // The delta bonus is the multiplier with the pending souls added minus the multiplier
             // without them, times 100 to show as a percent; e.g. 1.50 and 1.20 give 30.
-            TaldeNor.DataTypes.CocInt baseSouls    = TaldeNor.DesignPatterns.Singleton<ClashOfClickers.Managers.PrestigeManager>.Instance.GetBasePrestigePoints();
+            TaldeNor.DataTypes.CocInt baseSouls    = TaldeNor.DesignPatterns.Singleton<PrestigeManager>.Instance.GetBasePrestigePoints();
             TaldeNor.DataTypes.CocInt bonusPerSoul = TaldeNor.DesignPatterns.Singleton<ClashOfClickers.Managers.EconomyManager>.Instance.CalculatePrestigeMultiplier(baseSouls + TaldeNor.DesignPatterns.Singleton<UserManager>.Instance.LifetimePrestigePoints);
             bonusPerSoul -= TaldeNor.DesignPatterns.Singleton<ClashOfClickers.Managers.EconomyManager>.Instance.CalculatePrestigeMultiplier(TaldeNor.DesignPatterns.Singleton<UserManager>.Instance.LifetimePrestigePoints);
             bonusPerSoul *= 100;

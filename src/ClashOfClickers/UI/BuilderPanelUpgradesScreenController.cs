@@ -1,5 +1,4 @@
-using ClashOfClickers.Audio;
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using ClashOfClickers.Managers;
 using TaldeNor.DesignPatterns;
 using TaldeNor.UI;

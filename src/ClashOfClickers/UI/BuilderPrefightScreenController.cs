@@ -1,14 +1,9 @@
 using System;
 using System.Collections;
-using ClashOfClickers.Carretera;
-using ClashOfClickers.Documents.Serialization;
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using ClashOfClickers.Event;
 using ClashOfClickers.Managers;
 using ClashOfClickers.Pooling;
-using ClashOfClickers.UI.Splits;
-using ClashOfClickers.Utils;
-using ClashOfClickers.VFX;
 using TaldeNor.Audio;
 using TaldeNor.DesignPatterns;
 using TaldeNor.UI;
@@ -331,7 +326,7 @@ namespace ClashOfClickers.UI
         private void OnHwpCloseButtonClick(IControlInput controlInput, PointerEventData eventData)
         {
             AudioManager.Instance.PlayAudio(Sounds.AudioUIPanelEnter, false, 1.0f, 0f);
-            _builderPrefightScreenView.ShowHeroesWarningPanel(false);
+            _builderPrefightScreenView.ShowHeroesWarningPanel(false, true);
         }
 
         private void OnGiveItemButtonClick(IControlInput controlInput, PointerEventData eventData)
@@ -420,7 +415,7 @@ namespace ClashOfClickers.UI
 
         public void UpdateDifficultyText()
         {
-            GameBuilderManager.Instance.SetBalanceText(_builderPrefightScreenView.DifficultyText);
+            GameBuilderManager.Instance.SetBalanceText(_builderPrefightScreenView.DifficultyText, true);
         }
         
         public CocInt UnProduceAllUnit(bool showNotifications)

@@ -473,7 +473,7 @@ namespace ClashOfClickers.UI
         private void ShowHeroInfo(int heroIndex)
         {
             BuilderHeroInfoScreenController builderHeroInfoScreenController = ScreenManager.Instance.LoadAsyncOrGetScreen<BuilderHeroInfoScreenController>(true);
-            ScreenManager.Instance.ShowScreen(builderHeroInfoScreenController, new ScreenManager.ShowParameters((int)Scenes.BuilderHeroInfo));
+            ScreenManager.Instance.ShowScreen(builderHeroInfoScreenController, new ScreenManager.ShowParameters(62));
             builderHeroInfoScreenController.ConfigurePanel(heroIndex);
 
             AudioManager.Instance.PlayAudio(Sounds.AudioUIUpgradeOrbs, false);

@@ -4,6 +4,7 @@ using TaldeNor.Audio;
 using Reports;
 using TaldeNor.DesignPatterns;
 using ClashOfClickers.Managers;
+using ClashOfClickers.Pooling;
 using System;
 using PluginsTemplate.Managers;
 
@@ -73,14 +74,14 @@ namespace ClashOfClickers.UI
             Singleton<AnalyticsManager>.Instance.SendScreen("RewardScreen", true);
             BreadCrumbsReport.Log("RewardScreen");
 
-            if(UserManager.Instance.AllowBuilderMenu[(int)BuilderHUD.Buttons.FightButton])
+            if(UserManager.Instance.AllowBuilderMenu[(int)UserManager.BuilderButtonType.Fight])
                 BuilderHUDScreenController.ScreenController.ShowFightButton(false);
 
             BuilderHUDScreenController.ScreenController.ActivateBuildingCharactersWidget(false);
             BuilderHUDScreenController.ScreenController.ActivateOfferingWidget(false);
             BuilderHUDScreenController.ScreenController.ShowBackButton(false);
 
-            if (UserManager.Instance.AllowBuilderMenu[(int)BuilderHUD.Buttons.Menu])
+            if (UserManager.Instance.AllowBuilderMenu[(int)UserManager.BuilderButtonType.DownBar])
                 BuilderHUDMenuScreenController.ScreenController.ShowButtons(false, false);
 
             // init the battle rewards
@@ -101,13 +102,13 @@ namespace ClashOfClickers.UI
 
             // Undoes the HUD changes made in OnScreenActivate, with the same AllowBuilderMenu
             // conditions, so the HUD goes back to its pre-reward state.
-            if (UserManager.Instance.AllowBuilderMenu[(int)BuilderHUD.Buttons.FightButton])
+            if (UserManager.Instance.AllowBuilderMenu[(int)UserManager.BuilderButtonType.Fight])
                 BuilderHUDScreenController.ScreenController.ShowFightButton(true);
 
             BuilderHUDScreenController.ScreenController.ActivateBuildingCharactersWidget(true);
             BuilderHUDScreenController.ScreenController.ActivateOfferingWidget(true);
 
-            if (UserManager.Instance.AllowBuilderMenu[(int)BuilderHUD.Buttons.Menu])
+            if (UserManager.Instance.AllowBuilderMenu[(int)UserManager.BuilderButtonType.DownBar])
                 BuilderHUDMenuScreenController.ScreenController.ShowButtons(true, true);
 
             BuilderScreenController.ScreenController.UpdateTemple();
@@ -197,7 +198,7 @@ namespace ClashOfClickers.UI
 
                 // Closing calls OnScreenDeactivate, which restores the HUD and tells
                 // GameBuilderManager the reward screen has closed.
-                ScreenManager.Instance.CloseScreen((int)Scenes.BuilderReward, new ScreenTransitionAlpha());
+                ScreenManager.Instance.CloseScreen(70, new ScreenTransitionAlpha());
 
                 BuilderHUDScreenController.ScreenController.CheckShowStarterPackPopup();
             }

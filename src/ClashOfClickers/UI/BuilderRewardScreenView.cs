@@ -51,8 +51,8 @@ namespace ClashOfClickers.UI
             _showingTap = true;
 
             // The skills panel only appears once the current tutorial has reached
-            // TutorialNightmare or passed it.
-            if (Singleton<UserManager>.Instance.CurrentTutorial >= TutorialManager.Tutorials.TutorialNightmare)
+            // USE_HERO or passed it.
+            if (Singleton<UserManager>.Instance.CurrentTutorial >= User.TutorialState.USE_HERO)
             {
                 _skillsContentParent.SetActive(true);
                 SetHeroSkills();
@@ -229,8 +229,8 @@ namespace ClashOfClickers.UI
         }
         private int ActivateSkillIconIfAffectsReward(int skillType, int skill, int currentIndex)
         {
-            // Only ACTIVE skills are checked. Other skill types never get an icon.
-            if (skillType == (int)HeroesManager.SkillType.ACTIVE)
+            // Only Combat skills are checked. Other skill types never get an icon.
+            if (skillType == (int)HeroesManager.SkillType.Combat)
             {
                 string modifier = Singleton<EconomyManager>.Instance.GetBehaviourModifiers(skill).Type;
                 // The modifier Type string has to match a HeroSkill enum name exactly, or

@@ -10,7 +10,7 @@ namespace ClashOfClickers.UI
 	using UnityEngine.EventSystems;
 	using ClashOfClickers.Managers;
 	using PluginsTemplate.Managers;
-	using PluginsTemplate.Reports;
+	using Reports;
 	using ClashOfClickers.Pooling;
 	
 	public class BuilderScreenController : ScreenController

@@ -1,4 +1,5 @@
 using ClashOfClickers.Documents;
+using ClashOfClickers.Managers;
 using TaldeNor.Audio;
 using TaldeNor.DesignPatterns;
 using TaldeNor.UI;
@@ -176,7 +177,7 @@ namespace ClashOfClickers.UI
 
         private void UpdateStrengthCap()
         {
-            DocUnitStats stats = EconomyManager.Instance.GetWarriorStats(ClashOfClickers.Managers.UserManager.Instance.UnitLevel);
+            DocUnitStats stats = EconomyManager.Instance.GetWarriorStats(ClashOfClickers.Managers.UserManager.Instance.UnitLevel, typeof(WarriorAlly));
             _builderShipUpgradesScreenView.BaseStrength.text = stats.BigDamage.ToPrettyString(2);
             _builderShipUpgradesScreenView.BaseHealth.text = stats.BigHp.ToPrettyString(2);
             _builderShipUpgradesScreenView.ShipLevel.text = (ClashOfClickers.Managers.UserManager.Instance.Ship.CurrentLevel + 1).ToString();

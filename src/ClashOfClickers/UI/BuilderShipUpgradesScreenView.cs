@@ -2,12 +2,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using TaldeNor.UI;
 using TaldeNor.DesignPatterns;
-using DG.Tweening;
 using TaldeNor.Audio;
 using ClashOfClickers.Managers;
 using ClashOfClickers.Documents;
 using Facebook.Unity;
-using Parse;
 
 namespace ClashOfClickers.UI
 {

@@ -5,7 +5,6 @@ using UnityEngine.EventSystems;
 using TaldeNor.UI;
 using TaldeNor.Audio;
 using TaldeNor.DesignPatterns;
-using TaldeNor.Resources;
 
 
 using ClashOfClickers.Managers;

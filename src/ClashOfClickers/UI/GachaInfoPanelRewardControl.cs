@@ -3,8 +3,6 @@ using UnityEngine.UI;
 
 
 using ClashOfClickers.Managers;
-using ClashOfClickers.Server;
-using ClashOfClickers.Server.Database;
 using ClashOfClickers.Documents;
 
 using TaldeNor.UI;

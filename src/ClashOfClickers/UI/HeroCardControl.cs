@@ -9,7 +9,7 @@ using TaldeNor.Audio;
 
 using ClashOfClickers.Managers;
 using ClashOfClickers.Documents;
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using System;
 using System.Collections;
 

@@ -8,7 +8,7 @@ using TaldeNor.UI;
 using TaldeNor.Audio;
 
 using ClashOfClickers.Documents;
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using ClashOfClickers.Managers;
 
 using System;

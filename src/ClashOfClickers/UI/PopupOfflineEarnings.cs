@@ -42,7 +42,7 @@ namespace ClashOfClickers.UI
             }
         }
 
-        public override void Show(bool show, bool animate, object customData = null)
+        public override void Show(bool show = true, bool animate = true, object customData = null)
         {
             if (show)
             {

@@ -5,8 +5,7 @@ using TaldeNor.Audio;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using ClashOfClickers.Documents.Master;
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using ClashOfClickers.Managers;
 
 namespace ClashOfClickers.UI {

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using com.ootii.Messages;
 using I2.Loc;
 using ClashOfClickers.Managers;
 using TaldeNor.Audio;
 using TaldeNor.UI;
-using StompyRobot.SRLeaderboards;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -31,7 +31,7 @@ namespace ClashOfClickers.UI
         {
             base.Init();
 
-            _starterPackCostText.text = Singleton<InAppsManager>.Instance.GetPrice(Singleton<InAppsManager>.Instance.GetProductID((int)InAppsManager.ProductsID.StarterPack)) + " " + Singleton<InAppsManager>.Instance.GetProductCurrencySymbol(Singleton<InAppsManager>.Instance.GetProductID((int)InAppsManager.ProductsID.StarterPack));
+            _starterPackCostText.text = Singleton<InAppsManager>.Instance.GetPrice(Singleton<InAppsManager>.Instance.GetProductID(PurchasesManager.StarterPackProductIndex)) + " " + Singleton<InAppsManager>.Instance.GetProductCurrencySymbol(Singleton<InAppsManager>.Instance.GetProductID(PurchasesManager.StarterPackProductIndex));
             _starterPackCostBeforeText.text = GetCostBeforeSale();
             _starterPackApplesText.text = EconomyManager.GlobalParameters.StarterPackApples.ToString();
             _starterPackLifePotionSText.text = EconomyManager.GlobalParameters.StarterPackLifePotionSmall.ToString();
@@ -101,11 +101,11 @@ namespace ClashOfClickers.UI
             float price;
             // If the price string does not parse, TryParse leaves price at 0 and the before-sale
             // text shows "0.00" with the currency symbol.
-            float.TryParse(Singleton<InAppsManager>.Instance.GetPrice(Singleton<InAppsManager>.Instance.GetProductID((int)InAppsManager.ProductsID.StarterPack)), out price);
+            float.TryParse(Singleton<InAppsManager>.Instance.GetPrice(Singleton<InAppsManager>.Instance.GetProductID(PurchasesManager.StarterPackProductIndex)), out price);
             // The before-sale figure is the store price multiplied by 2.86, for example 1.99
             // becomes 5.6914 and shows as "5.69" after the f2 format.
             price *= 2.86f;
-            string costBeforeSale = string.Format("{0:f2}", price) + " " + Singleton<InAppsManager>.Instance.GetProductCurrencySymbol(Singleton<InAppsManager>.Instance.GetProductID((int)InAppsManager.ProductsID.StarterPack));
+            string costBeforeSale = string.Format("{0:f2}", price) + " " + Singleton<InAppsManager>.Instance.GetProductCurrencySymbol(Singleton<InAppsManager>.Instance.GetProductID(PurchasesManager.StarterPackProductIndex));
 
             return costBeforeSale;
         }

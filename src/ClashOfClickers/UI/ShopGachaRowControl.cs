@@ -182,7 +182,7 @@ namespace ClashOfClickers.UI
       if (_free)
       {
         // The free button is enabled only when the gacha is both available and buyable.
-        _freeCocButton.SetState((GachaManager.Instance.IsGachaAvailable(_gachaIndex) && GachaManager.Instance.CanBuyGacha(_gachaIndex)) ? CocButton.State.NORMAL : CocButton.State.DISABLED);
+        _freeCocButton.SetState((GachaManager.Instance.IsGachaAvailable(_gachaIndex) && GachaManager.Instance.CanBuyGacha(_gachaIndex)) ? CocButton.State.ON : CocButton.State.OFF);
 
         if (GachaManager.Instance.IsGachaAvailable(_gachaIndex))
         {
@@ -211,29 +211,29 @@ namespace ClashOfClickers.UI
         // unaffordable.
         if (GachaManager.Instance.GetGachaCurrency(_gachaIndex) == GachaManager.GachaCurrency.HARD1)
         {
-          _pay1CocButton.SetState(GachaManager.Instance.IsGachaAvailable(_gachaIndex) ? CocButton.State.NORMAL : CocButton.State.DISABLED);
+          _pay1CocButton.SetState(GachaManager.Instance.IsGachaAvailable(_gachaIndex) ? CocButton.State.ON : CocButton.State.OFF);
           _pay1PriceText.color = GachaManager.Instance.CanBuyGacha(_gachaIndex) ? _availableBuyColor : _notAvailableBuyColor;
         }
         else
         {
           CocInt cost = GachaManager.Instance.GetGachaPrice(_gachaIndex);
           _pay1PriceText.text = cost == 0 ? TextsInGameData.Instance.SHOP_GACHA_FREE_LABEL : cost.ToPrettyString(2);
-          _pay1CocButton.SetState((GachaManager.Instance.IsGachaAvailable(_gachaIndex) && GachaManager.Instance.CanBuyGacha(_gachaIndex)) ? CocButton.State.NORMAL : CocButton.State.DISABLED);
+          _pay1CocButton.SetState((GachaManager.Instance.IsGachaAvailable(_gachaIndex) && GachaManager.Instance.CanBuyGacha(_gachaIndex)) ? CocButton.State.ON : CocButton.State.OFF);
         }
 
         if (_docGacha.Multiple > 1)
         {
           if (GachaManager.Instance.GetGachaCurrency(_gachaIndex) == GachaManager.GachaCurrency.HARD1)
           {
-            _payMoreCocButton.SetState(GachaManager.Instance.IsGachaAvailable(_gachaIndex) ? CocButton.State.NORMAL : CocButton.State.DISABLED);
+            _payMoreCocButton.SetState(GachaManager.Instance.IsGachaAvailable(_gachaIndex) ? CocButton.State.ON : CocButton.State.OFF);
             _payMorePriceText.color = GachaManager.Instance.CanBuyGacha(_gachaIndex, true) ? _availableBuyColor : _notAvailableBuyColor;
           }
           else
           {
             _payMorePriceText.text = GachaManager.Instance.GetGachaPriceMultiple(_gachaIndex).ToPrettyString(2);
             _payMoreCocButton.SetState((GachaManager.Instance.IsGachaAvailable(_gachaIndex) && GachaManager.Instance.CanBuyGacha(_gachaIndex, true))
-                                       ? CocButton.State.NORMAL
-                                       : CocButton.State.DISABLED);
+                                       ? CocButton.State.ON
+                                       : CocButton.State.OFF);
           }
         }
       }
@@ -281,7 +281,7 @@ namespace ClashOfClickers.UI
       {
         if (GachaManager.Instance.GetGachaCurrency(_gachaIndex) == GachaManager.GachaCurrency.HARD1)
         {
-          PopupsScreenController.MoreGemsPopup.Show(skipShowLoading: true, skipAnimation: true);
+          PopupsScreenController.MoreGemsPopup.Show(show: true, animate: false);
         }
         return;
       }
@@ -314,7 +314,7 @@ namespace ClashOfClickers.UI
       {
         if (GachaManager.Instance.GetGachaCurrency(_gachaIndex) == GachaManager.GachaCurrency.HARD1)
         {
-          PopupsScreenController.MoreGemsPopup.Show(skipShowLoading: true, skipAnimation: true);
+          PopupsScreenController.MoreGemsPopup.Show(show: true, animate: false);
         }
         return;
       }

@@ -1,4 +1,3 @@
-using Exploder;
 using TaldeNor.Audio;
 using TaldeNor.DesignPatterns;
 using UnityEngine;

@@ -2,7 +2,7 @@ using TaldeNor.DesignPatterns;
 using TaldeNor.UI;
 using UnityEngine;
 using UnityEngine.UI;
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using System;
 using UnityEngine.EventSystems;
 using ClashOfClickers.Managers;

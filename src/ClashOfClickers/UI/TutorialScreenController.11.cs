@@ -5,8 +5,7 @@ using TaldeNor;
 using TaldeNor.DesignPatterns;
 
 using ClashOfClickers.Managers;
-using ClashOfClickers.Documents.User;
-using ClashOfClickers.Battle;
+using static ClashOfClickers.Documents.User;
 using System;
 using System.Collections.Generic;
 
@@ -45,7 +44,7 @@ namespace ClashOfClickers.UI
 				bool resetFeedback = false;
 
 				// input
-				if ( Singleton<InputManager>.Instance.GetLastFrameTaps(includeScrollDrag:true) > 0 || !condition() )
+				if ( Singleton<InputManager>.Instance.GetLastFrameTaps(addSwipeToTaps:true) > 0 || !condition() )
 					resetFeedback = true;
 
 				// Any tap, including a scroll drag, or a failed condition hides the hint and

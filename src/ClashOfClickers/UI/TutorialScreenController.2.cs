@@ -2,7 +2,7 @@ using UnityEngine;
 using ClashOfClickers.Managers;
 using TaldeNor;
 using TaldeNor.UI;
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using TaldeNor.DesignPatterns;
 
 namespace ClashOfClickers.UI

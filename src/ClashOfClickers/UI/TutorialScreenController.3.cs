@@ -1,16 +1,12 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using TaldeNor.UI;
 using TaldeNor.DesignPatterns;
 using TaldeNor.Utils;
 using ClashOfClickers.Managers;
-using ClashOfClickers.Constants;
 using ClashOfClickers.Documents;
 using PluginsTemplate.Managers;
-using ClashOfClickers.Controllers;
-using ClashOfClickers.UIEntities;
 using TutorialState = ClashOfClickers.Documents.User.TutorialState;
 
 namespace ClashOfClickers.UI

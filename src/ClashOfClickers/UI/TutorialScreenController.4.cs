@@ -2,7 +2,7 @@ using UnityEngine;
 using TaldeNor.DesignPatterns;
 using TaldeNor.UI;
 using ClashOfClickers.Managers;
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using PluginsTemplate.Managers;
 
 namespace ClashOfClickers.UI

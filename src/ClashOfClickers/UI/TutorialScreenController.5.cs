@@ -5,16 +5,9 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using TaldeNor.UI;
 using TaldeNor.DesignPatterns;
-using TaldeNor.XMLDataReference;
 using ClashOfClickers.Managers;
-using ClashOfClickers.Objects.Builder;
-using ClashOfClickers.Documents.Database;
-using ClashOfClickers.Documents.Data;
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using ClashOfClickers.UI;
-using ClashOfClickers.Objects;
-using TaldeNor.Video;
-using TaldeNor.Services;
 using PluginsTemplate.Managers;
 
 #endregion
@@ -31,31 +24,9 @@ namespace ClashOfClickers.UI
 
 		#region Private Variables
 
-		/// <summary>
-		/// View that all three timelines use for pointers, masks, texts and mission panels.
-		/// </summary>
-		private TutorialScreenView _tutorialScreenView;
-
-
-		/// <summary>
-		/// Jump labels for the totem timeline. Each must match a DefineLabel call exactly.
-		/// </summary>
-		private const string rewardLb	   = "REWARD TO GIVE";
-		private const string noRewardLb    = "NO REWARD TO GIVE";
-		private TutorialTimeline _tutorialNormalBattle;
-		private TutorialTimeline _tutorialNormalBattleTotem;
-		private TutorialTimeline _tutorialUpgradeShip;
-
-
 		#endregion
 
 		#region Public Properties
-
-		/// <summary>
-		/// Reaches the instance through UIManager, so it works only while UIManager holds a
-		/// TutorialScreen.
-		/// </summary>
-		public static TutorialScreenController ScreenController {get {return Singleton<UIManager>.Instance.TutorialScreen;}}
 
 		#endregion
 

@@ -1,17 +1,11 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Holoville.HOTween;
-using Holoville.HOTween.Core;
-using Holoville.HOTween.Plugins.Core;
-using Zendatia.Boosters;
 using TaldeNor.DesignPatterns;
 using ClashOfClickers.Documents;
 using ClashOfClickers.Managers;
 using TaldeNor.UI;
 using System;
-using ClashOfClickers.Analytics;
 using PluginsTemplate.Managers;
-using TaldeNor.UI.Tabber;
 
 namespace ClashOfClickers.UI
 {
@@ -37,7 +31,7 @@ namespace ClashOfClickers.UI
 			// one hard-currency gacha.
 			for(int i = 0; i < gachasCount && hardCurrencyGachaIndex < 0; i++)
 			{
-				if(Singleton<EconomyManager>.Instance.GetGacha(i).Currency == (int) CurrencyTypes.HardCurrency)
+				if(Singleton<EconomyManager>.Instance.GetGacha(i).Currency == (int) GachaManager.GachaCurrency.HARD1)
 				{
 					hardCurrencyGachaIndex = i;
 				}
@@ -391,7 +385,7 @@ namespace ClashOfClickers.UI
 				Singleton<UserManager>.Instance.ActiveSave = true;
 				
 				// The build button is shown only once the prestige tutorial has been completed.
-				bool showBuildButton = Singleton<UserManager>.Instance.TutorialProgress.CompletedFreeTutorials[(int)ClashOfClickers.Documents.User.FreeTutorials.PRESTIGE];
+				bool showBuildButton = Singleton<UserManager>.Instance.TutorialProgress.CompletedFreeTutorials[(int)ClashOfClickers.Documents.User.FreeTutorials.Prestige];
 
 				ConfigAllowButtons(showBuildButton, true, true, true, true, true, true);
 				ConfigHUDButtonsVisibility();
@@ -405,11 +399,11 @@ namespace ClashOfClickers.UI
 
 			_tutorialFree.AddTutorialStep(new TutorialStepExecute((param) =>
 			{
-				pendingTutorials += CheckIfShouldListenFreeTutorialEvents(ClashOfClickers.Documents.User.FreeTutorials.APPLES, CheckIfShouldRunTutorialFreeApples, CheckIfShouldRunTutorialFreeApples, CheckIfShouldRunTutorialFreeApples, null) ? 1 : 0;
-				pendingTutorials += CheckIfShouldListenFreeTutorialEvents(ClashOfClickers.Documents.User.FreeTutorials.POTIONS, CheckIfShouldRunTutorialFreePotions, CheckIfShouldRunTutorialFreePotions, CheckIfShouldRunTutorialFreePotions, null) ? 1 : 0;
-				pendingTutorials += CheckIfShouldListenFreeTutorialEvents(ClashOfClickers.Documents.User.FreeTutorials.RARITY, CheckIfShouldRunTutorialFreeRankUp, CheckIfShouldRunTutorialFreeRankUp, CheckIfShouldRunTutorialFreeRankUp, CheckIfShouldRunTutorialFreeRankUp) ? 1 : 0;
-				pendingTutorials += CheckIfShouldListenFreeTutorialEvents(ClashOfClickers.Documents.User.FreeTutorials.PRESTIGE, CheckIfShouldRunTutorialFreePrestige, CheckIfShouldRunTutorialFreePrestige, CheckIfShouldRunTutorialFreePrestige, null) ? 1 : 0;
-				pendingTutorials += CheckIfShouldListenFreeTutorialEvents(ClashOfClickers.Documents.User.FreeTutorials.SKILLTREE, CheckIfShouldRunTutorialFreeSkillTree, CheckIfShouldRunTutorialFreeSkillTree, CheckIfShouldRunTutorialFreeSkillTree, null) ? 1 : 0;
+				pendingTutorials += CheckIfShouldListenFreeTutorialEvents(ClashOfClickers.Documents.User.FreeTutorials.Apples, CheckIfShouldRunTutorialFreeApples, CheckIfShouldRunTutorialFreeApples, CheckIfShouldRunTutorialFreeApples, null) ? 1 : 0;
+				pendingTutorials += CheckIfShouldListenFreeTutorialEvents(ClashOfClickers.Documents.User.FreeTutorials.Potions, CheckIfShouldRunTutorialFreePotions, CheckIfShouldRunTutorialFreePotions, CheckIfShouldRunTutorialFreePotions, null) ? 1 : 0;
+				pendingTutorials += CheckIfShouldListenFreeTutorialEvents(ClashOfClickers.Documents.User.FreeTutorials.RankUp, CheckIfShouldRunTutorialFreeRankUp, CheckIfShouldRunTutorialFreeRankUp, CheckIfShouldRunTutorialFreeRankUp, CheckIfShouldRunTutorialFreeRankUp) ? 1 : 0;
+				pendingTutorials += CheckIfShouldListenFreeTutorialEvents(ClashOfClickers.Documents.User.FreeTutorials.Prestige, CheckIfShouldRunTutorialFreePrestige, CheckIfShouldRunTutorialFreePrestige, CheckIfShouldRunTutorialFreePrestige, null) ? 1 : 0;
+				pendingTutorials += CheckIfShouldListenFreeTutorialEvents(ClashOfClickers.Documents.User.FreeTutorials.SkillTree, CheckIfShouldRunTutorialFreeSkillTree, CheckIfShouldRunTutorialFreeSkillTree, CheckIfShouldRunTutorialFreeSkillTree, null) ? 1 : 0;
 
 				// Cleared after the first pass, so later passes only re-register the listeners and
 				// do not call the delegates directly.

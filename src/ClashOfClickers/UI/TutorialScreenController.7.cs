@@ -4,9 +4,7 @@ using UnityEngine;
 using PluginsTemplate.Managers;
 using ClashOfClickers;
 using ClashOfClickers.Managers;
-using ClashOfClickers.Documents.User;
-using ClashOfClickers.Documents.Game;
-using TaldeNor.DataStorage;
+using static ClashOfClickers.Documents.User;
 using TaldeNor.DesignPatterns;
 using TaldeNor.UI;
 

@@ -1,8 +1,7 @@
 using ClashOfClickers.Documents;
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using ClashOfClickers.Managers;
 using TaldeNor.DesignPatterns;
-using TaldeNor.Input;
 using TaldeNor.UI;
 using PluginsTemplate.Managers;
 using UnityEngine;
@@ -320,14 +319,14 @@ namespace ClashOfClickers.UI{
 
             // busco la posicion del banner del coc
             int gachaCount = EconomyManager.Instance.GetGachasCount();
-            // The -1 sentinel also ends the loop, so the first gacha that uses the Coc currency
+            // The -1 sentinel also ends the loop, so the first gacha that uses the SOULS currency
             // wins.
             int cocBannerIndex = -1;
             for(int i = 0; i < gachaCount && cocBannerIndex < 0; ++i){
-                if(EconomyManager.Instance.GetGacha(i).Currency == Gacha.CurrencyType.Coc)
+                if(EconomyManager.Instance.GetGacha(i).Currency == (int)GachaManager.GachaCurrency.SOULS)
                     cocBannerIndex = i;
             }
-            // cocBannerIndex stays -1 when no gacha uses the Coc currency, and GetChild(-1) then
+            // cocBannerIndex stays -1 when no gacha uses the SOULS currency, and GetChild(-1) then
             // throws while the timeline is still being built. The lookup also assumes the shop
             // rows sit in the same order as EconomyManager's gacha list.
             Transform cocBannerContainer = shopMain.GachaPanelContentTransform.GetChild(cocBannerIndex);
@@ -344,9 +343,9 @@ namespace ClashOfClickers.UI{
                 DocGachaReward rewardDoc = new DocGachaReward();
                 rewardDoc.GachaId = 0;
                 rewardDoc.RewardId = 0;
-                rewardDoc.Type = (int)DocGachaReward.RewardType.Hero;
+                rewardDoc.Type = (int)GachaManager.GachaRewardType.HERO;
                 rewardDoc.SubType = type;
-                rewardDoc.Rarity = (int)DocGachaReward.RewardRarity.Basic;
+                rewardDoc.Rarity = 0;
                 rewardDoc.Count = 1;
                 GachaManager.Instance.SetNextReward(rewardDoc);
                 return;

@@ -1,10 +1,6 @@
 using Facebook.Unity;
-using TaldeNor.AI;
 using TaldeNor.DesignPatterns;
-using TaldeNor.Manager;
-using TaldeNor.Operative.Eventss;
 using TaldeNor.UI;
-using TaldeNor.Utilities;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,15 +1,4 @@
-using Assets._Scripts.Service;
-using ClashOfClickers.Database;
-using ClashOfClickers.Database.GameData;
-using ClashOfClickers.GameLogic;
-using ClashOfClickers.GameLogic.RPG;
-using ClashOfClickers.GameLogic.RPG.Totems;
-using ClashOfClickers.Persistence;
 using TaldeNor.DesignPatterns;
-using TaldeNor.Dialogue;
-using TaldeNor.GameLogic;
-using TaldeNor.Lab_Debugger;
-using TaldeNor.RenderEngine;
 using TaldeNor.UI;
 using System;
 using UnityEngine;

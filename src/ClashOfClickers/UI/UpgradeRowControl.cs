@@ -4,8 +4,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using TaldeNor.DesignPatterns;
 using TaldeNor.UI;
-using ClashOfClickers.Documents.User;
-using ClashOfClickers.Documents.Static;
+using static ClashOfClickers.Documents.User;
 using System;
 
 namespace ClashOfClickers.UI

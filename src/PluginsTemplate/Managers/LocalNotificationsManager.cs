@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ClashOfClickers;
-using ClashOfClickers.Documents.User;
+using static ClashOfClickers.Documents.User;
 using ClashOfClickers.Managers;
 using AlleTro;
 using TaldeNor.DesignPatterns;

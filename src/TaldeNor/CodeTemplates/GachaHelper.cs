@@ -1,8 +1,9 @@
 using UnityEngine;
-using UI = ClashOfClickers.UI.BuilderGachaScreenController;
 
 namespace TaldeNor.CodeTemplates
 {
+    using UI = ClashOfClickers.UI.BuilderGachaScreenController;
+
     /// <summary>
     /// Animation-event receiver that forwards each gacha animation event to the gacha screen
     /// controller, so every method needs that controller to exist when the event fires.

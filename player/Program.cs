@@ -1,0 +1,148 @@
+// The start: does the engine's part for this game. It loads the boot scene from the scene table, runs frames of
+// virtual game time and reads typed commands on standard input, one a line (README, "Start").
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using TaldeNor.UI;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            var session = new Session(Path.Combine(Environment.CurrentDirectory, "save"));
+            session.Start();
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                if (!session.Execute(line, Console.Out)) break;
+            }
+            session.Stop();
+            return 0;
+        }
+    }
+
+    public class Session
+    {
+        public const string BootScene = "Boot";
+
+        public Session(string saveFolder)
+        {
+            Directory.CreateDirectory(saveFolder);
+            Application.persistentDataPath = saveFolder;
+        }
+
+        // Unity's part at launch: the boot scene, then its first frame.
+        public void Start()
+        {
+            Engine.Reset();
+            SceneTable.Register();
+            SceneManager.LoadScene(BootScene);
+            Frames(1);
+        }
+
+        public void Stop()
+        {
+            Engine.Quit();
+        }
+
+        // Runs one command; false when the session is over.
+        public bool Execute(string line, TextWriter output)
+        {
+            var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) return true;
+            switch (words[0])
+            {
+                case "wait":
+                    Frames(FramesIn(words[1]));
+                    break;
+                case "tap":
+                case "hold":
+                    var target = Find(words[1], output);
+                    if (target == null) break;
+                    Touch(target, TouchPhase.Began);
+                    var press = EventSystem.current.Press(target);
+                    Frames(1);
+                    for (var i = words[0] == "hold" ? FramesIn(words[2]) : 0; i > 0; i--)
+                    {
+                        Touch(target, TouchPhase.Stationary);
+                        Frames(1);
+                    }
+                    EventSystem.current.Release(press, target);
+                    Touch(target, TouchPhase.Ended);
+                    Frames(1);
+                    break;
+                case "drag":
+                    var from = Find(words[1], output);
+                    var to = from == null ? null : Find(words[2], output);
+                    if (to == null) break;
+                    Touch(from, TouchPhase.Began);
+                    Frames(1);
+                    Touch(to, TouchPhase.Moved);
+                    EventSystem.current.Drag(from, to);
+                    Frames(1);
+                    Touch(to, TouchPhase.Ended);
+                    Frames(1);
+                    break;
+                case "screen":
+                    PrintScreens(output);
+                    break;
+                case "quit":
+                    return false;
+                default:
+                    output.WriteLine("unknown command: " + line.Trim());
+                    break;
+            }
+            return true;
+        }
+
+        private static int FramesIn(string seconds)
+        {
+            return (int)Math.Ceiling(float.Parse(seconds, CultureInfo.InvariantCulture) / Engine.FrameSeconds - 1e-4);
+        }
+
+        private static void Frames(int count)
+        {
+            for (var i = 0; i < count; i++)
+            {
+                Engine.Frame();
+                Input.EndFrame();
+            }
+        }
+
+        private static GameObject Find(string name, TextWriter output)
+        {
+            var target = GameObject.Find(name);
+            if (target == null) output.WriteLine("no active object named " + name);
+            return target;
+        }
+
+        // The finger is on the object: the touch, the mouse button and the raycasts name it.
+        private static void Touch(GameObject target, TouchPhase phase)
+        {
+            Physics.PointerObject = phase == TouchPhase.Ended ? null : target;
+            Input.touches = new[] { new Touch { phase = phase } };
+            Input.SetMouseButton(0, phase != TouchPhase.Ended);
+        }
+
+        // The screens whose view shows, each with the texts it shows.
+        public static void PrintScreens(TextWriter output)
+        {
+            foreach (var screen in UnityEngine.Object.FindObjectsOfType<ScreenController>())
+            {
+                if (screen.View == null || !screen.View.gameObject.activeInHierarchy) continue;
+                output.WriteLine(screen.GetType().Name);
+                foreach (var text in screen.View.GetComponentsInChildren<Text>())
+                {
+                    if (!string.IsNullOrEmpty(text.text)) output.WriteLine("  " + text.name + ": " + text.text);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace PluginsTemplate.Events
+{
+    public delegate void EventHandlerSignature(MonoBehaviour sender, GameplayMessage message);
+}

@@ -1,0 +1,9 @@
+namespace PluginsTemplate.Managers
+{
+    public enum AdType
+    {
+        Static,
+        Video,
+        Rewarded
+    }
+}

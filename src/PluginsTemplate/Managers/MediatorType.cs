@@ -1,0 +1,8 @@
+namespace PluginsTemplate.Managers
+{
+    public enum MediatorType
+    {
+        HEYZAP,
+        ADMOBPREMIUM_HEYZAP
+    }
+}
