@@ -1,14 +1,20 @@
 // The scene table: for the boot scene and each screen's scene, the objects it holds (a name, a tag where the code
-// compares tags, a collider where the code raycasts, the component types). No positions, no art, no values: the
-// engine stand-in gives each null serialized reference a blank object when the scene loads.
+// compares tags, a collider where the code raycasts, the component types), and the pools' prefabs. No positions, no
+// art, no values: the engine stand-in gives each null serialized reference a blank object when the scene loads. An
+// object placed under a script and named after one of its serialized fields (or arrays) is what that field holds.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using ClashOfClickers;
 using ClashOfClickers.Managers;
+using ClashOfClickers.Pooling;
 using ClashOfClickers.UI;
 using PluginsTemplate.Managers;
+using TaldeNor.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 namespace Player
 {
@@ -20,9 +26,42 @@ namespace Player
             {
                 new GameObject("Main Camera", typeof(Camera), typeof(Animation)).tag = "MainCamera";
                 new GameObject("EventSystem", typeof(EventSystem));
+                new GameObject("InputManager", typeof(InputManager));
                 new GameObject("Startup", typeof(Startup));
                 new GameObject("Loading", typeof(RectTransform), typeof(Loading));
-                new GameObject("PoolManager", typeof(PoolManager));
+                var pools = new GameObject("PoolManager", typeof(PoolManager)).GetComponent<PoolManager>();
+                pools.poolList = new List<PoolManager.PoolData>();
+                Pool(pools, PoolObjType.Villager, typeof(BuilderVillager), typeof(SpriteControl), typeof(Animator));
+                Pool(pools, PoolObjType.BuilderAllyA, typeof(BuilderAlly), typeof(SpriteControl), typeof(Animator));
+                Pool(pools, PoolObjType.BuilderAllyB, typeof(BuilderAlly), typeof(SpriteControl), typeof(Animator));
+                Pool(pools, PoolObjType.BuilderAllyC, typeof(BuilderAlly), typeof(SpriteControl), typeof(Animator));
+                Pool(pools, PoolObjType.BuilderCrow, typeof(Crow), typeof(SpriteControl), typeof(Animator), typeof(Collider)).tag = "Crow";
+                Pool(pools, PoolObjType.BuilderFXBoard, typeof(BuilderFX));
+                foreach (var type in new[] { PoolObjType.AllyA, PoolObjType.AllyB, PoolObjType.AllyC })
+                {
+                    Pool(pools, type, typeof(WarriorAlly), typeof(SpriteControl), typeof(Animator), typeof(Rigidbody2D), typeof(CircleCollider2D)).tag = "AllyUnit";
+                }
+                foreach (var type in new[] { PoolObjType.EnemyA, PoolObjType.EnemyB, PoolObjType.EnemyC })
+                {
+                    Pool(pools, type, typeof(WarriorEnemy), typeof(SpriteControl), typeof(Animator), typeof(Rigidbody2D), typeof(CircleCollider2D)).tag = "EnemyUnit";
+                }
+                foreach (var type in new[] { PoolObjType.BattleFXFight, PoolObjType.BattleBattleDead, PoolObjType.BattleHeroDead, PoolObjType.BattleHeroDamageAlly, PoolObjType.BattleHeroDamageEnemy })
+                {
+                    Pool(pools, type, typeof(FinishFX));
+                }
+                Pool(pools, PoolObjType.SkullsAllyFX, typeof(SkullsFX));
+                Pool(pools, PoolObjType.SkullsEnemyFX, typeof(SkullsFX));
+                Pool(pools, PoolObjType.HealingFX, typeof(HealingFX));
+                Pool(pools, PoolObjType.MeteorFX, typeof(MeteorFX));
+                Pool(pools, PoolObjType.PondFX, typeof(PondFX));
+                Pool(pools, PoolObjType.HaloFX, typeof(HaloFX));
+                Pool(pools, PoolObjType.ResurrectDeadFX, typeof(ResurrectionDeadFX));
+                Pool(pools, PoolObjType.ResurrectionBuddyAlly, typeof(ResurrectionBuddyFX));
+                Pool(pools, PoolObjType.ResurrectionBuddyEnemy, typeof(ResurrectionBuddyFX));
+                for (var type = PoolObjType.NotificationElementText; type <= PoolObjType.NotificationCriticTotemInventoryItem; type++)
+                {
+                    Pool(pools, type, typeof(NotificationElement));
+                }
                 new GameObject("GameBuilderManager", typeof(GameBuilderManager), typeof(BuilderVillagersSpawnManager), typeof(BuilderAlliesSpawnManager),
                     typeof(NotificationSpawnManager), typeof(BuilderCrowRewardSpawnManager), typeof(FXBuilderSpawnManager), typeof(BuilderVillagersManager));
                 new GameObject("GameBattleManager", typeof(GameBattleManager), typeof(AlliesSpawnManager), typeof(EnemiesSpawnManager), typeof(HeroAlliesSpawnManager),
@@ -33,31 +72,82 @@ namespace Player
                 new GameObject("ItemsAssetsManager", typeof(ItemsAssetsManager));
                 new GameObject("LeaderboardAchievementsManager", typeof(LeaderboardAchievementsManager));
                 new GameObject("InAppsManager", typeof(InAppsManager));
+                new GameObject("TutorialData", typeof(TutorialData));
             };
             SceneManager.Table["SCR_Builder"] = () =>
             {
-                ScreenScene(typeof(BuilderScreenController), typeof(BuilderScreenView), false);
+                var view = ScreenObjects(typeof(BuilderScreenController), typeof(BuilderScreenView), false);
+                Children(view, "templeSpriteRenderer", 5, typeof(SpriteRenderer));
+                Children(view, "pathsBuildingA", 2, typeof(BezierSpline));
+                Children(view, "pathsBuildingB", 1, typeof(BezierSpline));
+                Children(view, "pathsBuildingC", 1, typeof(BezierSpline));
+                Children(view, "pathsCrow", 1, typeof(BezierSpline));
+                Children(view, "totemTransform", 1, typeof(Image));
+                Children(view, "buildingSprites", 3, typeof(Image));
+                Children(Children(view, "builderVillagersPositions", 1), "villagerPosition", EconomyManager.GlobalParameters.NumberOfVillagers);
                 foreach (var zone in new[] { "TapZone", "BuildingA", "BuildingB", "BuildingC", "Ship", "Merchant" })
                 {
                     new GameObject(zone, typeof(Collider)).tag = zone;
                 }
             };
-            ScreenScene("SCR_Battle", typeof(BattleScreenController), typeof(BattleScreenView), false);
+            SceneManager.Table["SCR_Battle"] = () =>
+            {
+                var view = ScreenObjects(typeof(BattleScreenController), typeof(BattleScreenView), false);
+                foreach (var goal in new[] { "gloalAlly", "gloalEnemy", "gloalMid" })
+                {
+                    Children(view, goal, 2);
+                }
+            };
             ScreenScene("SCR_BattleHUD", typeof(BattleHUDScreenController), typeof(BattleHUDScreenView));
             ScreenScene("SCR_BattleResult", typeof(BattleResultScreenController), typeof(BattleResultScreenView));
-            ScreenScene("SCR_BuilderHUD", typeof(BuilderHUDScreenController), typeof(BuilderHUDScreenView));
-            ScreenScene("SCR_BuilderHUDMenu", typeof(BuilderHUDMenuScreenController), typeof(BuilderHUDMenuScreenView));
+            SceneManager.Table["SCR_BuilderHUD"] = () =>
+            {
+                var view = ScreenObjects(typeof(BuilderHUDScreenController), typeof(BuilderHUDScreenView), true);
+                Children(Children(view, "backButtonPanel", 1, typeof(Image)), "backButton", 1, typeof(ControlInput));
+                Children(Children(view, "buildingCharactersWidget", 1), "buildingCharacter", 3, typeof(Image));
+                Children(view, "buildingCharactersImages", 3, typeof(Image));
+                Children(view, "buildingCharactersLocks", 3, typeof(Image));
+                foreach (var building in new[] { "A", "B", "C" })
+                {
+                    Children(view, "balanceFrameImages" + building, 3);
+                }
+            };
+            SceneManager.Table["SCR_BuilderHUDMenu"] = () =>
+            {
+                var view = ScreenObjects(typeof(BuilderHUDMenuScreenController), typeof(BuilderHUDMenuScreenView), true);
+                foreach (var button in new[] { "Prestige", "Upgrades", "Ship", "Heroes", "Shop" })
+                {
+                    Children(view, "button" + button + "ControlInput", 1, typeof(ControlInput), typeof(Button), typeof(Image));
+                }
+            };
             ScreenScene("SCR_BuilderPanelUpgrades", typeof(BuilderPanelUpgradesScreenController), typeof(BuilderPanelUpgradesScreenView));
             ScreenScene("SCR_BuilderShipUpgrades", typeof(BuilderShipUpgradesScreenController), typeof(BuilderShipUpgradesScreenView));
             ScreenScene("SCR_BuilderPanelHeroes", typeof(BuilderPanelHeroesScreenController), typeof(BuilderPanelHeroesScreenView));
-            ScreenScene("SCR_BuilderHeroInfo", typeof(BuilderHeroInfoScreenController), typeof(BuilderHeroInfoScreenView));
+            SceneManager.Table["SCR_BuilderHeroInfo"] = () =>
+            {
+                var view = ScreenObjects(typeof(BuilderHeroInfoScreenController), typeof(BuilderHeroInfoScreenView), true);
+                Children(view, "pageGameObjects", BuilderHeroInfoScreenView.NumHeroPages);
+            };
             ScreenScene("SCR_BuilderMerchant", typeof(BuilderMerchantScreenController), typeof(BuilderMerchantScreenView));
             ScreenScene("SCR_BuilderGacha", typeof(BuilderGachaScreenController), typeof(BuilderGachaScreenView));
             ScreenScene("SCR_BuilderPrefight", typeof(BuilderPrefightScreenController), typeof(BuilderPrefightScreenView));
             ScreenScene("SCR_BuilderReward", typeof(BuilderRewardScreenController), typeof(BuilderRewardScreenView));
-            ScreenScene("SCR_BuilderShopMain", typeof(BuilderShopMainScreenController), typeof(BuilderShopMainScreenView));
+            SceneManager.Table["SCR_BuilderShopMain"] = () =>
+            {
+                var view = ScreenObjects(typeof(BuilderShopMainScreenController), typeof(BuilderShopMainScreenView), true);
+                Children(view, "pageGameObjects", BuilderShopMainScreenView.NumShopPages);
+                Children(view, "pageSelectButtons", BuilderShopMainScreenView.NumShopPages, typeof(CocButton));
+                Children(view, "shopGemsRowControls", 5, typeof(ShopGemsRowControl));
+            };
             ScreenScene("SCR_BuilderPrestige", typeof(BuilderPanelPrestigeScreenController), typeof(BuilderPanelPrestigeScreenView));
-            ScreenScene("SCR_BuilderSkillTree", typeof(BuilderSkillTreeScreenController), typeof(BuilderSkillTreeScreenView));
+            SceneManager.Table["SCR_BuilderSkillTree"] = () =>
+            {
+                var view = ScreenObjects(typeof(BuilderSkillTreeScreenController), typeof(BuilderSkillTreeScreenView), true);
+                Children(view, "pageGameObjects", BuilderSkillTreeScreenView.NumMetaSkillsPages);
+                Children(view, "pageSelectControlInputs", BuilderSkillTreeScreenView.NumMetaSkillsPages, typeof(ControlInput));
+                Children(view, "pageSelectButtons", BuilderSkillTreeScreenView.NumMetaSkillsPages, typeof(Button));
+                Children(view, "metaSkillNodes", EconomyManager.Instance.GetMetaSkillsCount(), typeof(MetaSkillTreeNode));
+            };
             ScreenScene("SCR_Popups", typeof(PopupsScreenController), typeof(PopupsScreenView));
             ScreenScene("SCR_Tutorial", typeof(TutorialScreenController), typeof(TutorialScreenView));
         }
@@ -65,13 +155,36 @@ namespace Player
         // A screen's scene: its controller, and its view (a UI view on a RectTransform, the world views not).
         private static void ScreenScene(string scene, Type controller, Type view, bool ui = true)
         {
-            SceneManager.Table[scene] = () => ScreenScene(controller, view, ui);
+            SceneManager.Table[scene] = () => ScreenObjects(controller, view, ui);
         }
 
-        private static void ScreenScene(Type controller, Type view, bool ui)
+        private static GameObject ScreenObjects(Type controller, Type view, bool ui)
         {
             new GameObject(controller.Name, controller);
-            new GameObject(view.Name, ui ? new[] { typeof(RectTransform), view } : new[] { view });
+            return new GameObject(view.Name, ui ? new[] { typeof(RectTransform), view } : new[] { view });
+        }
+
+        // A pool's prefab: an inactive object under the pool manager, named after the pool, one of it in the pool to begin.
+        private static GameObject Pool(PoolManager pools, PoolObjType type, params Type[] components)
+        {
+            var prefab = new GameObject(type.ToString(), components);
+            prefab.SetActive(false);
+            prefab.transform.SetParent(pools.transform, false);
+            var prefabs = new List<PoolManager.PoolData.PrefabData> { new PoolManager.PoolData.PrefabData { prefab = prefab, amount = 1 } };
+            pools.poolList.Add(new PoolManager.PoolData { type = type, prefabs = prefabs });
+            return prefab;
+        }
+
+        // Objects under the parent, named after the serialized field (or array) of the parent that they fill.
+        private static GameObject Children(GameObject parent, string name, int count, params Type[] components)
+        {
+            GameObject child = null;
+            for (var i = 0; i < count; i++)
+            {
+                child = new GameObject(name, parent.transform is RectTransform ? components.Append(typeof(RectTransform)).ToArray() : components);
+                child.transform.SetParent(parent.transform, false);
+            }
+            return child;
         }
     }
 }

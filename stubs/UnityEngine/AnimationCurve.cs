@@ -10,6 +10,10 @@ namespace UnityEngine
     {
         private readonly List<Keyframe> _keys = new List<Keyframe>();
 
+        public AnimationCurve() : this(new Keyframe[0])
+        {
+        }
+
         public AnimationCurve(params Keyframe[] keys)
         {
             _keys.AddRange(keys);

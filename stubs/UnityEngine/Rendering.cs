@@ -100,7 +100,7 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite { get; set; }
+        public Sprite sprite { get; set; } = new Sprite();
 
         public Color color { get; set; } = Color.white;
     }

@@ -195,15 +195,43 @@ namespace UnityEngine.SceneManagement
             }
         }
 
+        // How many blank placeholders an array of missing art (or of records holding art) gets.
+        private const int Placeholders = 64;
+
         private static object Blank(Type type, string fieldName, Component owner, Queue<Component> added)
         {
             if (type == typeof(string)) return "";
-            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+            var isList = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
+            var element = type.IsArray ? type.GetElementType() : isList ? type.GetGenericArguments()[0] : null;
+            if (element != null)
+            {
+                // The objects placed under the script and named after the field; missing art: blank placeholders.
+                var items = Named(fieldName, owner).Select(g => Of(g, element)).Where(c => c != null).ToList();
+                var isArt = typeof(Object).IsAssignableFrom(element) && !typeof(Component).IsAssignableFrom(element) && element != typeof(GameObject) && !element.IsAbstract;
+                var isRecord = element.IsValueType && !element.IsPrimitive && !element.IsEnum && element.IsDefined(typeof(SerializableAttribute), false);
+                for (var i = 0; (isArt || isRecord) && i < Placeholders; i++)
+                {
+                    var item = New(element);
+                    if (isRecord) FillReferences(item, owner, added, 1);
+                    items.Add(item);
+                }
+                if (isList)
+                {
+                    var list = (IList)Activator.CreateInstance(type);
+                    foreach (var item in items) list.Add(item);
+                    return list;
+                }
+                var array = Array.CreateInstance(element, items.Count);
+                for (var i = 0; i < items.Count; i++) array.SetValue(items[i], i);
+                return array;
+            }
+            var named = Named(fieldName, owner).Select(g => Of(g, type)).FirstOrDefault(c => c != null);
+            if (named != null) return named;
             if (type == typeof(GameObject)) return Child(fieldName, owner, Type.EmptyTypes);
             if (typeof(Component).IsAssignableFrom(type))
             {
-                var existing = Engine.GameObjects.SelectMany(g => g.Components).FirstOrDefault(type.IsInstanceOfType);
+                // A reference to another scene object: a manager, controller or camera at the top of a loaded scene.
+                var existing = typeof(Transform).IsAssignableFrom(type) ? null : Engine.GameObjects.Where(g => g.transform.parent == null).SelectMany(g => g.Components).FirstOrDefault(type.IsInstanceOfType);
                 if (existing != null || type.IsAbstract) return existing;
                 var child = Child(fieldName, owner, typeof(Transform).IsAssignableFrom(type) ? new[] { type } : Type.EmptyTypes);
                 if (typeof(Transform).IsAssignableFrom(type)) return child.transform;
@@ -211,9 +239,29 @@ namespace UnityEngine.SceneManagement
                 added.Enqueue(component);
                 return component;
             }
-            if (typeof(Object).IsAssignableFrom(type)) return type.IsAbstract ? null : Activator.CreateInstance(type, true);
-            if (!type.IsValueType && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false)) return Activator.CreateInstance(type, true);
+            if (typeof(Object).IsAssignableFrom(type)) return type.IsAbstract ? null : New(type);
+            if (!type.IsValueType && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false)) return New(type);
             return null;
+        }
+
+        // As a scene file's reader does: a type with no constructor of its own is made without one.
+        private static object New(Type type)
+        {
+            if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+                return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+            return Activator.CreateInstance(type, true);
+        }
+
+        private static IEnumerable<GameObject> Named(string fieldName, Component owner)
+        {
+            var name = fieldName.TrimStart('_');
+            return owner.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).Where(g => g != owner.gameObject && string.Equals(g.name, name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        private static object Of(GameObject g, Type type)
+        {
+            if (type == typeof(GameObject)) return g;
+            return typeof(Component).IsAssignableFrom(type) ? g.GetComponent(type) : null;
         }
 
         private static GameObject Child(string fieldName, Component owner, Type[] components)

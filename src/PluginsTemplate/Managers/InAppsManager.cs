@@ -21,7 +21,7 @@ namespace PluginsTemplate.Managers
         #endregion
 
         [SerializeField] 
-        private List<string> _IDs;
+        private List<string> _IDs = new List<string> { "gems0", "gems1", "gems2", "gems3", "gems4", "starterpack" };
 
         [SerializeField] 
         private string _base64Code = "YOUR_BASE64_PUBLIC_KEY";

@@ -7,7 +7,7 @@ namespace UnityEngine.UI
         private Sprite _overrideSprite;
         private float _fillAmount = 1f;
 
-        public Sprite sprite { get; set; }
+        public Sprite sprite { get; set; } = new Sprite();
 
         /// <summary>
         /// The sprite shown instead of sprite while set; reading it gives the sprite actually shown.
