@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using ClashOfClickers.Managers;
 using Player;
+using UnityEngine;
 using Xunit;
 using static ClashOfClickers.Documents.User;
 
@@ -19,13 +21,22 @@ namespace Game.Tests
             Directory.Delete(_saveFolder, true);
         }
 
+        // Boots and checks that nothing went wrong on the way: no error or exception in the log.
         private string Boot()
         {
+            var errors = new List<string>();
+            Action<LogType, string> watch = (type, text) =>
+            {
+                if (type == LogType.Error || type == LogType.Exception) errors.Add(text);
+            };
+            Debug.logMessage += watch;
             var session = new Session(_saveFolder);
             session.Start();
             var output = new StringWriter();
             session.Execute("wait 10", output);
             session.Execute("screen", output);
+            Debug.logMessage -= watch;
+            Assert.Empty(errors);
             return output.ToString();
         }
 

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's Application: the app's identity and settings as plain values.
-// persistentDataPath is set by the player; Quit raises the quitting event, which the player obeys.
-using System;
+// persistentDataPath is set by the player; Quit is only logged, as there is no app to close.
 using System.IO;
 
 namespace UnityEngine
@@ -20,15 +19,9 @@ namespace UnityEngine
         // There is no network here.
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
 
-        public static event Action quitting;
-
         public static void Quit()
         {
-            Action handler = quitting;
-            if (handler != null)
-            {
-                handler();
-            }
+            Debug.Log("Application: Quit");
         }
     }
 }

@@ -16,9 +16,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         private bool _playing;
-        private bool _paused;
         private float _startTime;
-        private float _pauseTime;
 
         public AudioClip clip { get; set; }
 
@@ -30,13 +28,11 @@ namespace UnityEngine
 
         public bool loop { get; set; }
 
-        public bool mute { get; set; }
-
         // True from Play until Stop, or until the clip's length has passed when it does not loop. Sound runs
         // on unscaled time, as Unity's does.
         public bool isPlaying
         {
-            get { return _playing && !_paused && clip != null && (loop || Time.unscaledTime - _startTime < clip.length); }
+            get { return _playing && clip != null && (loop || Time.unscaledTime - _startTime < clip.length); }
         }
 
         public void Play()
@@ -47,32 +43,12 @@ namespace UnityEngine
         public void PlayDelayed(float delay)
         {
             _playing = true;
-            _paused = false;
             _startTime = Time.unscaledTime + delay;
         }
 
         public void Stop()
         {
             _playing = false;
-            _paused = false;
-        }
-
-        public void Pause()
-        {
-            if (_playing && !_paused)
-            {
-                _paused = true;
-                _pauseTime = Time.unscaledTime;
-            }
-        }
-
-        public void UnPause()
-        {
-            if (_paused)
-            {
-                _paused = false;
-                _startTime += Time.unscaledTime - _pauseTime;
-            }
         }
     }
 }

@@ -1,13 +1,11 @@
-// Stand-in for the Unity engine's Debug: log lines go to a settable writer (standard error by
-// default) and to the logMessage event, where the player and tests can watch them.
+// Stand-in for the Unity engine's Debug: log lines go to standard error and to the logMessage
+// event, where tests can watch them.
 using System;
-using System.IO;
 
 namespace UnityEngine
 {
     public static class Debug
     {
-        public static TextWriter writer = Console.Error;
 
         public static event Action<LogType, string> logMessage;
 
@@ -34,10 +32,7 @@ namespace UnityEngine
         private static void Write(LogType type, object message)
         {
             string text = message == null ? "Null" : message.ToString();
-            if (writer != null)
-            {
-                writer.WriteLine(type == LogType.Log ? text : type + ": " + text);
-            }
+            Console.Error.WriteLine(type == LogType.Log ? text : type + ": " + text);
             Action<LogType, string> handler = logMessage;
             if (handler != null)
             {

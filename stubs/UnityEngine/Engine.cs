@@ -38,7 +38,6 @@ namespace UnityEngine
             public MonoBehaviour target;
             public string method;
             public float time;
-            public float repeat;
         }
 
         internal static readonly List<GameObject> GameObjects = new List<GameObject>();
@@ -80,8 +79,7 @@ namespace UnityEngine
             CallAll("Update");
             foreach (var call in Invokes.Where(i => i.time <= Time.time).ToList())
             {
-                if (call.repeat > 0f) call.time += call.repeat;
-                else Invokes.Remove(call);
+                Invokes.Remove(call);
                 if (call.target) SendMessage(call.target, call.method, null);
             }
             Resume(Phase.Update);
@@ -319,9 +317,9 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour target, string method, float time)
         {
-            Invokes.Add(new InvokeCall { target = target, method = method, time = Time.time + time, repeat = repeat });
+            Invokes.Add(new InvokeCall { target = target, method = method, time = Time.time + time });
         }
 
         internal static void CancelInvokes(MonoBehaviour target, string method)

@@ -22,8 +22,6 @@ namespace UnityEngine
             set { _name = value; }
         }
 
-        public HideFlags hideFlags { get; set; }
-
         public int GetInstanceID()
         {
             return _id;
@@ -264,11 +262,5 @@ namespace UnityEngine
             }
             return value;
         }
-    }
-
-    public enum HideFlags
-    {
-        None = 0,
-        HideAndDontSave = 61
     }
 }

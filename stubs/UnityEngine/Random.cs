@@ -1,14 +1,9 @@
-// Stand-in for the Unity engine's Random: draws from a System.Random that InitState can seed.
+// Stand-in for the Unity engine's Random: draws from a System.Random.
 namespace UnityEngine
 {
     public static class Random
     {
-        private static System.Random _random = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            _random = new System.Random(seed);
-        }
+        private static readonly System.Random _random = new System.Random();
 
         // From 0 to 1, both included.
         public static float value

@@ -19,8 +19,6 @@ namespace UnityEngine
             get { return isDone ? 1f : 0f; }
         }
 
-        public bool allowSceneActivation { get; set; } = true;
-
         public event Action<AsyncOperation> completed;
 
         internal void Finish()
@@ -46,16 +44,6 @@ namespace UnityEngine.SceneManagement
         public int handle { get; internal set; }
 
         public string name { get; internal set; }
-
-        public bool isLoaded
-        {
-            get { return SceneManager.Loaded.Contains(this); }
-        }
-
-        public bool IsValid()
-        {
-            return handle != 0;
-        }
 
         public GameObject[] GetRootGameObjects()
         {
@@ -93,16 +81,6 @@ namespace UnityEngine.SceneManagement
         internal static Scene SceneBeingBuilt;
         private static int _nextHandle;
 
-        public static int sceneCount
-        {
-            get { return Loaded.Count; }
-        }
-
-        public static Scene GetActiveScene()
-        {
-            return Loaded.FirstOrDefault();
-        }
-
         public static Scene GetSceneByName(string name)
         {
             return Loaded.FirstOrDefault(s => s.name == name);
@@ -137,17 +115,6 @@ namespace UnityEngine.SceneManagement
                     FillReferences(component, component, added, 0);
                 }
             }
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            var operation = new AsyncOperation();
-            Engine.AtNextFrame(() =>
-            {
-                LoadScene(sceneName, mode);
-                operation.Finish();
-            });
-            return operation;
         }
 
         public static AsyncOperation UnloadSceneAsync(string sceneName)

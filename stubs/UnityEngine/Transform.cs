@@ -137,20 +137,6 @@ namespace UnityEngine
             return Find(path);
         }
 
-        public bool IsChildOf(Transform other)
-        {
-            for (var t = this; t != null; t = t._parent)
-            {
-                if (t == other) return true;
-            }
-            return false;
-        }
-
-        public int GetSiblingIndex()
-        {
-            return _parent == null ? 0 : _parent._children.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (_parent == null) return;
@@ -161,11 +147,6 @@ namespace UnityEngine
         public void SetAsLastSibling()
         {
             SetSiblingIndex(int.MaxValue);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
         }
 
         public IEnumerator GetEnumerator()
@@ -211,12 +192,6 @@ namespace UnityEngine
         {
             get { return new Vector2(localPosition.x, localPosition.y); }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        }
-
-        public Vector3 anchoredPosition3D
-        {
-            get { return localPosition; }
-            set { localPosition = value; }
         }
 
         public Vector2 offsetMax

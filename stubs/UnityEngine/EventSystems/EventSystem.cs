@@ -57,11 +57,6 @@ namespace UnityEngine.EventSystems
                 && Chain(_pointerTarget).Any(g => g.GetComponent<UI.Graphic>() != null || Receivers<IEventSystemHandler>(g).Count > 0);
         }
 
-        public GameObject currentSelectedGameObject
-        {
-            get { return _selected; }
-        }
-
         public void SetSelectedGameObject(GameObject selected)
         {
             _selected = selected;
