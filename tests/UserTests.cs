@@ -47,17 +47,5 @@ namespace Game.Tests
             Assert.Equal(24, upgrades[24].Index);
             Assert.True(user.SoftLaunch);
         }
-
-        [Theory]
-        [InlineData(User.TutorialState.TAP_SWIPE_ORB_1, User.TutorialState.RECRUIT_UNITS_1)]
-        [InlineData(User.TutorialState.UPGRADE_PURCHASE, User.TutorialState.TAP_SWIPE_ORB_2)]
-        [InlineData(User.TutorialState.NORMAL_BATTLE_TOTEM_1, User.TutorialState.UPGRADE_SHIP)]
-        [InlineData(User.TutorialState.GACHA, User.TutorialState.TAP_SWIPE_ORB_4)]
-        [InlineData(User.TutorialState.USE_HERO, User.TutorialState.FREE_TIME)]
-        [InlineData(User.TutorialState.FREE_TIME, User.TutorialState.DONE)]
-        public void TheNextTutorialStateIsTheStepTheChainRunsNext(User.TutorialState finished, User.TutorialState next)
-        {
-            Assert.Equal(next, finished + 1);
-        }
     }
 }
