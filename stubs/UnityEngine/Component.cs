@@ -74,16 +74,6 @@ namespace UnityEngine
             return _gameObject.GetComponentInParent<T>();
         }
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            _gameObject.SendMessage(methodName, value, options);
-        }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            _gameObject.BroadcastMessage(methodName, value, options);
-        }
-
         internal override void DestroyNow()
         {
             if (destroyed || this is Transform) return;

@@ -99,14 +99,9 @@ namespace UnityEngine
             for (var i = 0; i < frames; i++) Frame();
         }
 
-        public static void Pause(bool paused)
-        {
-            foreach (var mb in Behaviours.ToList()) SendMessage(mb, "OnApplicationPause", paused, required: false);
-        }
-
         public static void Quit()
         {
-            foreach (var mb in Behaviours.ToList()) SendMessage(mb, "OnApplicationQuit", null, required: false);
+            foreach (var mb in Behaviours.ToList()) SendMessage(mb, "OnApplicationQuit", null);
         }
 
         // Forgets every object, coroutine and timer and sets the clock back, as a new start of the program.
@@ -181,12 +176,12 @@ namespace UnityEngine
             if (!mb.awoken)
             {
                 mb.awoken = true;
-                SendMessage(mb, "Awake", null, required: false);
+                SendMessage(mb, "Awake", null);
             }
             if (mb.enabled && mb && mb.gameObject.activeInHierarchy && !mb.live)
             {
                 mb.live = true;
-                SendMessage(mb, "OnEnable", null, required: false);
+                SendMessage(mb, "OnEnable", null);
             }
         }
 
@@ -194,7 +189,7 @@ namespace UnityEngine
         {
             if (!mb.live) return;
             mb.live = false;
-            SendMessage(mb, "OnDisable", null, required: false);
+            SendMessage(mb, "OnDisable", null);
         }
 
         internal static void EnabledChanged(MonoBehaviour mb)
@@ -225,7 +220,7 @@ namespace UnityEngine
             Deactivate(mb);
             StopCoroutines(c => c.owner == mb);
             Invokes.RemoveAll(i => i.target == mb);
-            if (mb.awoken) SendMessage(mb, "OnDestroy", null, required: false);
+            if (mb.awoken) SendMessage(mb, "OnDestroy", null);
             Behaviours.Remove(mb);
         }
 
@@ -241,7 +236,7 @@ namespace UnityEngine
                 if (mb.live && !mb.started && mb)
                 {
                     mb.started = true;
-                    SendMessage(mb, "Start", null, required: false);
+                    SendMessage(mb, "Start", null);
                 }
             }
         }
@@ -250,7 +245,7 @@ namespace UnityEngine
         {
             foreach (var mb in Behaviours.ToList())
             {
-                if (mb.live && mb.started && mb) SendMessage(mb, message, null, required: false);
+                if (mb.live && mb.started && mb) SendMessage(mb, message, null);
             }
         }
 
@@ -267,14 +262,10 @@ namespace UnityEngine
         }
 
         // Calls a script's method by name, as Unity's messages do; an exception is logged and the frame goes on.
-        internal static void SendMessage(MonoBehaviour mb, string name, object value, bool required = true)
+        internal static void SendMessage(MonoBehaviour mb, string name, object value)
         {
             var method = FindMethod(mb.GetType(), name, value == null ? 0 : 1) ?? (value == null ? null : FindMethod(mb.GetType(), name, 0));
-            if (method == null)
-            {
-                if (required && value != null) Debug.LogError("SendMessage " + name + " has no receiver!");
-                return;
-            }
+            if (method == null) return;
             try
             {
                 var result = method.Invoke(mb, method.GetParameters().Length == 0 ? null : new[] { value });

@@ -167,29 +167,9 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var c in _components.OfType<MonoBehaviour>().ToList()) Engine.SendMessage(c, methodName, value);
-        }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var c in GetComponentsInChildren<MonoBehaviour>()) Engine.SendMessage(c, methodName, value);
-        }
-
         public static GameObject Find(string name)
         {
             return Engine.GameObjects.FirstOrDefault(g => g.activeInHierarchy && (g.name == name || g.transform.Path() == name || g.transform.Path().EndsWith("/" + name)));
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectsWithTag(tag).FirstOrDefault();
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.GameObjects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
         }
 
         internal override void DestroyNow()
@@ -202,11 +182,5 @@ namespace UnityEngine
             destroyed = true;
             Engine.GameObjects.Remove(this);
         }
-    }
-
-    public enum SendMessageOptions
-    {
-        RequireReceiver,
-        DontRequireReceiver
     }
 }

@@ -139,7 +139,7 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour script in to.GetComponents<MonoBehaviour>())
             {
-                Engine.SendMessage(script, "OnCollisionEnter2D", new Collision2D(other), required: false);
+                Engine.SendMessage(script, "OnCollisionEnter2D", new Collision2D(other));
             }
         }
 

@@ -81,11 +81,6 @@ namespace UnityEngine.SceneManagement
         internal static Scene SceneBeingBuilt;
         private static int _nextHandle;
 
-        public static Scene GetSceneByName(string name)
-        {
-            return Loaded.FirstOrDefault(s => s.name == name);
-        }
-
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
             if (!Table.TryGetValue(sceneName, out var build))
@@ -115,11 +110,6 @@ namespace UnityEngine.SceneManagement
                     FillReferences(component, component, added, 0);
                 }
             }
-        }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            return UnloadSceneAsync(GetSceneByName(sceneName));
         }
 
         public static AsyncOperation UnloadSceneAsync(Scene scene)
