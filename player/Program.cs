@@ -1,6 +1,7 @@
 // The start: does the engine's part for this game. It loads the boot scene from the scene table, runs frames of
 // virtual game time and reads typed commands on standard input, one a line (README, "Start").
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -90,6 +91,25 @@ namespace Player
                     Touch(to, TouchPhase.Ended);
                     Frames(1);
                     break;
+                case "swipe":
+                    target = Find(words[1], output);
+                    if (target == null) break;
+                    Touch(target, TouchPhase.Began);
+                    Frames(1);
+                    for (var i = 1; i <= SwipeFrames; i++)
+                    {
+                        _pointer.x += float.Parse(words[2], CultureInfo.InvariantCulture) / SwipeFrames;
+                        Touch(target, TouchPhase.Moved);
+                        Frames(1);
+                    }
+                    Touch(target, TouchPhase.Ended);
+                    Frames(1);
+                    break;
+                case "pause":
+                case "resume":
+                    Engine.Pause(words[0] == "pause");
+                    Frames(1);
+                    break;
                 case "screen":
                     PrintScreens(output);
                     break;
@@ -116,18 +136,38 @@ namespace Player
             }
         }
 
+        // NAME or NAME#N: the N-th (from 0) active object of that name (or path), in scene order.
         private static GameObject Find(string name, TextWriter output)
         {
-            var target = GameObject.Find(name);
+            var parts = name.Split('#');
+            var target = parts.Length == 1 ? GameObject.Find(name) : UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).SelectMany(Tree)
+                .Where(g => g.activeInHierarchy && ("/" + PathOf(g.transform)).EndsWith("/" + parts[0])).ElementAtOrDefault(int.Parse(parts[1]));
             if (target == null) output.WriteLine("no active object named " + name);
             return target;
         }
+
+        private static IEnumerable<GameObject> Tree(Transform root)
+        {
+            return new[] { root.gameObject }.Concat(root.Cast<Transform>().SelectMany(Tree));
+        }
+
+        private static string PathOf(Transform t)
+        {
+            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        }
+
+        // A swipe's moves, one a frame.
+        private const int SwipeFrames = 5;
+
+        // Where the finger is on the screen: a swipe moves it, and the next touch begins where it left.
+        private static Vector2 _pointer;
 
         // The finger is on the object: the touch, the mouse button and the raycasts name it.
         private static void Touch(GameObject target, TouchPhase phase)
         {
             Physics.PointerObject = phase == TouchPhase.Ended ? null : target;
-            Input.touches = new[] { new Touch { phase = phase } };
+            Input.touches = new[] { new Touch { phase = phase, position = _pointer } };
+            Input.mousePosition = _pointer;
             Input.SetMouseButton(0, phase != TouchPhase.Ended);
         }
 

@@ -155,7 +155,7 @@ public class InputManager : Singleton<InputManager>
         return null;
     }
 
-    public int GetLastFrameTaps(bool addSwipeToTaps = false)
+    public int GetLastFrameTaps(bool addSwipeToTaps)
     {
         return addSwipeToTaps ? _lastFrameTaps + _lastFrameSwipeTaps : _lastFrameTaps;
     }

@@ -99,6 +99,15 @@ namespace UnityEngine
             for (var i = 0; i < frames; i++) Frame();
         }
 
+        // The app goes to the background (true) or comes back (false), as a phone sends it.
+        public static void Pause(bool paused)
+        {
+            foreach (var mb in Behaviours.ToList())
+            {
+                if (mb.live) SendMessage(mb, "OnApplicationPause", paused);
+            }
+        }
+
         public static void Quit()
         {
             foreach (var mb in Behaviours.ToList()) SendMessage(mb, "OnApplicationQuit", null);

@@ -188,7 +188,7 @@ namespace UnityEngine.SceneManagement
             if (typeof(Component).IsAssignableFrom(type))
             {
                 // A reference to another scene object: a manager, controller or camera at the top of a loaded scene.
-                var existing = typeof(Transform).IsAssignableFrom(type) ? null : Engine.GameObjects.Where(g => g.transform.parent == null).SelectMany(g => g.Components).FirstOrDefault(type.IsInstanceOfType);
+                var existing = typeof(Transform).IsAssignableFrom(type) || IsPrefab(fieldName) ? null : Engine.GameObjects.Where(g => g.transform.parent == null).SelectMany(g => g.Components).FirstOrDefault(type.IsInstanceOfType);
                 if (existing != null || type.IsAbstract) return existing;
                 var child = Child(fieldName, owner, typeof(Transform).IsAssignableFrom(type) ? new[] { type } : Type.EmptyTypes);
                 if (typeof(Transform).IsAssignableFrom(type)) return child.transform;
@@ -221,10 +221,23 @@ namespace UnityEngine.SceneManagement
             return typeof(Component).IsAssignableFrom(type) ? g.GetComponent(type) : null;
         }
 
+        // A prefab is an asset, not a live object: its blank waits under an inactive holder, and its clones play.
+        private static bool IsPrefab(string fieldName)
+        {
+            return fieldName.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase);
+        }
+
         private static GameObject Child(string fieldName, Component owner, Type[] components)
         {
             var child = new GameObject(fieldName.TrimStart('_'), owner.transform is RectTransform ? components.Append(typeof(RectTransform)).Distinct().ToArray() : components);
-            child.transform.SetParent(owner.transform, false);
+            var parent = owner.transform;
+            if (IsPrefab(fieldName))
+            {
+                parent = new GameObject("Prefabs").transform;
+                parent.gameObject.SetActive(false);
+                parent.SetParent(owner.transform, false);
+            }
+            child.transform.SetParent(parent, false);
             return child;
         }
     }

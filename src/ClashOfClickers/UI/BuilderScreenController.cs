@@ -465,9 +465,9 @@ namespace ClashOfClickers.UI
 			{
 				case "TapZone":
 
-					int taps = InputManager.Instance.GetLastFrameTaps();
+					int taps = InputManager.Instance.GetLastFrameTaps(true);
 
-					// Tap-and-hold on the totem earns nothing. Only discrete taps count, and each
+					// Tap-and-hold on the totem earns nothing. Taps and the taps a swipe makes count, and each
 					// tap counted by the input manager in the last frame produces one orb with its
 					// own notification, glow and totem animation.
 					if(inputData.Type != InputRaycastData.InputType.TapAndHold && taps > 0)
