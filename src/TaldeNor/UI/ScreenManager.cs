@@ -87,6 +87,7 @@ namespace TaldeNor.UI
         public event ScreenTransitionEndEventHandler OnScreenTransitionEnd;
 
         private readonly Dictionary<Type, ScreenController> _screens = new Dictionary<Type, ScreenController>();
+        private readonly List<ScreenController> _loadsInProgress = new List<ScreenController>();
         private readonly List<ScreenController> _loadsToAnnounce = new List<ScreenController>();
         private readonly Dictionary<int, List<ScreenController>> _channels = new Dictionary<int, List<ScreenController>>();
         private readonly Dictionary<ScreenController, ShowParameters> _keptParameters = new Dictionary<ScreenController, ShowParameters>();
@@ -94,8 +95,10 @@ namespace TaldeNor.UI
 
         /// <summary>
         /// Returns the screen, loading its scene first when it is not loaded. The stand-in's scenes
-        /// build at once, so the screen comes back either way; the load is announced through
-        /// OnScreenLoadFinish at once when inmediate, else on the next frame.
+        /// build at once, so the screen comes back either way. As in Unity, where scene loads end on
+        /// a later frame, OnScreenLoaded comes once the loads asked for together are in: at the end
+        /// of the frame, or at once when inmediate or when the screen is shown. The load is
+        /// announced through OnScreenLoadFinish at once when inmediate, else on the next frame.
         /// </summary>
         public T LoadAsyncOrGetScreen<T>(bool inmediate = false) where T : ScreenController, new()
         {
@@ -112,9 +115,15 @@ namespace TaldeNor.UI
                     return null;
                 }
                 _screens[typeof(T)] = screen;
-                screen.OnScreenLoaded();
-                SetViewActive(screen, false);
-                _loadsToAnnounce.Add(screen);
+                _loadsInProgress.Add(screen);
+                if (_loadsInProgress.Count == 1)
+                {
+                    StartCoroutine(EndLoadsAtEndOfFrame());
+                }
+            }
+            if (inmediate)
+            {
+                EndLoads();
             }
             if (inmediate && _loadsToAnnounce.Remove(screen))
             {
@@ -138,7 +147,7 @@ namespace TaldeNor.UI
 
         public bool IsInTransitionOrLoadingState()
         {
-            return _loadsToAnnounce.Count > 0 || _transitions.Count > 0;
+            return _loadsInProgress.Count > 0 || _loadsToAnnounce.Count > 0 || _transitions.Count > 0;
         }
 
         public void ShowScreen(ScreenController screen, ShowParameters parameters)
@@ -147,6 +156,10 @@ namespace TaldeNor.UI
             {
                 Debug.LogError("ScreenManager: a screen that is not loaded cannot be shown");
                 return;
+            }
+            if (_loadsInProgress.Contains(screen))
+            {
+                EndLoads();
             }
             List<ScreenController> channel = GetChannel(parameters.Channel);
             List<ScreenController> current = ChannelOf(screen);
@@ -227,6 +240,27 @@ namespace TaldeNor.UI
             while (screens.Count > 0)
             {
                 Close(screens[screens.Count - 1], animateTransition ? transition : null, time, 0f);
+            }
+        }
+
+        private IEnumerator EndLoadsAtEndOfFrame()
+        {
+            yield return new WaitForEndOfFrame();
+            EndLoads();
+        }
+
+        /// <summary>
+        /// The loads asked for so far are in: each screen finds its view, which waits hidden.
+        /// </summary>
+        private void EndLoads()
+        {
+            List<ScreenController> loaded = new List<ScreenController>(_loadsInProgress);
+            _loadsInProgress.Clear();
+            foreach (ScreenController screen in loaded)
+            {
+                screen.OnScreenLoaded();
+                SetViewActive(screen, false);
+                _loadsToAnnounce.Add(screen);
             }
         }
 
