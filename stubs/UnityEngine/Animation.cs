@@ -1,13 +1,41 @@
-// Stand-in for the Unity engine's animation components (Animator, Animation, AnimationState, AnimationClip):
-// nothing moves; each records what is asked of it, and a played clip runs for its length of game time.
+// Stand-in for the Unity engine's animation components (Animator, Animation, AnimationState, AnimationClip,
+// AnimationEvent, RuntimeAnimatorController): nothing moves; each records what is asked of it, and a played clip runs
+// for its length of game time. The Animator plays the clip of the state a trigger or Play names and raises the clip's
+// events at their times.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
+    public class AnimationEvent
+    {
+        public string functionName { get; set; }
+
+        public float time { get; set; }
+    }
+
     public class AnimationClip : Object
     {
+        private readonly List<AnimationEvent> _events = new List<AnimationEvent>();
+
         // A blank clip, as a scene without art gives, lasts one second.
-        public float length { get; } = 1f;
+        public float length { get; set; } = 1f;
+
+        public AnimationEvent[] events
+        {
+            get { return _events.ToArray(); }
+        }
+
+        public void AddEvent(AnimationEvent evt)
+        {
+            _events.Add(evt);
+        }
+    }
+
+    // An Animator's controller: its states, each named after the clip it plays.
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
     }
 
     public class AnimationState
@@ -111,9 +139,12 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
+        private static readonly List<Animator> Playing = new List<Animator>();
         private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
-        private string _stateName;
-        private bool _stopped;
+        private AnimationClip _clip;
+        private float _time;
+
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         public void SetBool(string name, bool value)
         {
@@ -131,28 +162,84 @@ namespace UnityEngine
             _parameters[name] = value;
         }
 
-        // A trigger stays set until a state consumes it; with no state machine here, it stays recorded.
+        // A trigger leads to the state of its name, whose clip plays, and is used up; with no such state it stays set.
         public void SetTrigger(string name)
         {
             _parameters[name] = true;
+            if (PlayClip(name))
+            {
+                _parameters.Remove(name);
+            }
         }
 
         public void Play(string stateName)
         {
-            _stateName = stateName;
-            _stopped = false;
+            PlayClip(stateName);
         }
 
         public void Stop()
         {
-            _stopped = true;
+            _clip = null;
         }
 
         // Back to the controller's defaults: no parameter set, the default state.
         public void Rebind()
         {
             _parameters.Clear();
-            _stateName = null;
+            _clip = null;
+        }
+
+        private bool PlayClip(string stateName)
+        {
+            AnimationClip clip = runtimeAnimatorController == null ? null : runtimeAnimatorController.animationClips.FirstOrDefault(c => c.name == stateName);
+            if (clip == null)
+            {
+                return false;
+            }
+            _clip = clip;
+            _time = 0f;
+            if (!Playing.Contains(this)) Playing.Add(this);
+            return true;
+        }
+
+        // Each frame after Update, as Unity's animation step: the playing clips go on, and the events they pass are sent to
+        // the scripts on the Animator's object. A clip that ends leaves the default state, which has no events.
+        internal static void Advance(float deltaTime)
+        {
+            foreach (var animator in Playing.ToList())
+            {
+                if (!animator || animator._clip == null)
+                {
+                    Playing.Remove(animator);
+                    continue;
+                }
+                if (!animator.isActiveAndEnabled) continue;
+                var clip = animator._clip;
+                var from = animator._time;
+                animator._time += deltaTime;
+                var ended = animator._time >= clip.length;
+                if (ended)
+                {
+                    animator._clip = null;
+                    Playing.Remove(animator);
+                }
+                foreach (var evt in clip.events.Where(e => e.time >= from && (e.time < animator._time || ended)))
+                {
+                    animator.Send(evt.functionName);
+                }
+            }
+        }
+
+        internal static void Reset()
+        {
+            Playing.Clear();
+        }
+
+        private void Send(string functionName)
+        {
+            var receivers = gameObject.GetComponents<MonoBehaviour>().Where(mb => Engine.FindMethod(mb.GetType(), functionName, 0) != null).ToList();
+            if (receivers.Count == 0) Debug.LogError("'" + name + "' AnimationEvent '" + functionName + "' has no receiver!");
+            foreach (var mb in receivers) Engine.SendMessage(mb, functionName, null);
         }
     }
 }

@@ -50,7 +50,7 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string, int), MethodInfo> Methods = new Dictionary<(Type, string, int), MethodInfo>();
         private static int _hold;
 
-        // Runs one frame: Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, end of frame, destroys.
+        // Runs one frame: Start, FixedUpdate, Update, Invoke, coroutines, animators, LateUpdate, end of frame, destroys.
         public static void Frame()
         {
             Time.frameCount++;
@@ -83,6 +83,7 @@ namespace UnityEngine
                 if (call.target) SendMessage(call.target, call.method, null);
             }
             Resume(Phase.Update);
+            Animator.Advance(Time.deltaTime);
             CallAll("LateUpdate");
             Resume(Phase.EndOfFrame);
             foreach (var pair in Destroys.Where(p => p.Value <= Time.time).ToList())
@@ -131,6 +132,7 @@ namespace UnityEngine
             Time.timeScale = 1f;
             Time.fixedDeltaTime = 0.02f;
             SceneManager.Reset();
+            Animator.Reset();
         }
 
         internal static void AtNextFrame(Action action)
