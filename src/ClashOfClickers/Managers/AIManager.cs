@@ -30,10 +30,13 @@ namespace ClashOfClickers.Managers
             _listCount = fighterList.Count;
             // Walking backwards lets a fighter remove itself from the list during its update
             // without skipping the next one; fighters added during the pass are not updated this
-            // tick.
+            // tick. A battle that ends during the pass empties the list, so indices past its end are skipped.
             for (var i = _listCount - 1; i >= 0; i--)
             {
-                fighterList[i].UpdateMethod();
+                if (i < fighterList.Count)
+                {
+                    fighterList[i].UpdateMethod();
+                }
             }
         }
     }
