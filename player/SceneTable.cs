@@ -37,13 +37,17 @@ namespace Player
                 Pool(pools, PoolObjType.BuilderAllyC, typeof(BuilderAlly), typeof(SpriteControl), typeof(Animator));
                 Pool(pools, PoolObjType.BuilderCrow, typeof(Crow), typeof(SpriteControl), typeof(Animator), typeof(Collider)).tag = "Crow";
                 Pool(pools, PoolObjType.BuilderFXBoard, typeof(BuilderFX));
-                foreach (var type in new[] { PoolObjType.AllyA, PoolObjType.AllyB, PoolObjType.AllyC })
+                // A warrior's sprite wakes before its fighter, which reads the animator on enable; each prefab fights as its archetype.
+                foreach (var arquetype in new[] { Fighter.FighterArquetype.A, Fighter.FighterArquetype.B, Fighter.FighterArquetype.C })
                 {
-                    Pool(pools, type, typeof(WarriorAlly), typeof(SpriteControl), typeof(Animator), typeof(Rigidbody2D), typeof(CircleCollider2D)).tag = "AllyUnit";
-                }
-                foreach (var type in new[] { PoolObjType.EnemyA, PoolObjType.EnemyB, PoolObjType.EnemyC })
-                {
-                    Pool(pools, type, typeof(WarriorEnemy), typeof(SpriteControl), typeof(Animator), typeof(Rigidbody2D), typeof(CircleCollider2D)).tag = "EnemyUnit";
+                    var ally = Pool(pools, PoolObjType.AllyA + (int)arquetype, typeof(SpriteControl), typeof(Animator), typeof(WarriorAlly), typeof(Rigidbody2D), typeof(CircleCollider2D));
+                    ally.tag = "AllyUnit";
+                    ally.GetComponent<Fighter>().Arquetype = arquetype;
+                    ally.GetComponent<Animator>().runtimeAnimatorController = WarriorAnimations;
+                    var enemy = Pool(pools, PoolObjType.EnemyA + (int)arquetype, typeof(SpriteControl), typeof(Animator), typeof(WarriorEnemy), typeof(Rigidbody2D), typeof(CircleCollider2D));
+                    enemy.tag = "EnemyUnit";
+                    enemy.GetComponent<Fighter>().Arquetype = arquetype;
+                    enemy.GetComponent<Animator>().runtimeAnimatorController = WarriorAnimations;
                 }
                 foreach (var type in new[] { PoolObjType.BattleFXFight, PoolObjType.BattleBattleDead, PoolObjType.BattleHeroDead, PoolObjType.BattleHeroDamageAlly, PoolObjType.BattleHeroDamageEnemy })
                 {
@@ -66,6 +70,7 @@ namespace Player
                     typeof(NotificationSpawnManager), typeof(BuilderCrowRewardSpawnManager), typeof(FXBuilderSpawnManager), typeof(BuilderVillagersManager));
                 new GameObject("GameBattleManager", typeof(GameBattleManager), typeof(AlliesSpawnManager), typeof(EnemiesSpawnManager), typeof(HeroAlliesSpawnManager),
                     typeof(HeroEnemiesSpawnManager), typeof(NotificationSpawnManager), typeof(FXBattleSpawnManager), typeof(FXPowerUpsSpawnManager));
+                new GameObject("AIManager", typeof(AIManager));
                 new GameObject("GachaManager", typeof(GachaManager));
                 new GameObject("HeroAssetsManager", typeof(HeroAssetsManager));
                 new GameObject("HeroSkillsAssetsManager", typeof(HeroSkillsAssetsManager));
@@ -93,13 +98,29 @@ namespace Player
             SceneManager.Table["SCR_Battle"] = () =>
             {
                 var view = ScreenObjects(typeof(BattleScreenController), typeof(BattleScreenView), false);
-                foreach (var goal in new[] { "gloalAlly", "gloalEnemy", "gloalMid" })
+                Children(view, "terrainSetup", 1, typeof(BattleEnvironmentSetup), typeof(MeshRenderer));
+                // The battlefield: the allies' base at the bottom, the enemies' at the top, each goal a line of two ends.
+                foreach (var (goal, y) in new[] { ("gloalAlly", -8f), ("gloalEnemy", 8f), ("gloalMid", 0f) })
                 {
-                    Children(view, goal, 2);
+                    foreach (var x in new[] { -3f, 3f })
+                    {
+                        Children(view, goal, 1).transform.position = new Vector3(x, y, 0f);
+                    }
                 }
             };
             ScreenScene("SCR_BattleHUD", typeof(BattleHUDScreenController), typeof(BattleHUDScreenView));
-            ScreenScene("SCR_BattleResult", typeof(BattleResultScreenController), typeof(BattleResultScreenView));
+            SceneManager.Table["SCR_BattleResult"] = () =>
+            {
+                var view = ScreenObjects(typeof(BattleResultScreenController), typeof(BattleResultScreenView), true);
+                Children(Children(view, "victoryElementsGameObject", 1), "victoryText", 1, typeof(Text));
+                Children(Children(view, "defeatElementsGameObject", 1), "defeatText", 1, typeof(Text));
+                for (var i = 0; i < 3; i++)
+                {
+                    var card = Children(view, "heroCardControlsParent", 1);
+                    Children(card, "heroCardControls", 1, typeof(HeroCardControl));
+                    Children(Children(card, "skillsBackgrounds", 1), "skillIcon", 3, typeof(SkillIconControl));
+                }
+            };
             SceneManager.Table["SCR_BuilderHUD"] = () =>
             {
                 var view = ScreenObjects(typeof(BuilderHUDScreenController), typeof(BuilderHUDScreenView), true);
@@ -131,7 +152,12 @@ namespace Player
             ScreenScene("SCR_BuilderMerchant", typeof(BuilderMerchantScreenController), typeof(BuilderMerchantScreenView));
             ScreenScene("SCR_BuilderGacha", typeof(BuilderGachaScreenController), typeof(BuilderGachaScreenView));
             ScreenScene("SCR_BuilderPrefight", typeof(BuilderPrefightScreenController), typeof(BuilderPrefightScreenView));
-            ScreenScene("SCR_BuilderReward", typeof(BuilderRewardScreenController), typeof(BuilderRewardScreenView));
+            SceneManager.Table["SCR_BuilderReward"] = () =>
+            {
+                var view = ScreenObjects(typeof(BuilderRewardScreenController), typeof(BuilderRewardScreenView), true);
+                Children(Children(view, "rewardBaseRectTransform", 1), "rewardPiecesRigidbody", 5, typeof(Rigidbody2D));
+                Children(Children(view, "skillsContentParent", 1), "skillIconControls", 6, typeof(SkillIconControl));
+            };
             SceneManager.Table["SCR_BuilderShopMain"] = () =>
             {
                 var view = ScreenObjects(typeof(BuilderShopMainScreenController), typeof(BuilderShopMainScreenView), true);
@@ -150,6 +176,26 @@ namespace Player
             };
             ScreenScene("SCR_Popups", typeof(PopupsScreenController), typeof(PopupsScreenView));
             ScreenScene("SCR_Tutorial", typeof(TutorialScreenController), typeof(TutorialScreenView));
+        }
+
+        // A warrior's swing: the blow lands halfway, and the swing ends with the clip.
+        private static readonly RuntimeAnimatorController WarriorAnimations = Animations(
+            Clip("Attack", 0.5f, ("OnMakeDamageFrameCallback", 0.25f), ("OnFinishAttackAnimationFrameCallback", 0.5f)));
+
+        private static RuntimeAnimatorController Animations(params AnimationClip[] clips)
+        {
+            return new RuntimeAnimatorController { animationClips = clips };
+        }
+
+        // A state's clip: its length and its animation events (the method each calls and when).
+        private static AnimationClip Clip(string state, float length, params (string function, float time)[] events)
+        {
+            var clip = new AnimationClip { name = state, length = length };
+            foreach (var (function, time) in events)
+            {
+                clip.AddEvent(new AnimationEvent { functionName = function, time = time });
+            }
+            return clip;
         }
 
         // A screen's scene: its controller, and its view (a UI view on a RectTransform, the world views not).
