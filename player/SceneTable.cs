@@ -130,7 +130,20 @@ namespace Player
             };
             ScreenScene("SCR_BuilderMerchant", typeof(BuilderMerchantScreenController), typeof(BuilderMerchantScreenView));
             ScreenScene("SCR_BuilderGacha", typeof(BuilderGachaScreenController), typeof(BuilderGachaScreenView));
-            ScreenScene("SCR_BuilderPrefight", typeof(BuilderPrefightScreenController), typeof(BuilderPrefightScreenView));
+            SceneManager.Table["SCR_BuilderPrefight"] = () =>
+            {
+                var view = ScreenObjects(typeof(BuilderPrefightScreenController), typeof(BuilderPrefightScreenView), true);
+                Children(view, "signalBalanceAnchors", 2);
+                Children(view, "backgroundGraphic", 1, typeof(Image));
+                Children(view, "hwpGraphic", 1, typeof(Image));
+                for (var i = 1; i <= 3; i++)
+                {
+                    Children(Children(view, "deckCardGameObject" + i, 1), "deckCardControl" + i, 1, typeof(HeroCardControl));
+                    Children(Children(view, "giveItemControlInput", 1, typeof(ControlInput)), "giveItemText", 1, typeof(Text));
+                    Children(Children(view, "hwpCardGameObjects", 1), "hwpCardControls", 1, typeof(HeroCardControl));
+                    Children(Children(view, "hwpGiveItemControlInput", 1, typeof(ControlInput)), "hwpGiveItemIconImages", 1, typeof(Image));
+                }
+            };
             ScreenScene("SCR_BuilderReward", typeof(BuilderRewardScreenController), typeof(BuilderRewardScreenView));
             SceneManager.Table["SCR_BuilderShopMain"] = () =>
             {
