@@ -672,8 +672,8 @@ namespace ClashOfClickers.Managers
                     this._unitsBuilding.UnProduce(type, amount, prodResource1, strengthUnit * amount);
                     BuilderHUDScreenController.ScreenController.UpdateStrength(-strengthUnit * amount, Singleton<UserManager>.Instance.Strength, 0.5f);
                     BuilderHUDScreenController.ScreenController.UpdateBalanceSignal();
-                    BuilderPrefightScreenController.ScreenController.UpdateUnitAAmount(-amount);
-                    BuilderPrefightScreenController.ScreenController.UpdateCurrentStrength(strengthUnit * -amount);
+                    BuilderPrefightScreenController.ScreenController.UpdateUnitAAmount(0);
+                    BuilderPrefightScreenController.ScreenController.UpdateCurrentStrength(0);
                     BuilderPrefightScreenController.ScreenController.UpdateBalanceSignal();
                     BuilderPrefightScreenController.ScreenController.UpdateDifficultyText();
                     Singleton<UserManager>.Instance.ModifyTotalUnitsWeight(-amount, Singleton<UserManager>.Instance.UnitAWeight);
@@ -684,8 +684,8 @@ namespace ClashOfClickers.Managers
                     this._unitsBuilding.UnProduce(type, amount, prodResource1, strengthUnit * amount);
                     BuilderHUDScreenController.ScreenController.UpdateStrength(-strengthUnit * amount, Singleton<UserManager>.Instance.Strength, 0.5f);
                     BuilderHUDScreenController.ScreenController.UpdateBalanceSignal();
-                    BuilderPrefightScreenController.ScreenController.UpdateUnitBAmount(-amount);
-                    BuilderPrefightScreenController.ScreenController.UpdateCurrentStrength(strengthUnit * -amount);
+                    BuilderPrefightScreenController.ScreenController.UpdateUnitBAmount(0);
+                    BuilderPrefightScreenController.ScreenController.UpdateCurrentStrength(0);
                     BuilderPrefightScreenController.ScreenController.UpdateBalanceSignal();
                     BuilderPrefightScreenController.ScreenController.UpdateDifficultyText();
                     Singleton<UserManager>.Instance.ModifyTotalUnitsWeight(-amount, Singleton<UserManager>.Instance.UnitBWeight);
@@ -696,8 +696,8 @@ namespace ClashOfClickers.Managers
                     this._unitsBuilding.UnProduce(type, amount, prodResource1, strengthUnit * amount);
                     BuilderHUDScreenController.ScreenController.UpdateStrength(-strengthUnit * amount, Singleton<UserManager>.Instance.Strength, 0.5f);
                     BuilderHUDScreenController.ScreenController.UpdateBalanceSignal();
-                    BuilderPrefightScreenController.ScreenController.UpdateUnitCAmount(-amount);
-                    BuilderPrefightScreenController.ScreenController.UpdateCurrentStrength(strengthUnit * -amount);
+                    BuilderPrefightScreenController.ScreenController.UpdateUnitCAmount(0);
+                    BuilderPrefightScreenController.ScreenController.UpdateCurrentStrength(0);
                     BuilderPrefightScreenController.ScreenController.UpdateBalanceSignal();
                     BuilderPrefightScreenController.ScreenController.UpdateDifficultyText();
                     Singleton<UserManager>.Instance.ModifyTotalUnitsWeight(-amount, Singleton<UserManager>.Instance.UnitCWeight);
