@@ -120,7 +120,21 @@ namespace Player
                     Children(view, "button" + button + "ControlInput", 1, typeof(ControlInput), typeof(Button), typeof(Image));
                 }
             };
-            ScreenScene("SCR_BuilderPanelUpgrades", typeof(BuilderPanelUpgradesScreenController), typeof(BuilderPanelUpgradesScreenView));
+            SceneManager.Table["SCR_BuilderPanelUpgrades"] = () =>
+            {
+                var view = ScreenObjects(typeof(BuilderPanelUpgradesScreenController), typeof(BuilderPanelUpgradesScreenView), true);
+                var row = Children(Children(view, "Prefabs", 1), "upgradeRowPrefab", 1, typeof(UpgradeRowControl));
+                row.transform.parent.gameObject.SetActive(false);
+                var panel = Children(view, "upgradePanel", 1, typeof(UpgradePanelControl));
+                for (var i = 0; i < 5; i++)
+                {
+                    var icon = Children(row, "upgradePerksIconImageList", 1, typeof(Image));
+                    Children(icon, "upgradePerksIconBlackBGList", 1, typeof(Image));
+                    Children(icon, "upgradePerksIconTextList", 1, typeof(Text));
+                    Children(Children(panel, "perksIcons", 1, typeof(Image)), "perksLocks", 1);
+                    Children(panel, "perksDescriptions", 1, typeof(Text));
+                }
+            };
             ScreenScene("SCR_BuilderShipUpgrades", typeof(BuilderShipUpgradesScreenController), typeof(BuilderShipUpgradesScreenView));
             ScreenScene("SCR_BuilderPanelHeroes", typeof(BuilderPanelHeroesScreenController), typeof(BuilderPanelHeroesScreenView));
             SceneManager.Table["SCR_BuilderHeroInfo"] = () =>
