@@ -142,6 +142,23 @@ namespace ClashOfClickers.Managers
         {
         }
 
+        void OnApplicationPause(bool paused)
+        {
+            if (paused)
+                OnApplicationQuit();
+        }
+
+        // The builder session ends when the app goes to the background or quits, so offline time
+        // counts from then; in battle it ended when the battle began.
+        void OnApplicationQuit()
+        {
+            if (this._gameBuilderState == GameBuilderState.Playing || this._gameBuilderState == GameBuilderState.GoToPrefight || this._gameBuilderState == GameBuilderState.Prefight)
+            {
+                Singleton<UserManager>.Instance.LastBuilderSessionDate = TimeUtil.Instance.Now();
+                Singleton<UserManager>.Instance.SavePlayerData();
+            }
+        }
+
         // Public Events
 
         public delegate void AllowGenerationBuilderMenuHandler (object sender, EventArgs e);
