@@ -141,7 +141,21 @@ namespace Player
                     Children(view, "button" + button + "ControlInput", 1, typeof(ControlInput), typeof(Button), typeof(Image));
                 }
             };
-            ScreenScene("SCR_BuilderPanelUpgrades", typeof(BuilderPanelUpgradesScreenController), typeof(BuilderPanelUpgradesScreenView));
+            SceneManager.Table["SCR_BuilderPanelUpgrades"] = () =>
+            {
+                var view = ScreenObjects(typeof(BuilderPanelUpgradesScreenController), typeof(BuilderPanelUpgradesScreenView), true);
+                var row = Children(Children(view, "Prefabs", 1), "upgradeRowPrefab", 1, typeof(UpgradeRowControl));
+                row.transform.parent.gameObject.SetActive(false);
+                var panel = Children(view, "upgradePanel", 1, typeof(UpgradePanelControl));
+                for (var i = 0; i < 5; i++)
+                {
+                    var icon = Children(row, "upgradePerksIconImageList", 1, typeof(Image));
+                    Children(icon, "upgradePerksIconBlackBGList", 1, typeof(Image));
+                    Children(icon, "upgradePerksIconTextList", 1, typeof(Text));
+                    Children(Children(panel, "perksIcons", 1, typeof(Image)), "perksLocks", 1);
+                    Children(panel, "perksDescriptions", 1, typeof(Text));
+                }
+            };
             ScreenScene("SCR_BuilderShipUpgrades", typeof(BuilderShipUpgradesScreenController), typeof(BuilderShipUpgradesScreenView));
             ScreenScene("SCR_BuilderPanelHeroes", typeof(BuilderPanelHeroesScreenController), typeof(BuilderPanelHeroesScreenView));
             SceneManager.Table["SCR_BuilderHeroInfo"] = () =>
@@ -151,7 +165,20 @@ namespace Player
             };
             ScreenScene("SCR_BuilderMerchant", typeof(BuilderMerchantScreenController), typeof(BuilderMerchantScreenView));
             ScreenScene("SCR_BuilderGacha", typeof(BuilderGachaScreenController), typeof(BuilderGachaScreenView));
-            ScreenScene("SCR_BuilderPrefight", typeof(BuilderPrefightScreenController), typeof(BuilderPrefightScreenView));
+            SceneManager.Table["SCR_BuilderPrefight"] = () =>
+            {
+                var view = ScreenObjects(typeof(BuilderPrefightScreenController), typeof(BuilderPrefightScreenView), true);
+                Children(view, "signalBalanceAnchors", 2);
+                Children(view, "backgroundGraphic", 1, typeof(Image));
+                Children(view, "hwpGraphic", 1, typeof(Image));
+                for (var i = 1; i <= 3; i++)
+                {
+                    Children(Children(view, "deckCardGameObject" + i, 1), "deckCardControl" + i, 1, typeof(HeroCardControl));
+                    Children(Children(view, "giveItemControlInput", 1, typeof(ControlInput)), "giveItemText", 1, typeof(Text));
+                    Children(Children(view, "hwpCardGameObjects", 1), "hwpCardControls", 1, typeof(HeroCardControl));
+                    Children(Children(view, "hwpGiveItemControlInput", 1, typeof(ControlInput)), "hwpGiveItemIconImages", 1, typeof(Image));
+                }
+            };
             SceneManager.Table["SCR_BuilderReward"] = () =>
             {
                 var view = ScreenObjects(typeof(BuilderRewardScreenController), typeof(BuilderRewardScreenView), true);
