@@ -5,11 +5,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using ClashOfClickers;
 using ClashOfClickers.Managers;
 using ClashOfClickers.Pooling;
 using ClashOfClickers.UI;
+using DragonBone;
 using PluginsTemplate.Managers;
+using TaldeNor.CodeTemplates;
 using TaldeNor.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -56,8 +59,13 @@ namespace Player
                 Pool(pools, PoolObjType.SkullsAllyFX, typeof(SkullsFX));
                 Pool(pools, PoolObjType.SkullsEnemyFX, typeof(SkullsFX));
                 Pool(pools, PoolObjType.HealingFX, typeof(HealingFX));
-                Pool(pools, PoolObjType.MeteorFX, typeof(MeteorFX));
-                Pool(pools, PoolObjType.PondFX, typeof(PondFX));
+                // The meteor's explosion and the pond's runes end through their clips' events.
+                var explosion = Children(Pool(pools, PoolObjType.MeteorFX, typeof(MeteorFX)), "explosion", 1, typeof(Animator), typeof(MeteorFXEventHelper));
+                explosion.GetComponent<Animator>().runtimeAnimatorController = Animations(Clip("Explosion", 0.5f, ("OnFxFinished", 0.5f)));
+                var pond = Pool(pools, PoolObjType.PondFX, typeof(PondFX));
+                Children(pond, "pond", 1, typeof(SpriteRenderer));
+                var runes = Children(pond, "runes", 1, typeof(Animator), typeof(PondFXEventHelper));
+                runes.GetComponent<Animator>().runtimeAnimatorController = Animations(Clip("Runes", 1f, ("OnPondCooldownFinished", 0.5f), ("OnRunesAnimationFinished", 1f)));
                 Pool(pools, PoolObjType.HaloFX, typeof(HaloFX));
                 Pool(pools, PoolObjType.ResurrectDeadFX, typeof(ResurrectionDeadFX));
                 Pool(pools, PoolObjType.ResurrectionBuddyAlly, typeof(ResurrectionBuddyFX));
@@ -66,13 +74,36 @@ namespace Player
                 {
                     Pool(pools, type, typeof(NotificationElement));
                 }
+                // Each hero type's prefab: a sprite over a back and a front armature, each with its animator.
+                pools.heroList = new List<PoolManager.HeroData>();
+                var lifeBar = Prefab(pools.gameObject, "LifeBar", typeof(Transform)).gameObject;
+                Children(lifeBar, "LifeBarFore", 1);
+                Children(Children(lifeBar, "CanvasNumber", 1), "Text", 1, typeof(Text));
+                foreach (PoolManager.HeroType type in Enum.GetValues(typeof(PoolManager.HeroType)))
+                {
+                    var hero = new GameObject(type.ToString(), typeof(HeroSpriteControl), typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(HeroBattleLife));
+                    Set(hero.GetComponent<HeroBattleLife>(), "_lifeBar", lifeBar);
+                    hero.SetActive(false);
+                    hero.transform.SetParent(pools.transform, false);
+                    foreach (var side in new[] { "back", "front" })
+                    {
+                        var animator = Children(hero, side + "Animator", 1, typeof(Animator), typeof(HeroAnimationHelper));
+                        animator.GetComponent<Animator>().runtimeAnimatorController = HeroAnimations;
+                        Children(animator, side + "DragonBones", 1, typeof(DragonBoneArmature), typeof(MeshRenderer));
+                    }
+                    var data = new PoolManager.HeroData();
+                    Set(data, "_type", type);
+                    Set(data, "_prefab", hero);
+                    pools.heroList.Add(data);
+                }
                 new GameObject("GameBuilderManager", typeof(GameBuilderManager), typeof(BuilderVillagersSpawnManager), typeof(BuilderAlliesSpawnManager),
                     typeof(NotificationSpawnManager), typeof(BuilderCrowRewardSpawnManager), typeof(FXBuilderSpawnManager), typeof(BuilderVillagersManager));
                 new GameObject("GameBattleManager", typeof(GameBattleManager), typeof(AlliesSpawnManager), typeof(EnemiesSpawnManager), typeof(HeroAlliesSpawnManager),
                     typeof(HeroEnemiesSpawnManager), typeof(NotificationSpawnManager), typeof(FXBattleSpawnManager), typeof(FXPowerUpsSpawnManager));
                 new GameObject("AIManager", typeof(AIManager));
+                new GameObject("BattleData", typeof(BattleData));
                 new GameObject("GachaManager", typeof(GachaManager));
-                new GameObject("HeroAssetsManager", typeof(HeroAssetsManager));
+                HeroAssets(new GameObject("HeroAssetsManager", typeof(HeroAssetsManager)).GetComponent<HeroAssetsManager>());
                 new GameObject("HeroSkillsAssetsManager", typeof(HeroSkillsAssetsManager));
                 new GameObject("ItemsAssetsManager", typeof(ItemsAssetsManager));
                 new GameObject("LeaderboardAchievementsManager", typeof(LeaderboardAchievementsManager));
@@ -205,9 +236,13 @@ namespace Player
             ScreenScene("SCR_Tutorial", typeof(TutorialScreenController), typeof(TutorialScreenView));
         }
 
-        // A warrior's swing: the blow lands halfway, and the swing ends with the clip.
+        // A warrior walks; its swing's blow lands halfway, and the swing ends with the clip.
         private static readonly RuntimeAnimatorController WarriorAnimations = Animations(
-            Clip("Attack", 0.5f, ("OnMakeDamageFrameCallback", 0.25f), ("OnFinishAttackAnimationFrameCallback", 0.5f)));
+            Clip("Walk", 1f), Clip("Attack", 0.5f, ("OnMakeDamageFrameCallback", 0.25f), ("OnFinishAttackAnimationFrameCallback", 0.5f)));
+
+        // A hero's swing, through the HeroAnimationHelper on its animator.
+        private static readonly RuntimeAnimatorController HeroAnimations = Animations(
+            Clip("Walk", 1f), Clip("Attack", 0.6f, ("OnMakeDamageFrameCallback", 0.3f), ("OnEndAttackAnimationFrameCallback", 0.6f)));
 
         private static RuntimeAnimatorController Animations(params AnimationClip[] clips)
         {
@@ -223,6 +258,37 @@ namespace Player
                 clip.AddEvent(new AnimationEvent { functionName = function, time = time });
             }
             return clip;
+        }
+
+        // The hero assets, one entry a hero type, each with its idle animation (a prefab, inactive).
+        private static void HeroAssets(HeroAssetsManager manager)
+        {
+            var entry = typeof(HeroAssetsManager).GetNestedType("HeroAssets", BindingFlags.NonPublic);
+            var types = Enum.GetValues(typeof(PoolManager.HeroType));
+            var assets = Array.CreateInstance(entry, types.Length);
+            foreach (PoolManager.HeroType type in types)
+            {
+                var asset = Activator.CreateInstance(entry, true);
+                Set(asset, "hero", type);
+                Set(asset, "heroIdleAnimation", Prefab(manager.gameObject, type + "Idle", typeof(SpriteRenderer)).gameObject);
+                assets.SetValue(asset, (int)type);
+            }
+            Set(manager, "_heroAssetsReferences", assets);
+        }
+
+        // A prefab's template: an inactive holder keeps it from playing; its clones play.
+        private static Component Prefab(GameObject parent, string name, Type component, params Type[] others)
+        {
+            var holder = Children(parent, "Prefabs", 1);
+            holder.SetActive(false);
+            return Children(holder, name, 1, others.Prepend(component).ToArray()).GetComponent(component);
+        }
+
+        private static void Set(object target, string field, object value)
+        {
+            var type = target.GetType();
+            while (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null) type = type.BaseType;
+            type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
         }
 
         // A screen's scene: its controller, and its view (a UI view on a RectTransform, the world views not).

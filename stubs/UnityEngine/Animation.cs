@@ -2,6 +2,7 @@
 // AnimationEvent, RuntimeAnimatorController): nothing moves; each records what is asked of it, and a played clip runs
 // for its length of game time. The Animator plays the clip of the state a trigger or Play names and raises the clip's
 // events at their times.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -137,12 +138,22 @@ namespace UnityEngine
         }
     }
 
+    // The controller's first clip is its default state: it plays, looping, while the Animator's object is active, and
+    // again from its start each time the object comes back. A triggered or played state's clip plays once, then the
+    // default state again.
     public class Animator : Behaviour
     {
-        private static readonly List<Animator> Playing = new List<Animator>();
+        private static readonly List<Animator> All = new List<Animator>();
         private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
-        private AnimationClip _clip;
-        private float _time;
+        [NonSerialized] private AnimationClip _clip;
+        [NonSerialized] private float _time;
+        [NonSerialized] private bool _live;
+        [NonSerialized] private bool _stopped;
+
+        public Animator()
+        {
+            All.Add(this);
+        }
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
@@ -179,51 +190,70 @@ namespace UnityEngine
 
         public void Stop()
         {
-            _clip = null;
+            _stopped = true;
         }
 
         // Back to the controller's defaults: no parameter set, the default state.
         public void Rebind()
         {
             _parameters.Clear();
-            _clip = null;
+            _live = false;
+        }
+
+        private AnimationClip Clip(string stateName)
+        {
+            return runtimeAnimatorController == null ? null : runtimeAnimatorController.animationClips.FirstOrDefault(c => stateName == null || c.name == stateName);
         }
 
         private bool PlayClip(string stateName)
         {
-            AnimationClip clip = runtimeAnimatorController == null ? null : runtimeAnimatorController.animationClips.FirstOrDefault(c => c.name == stateName);
-            if (clip == null)
+            AnimationClip clip = Clip(stateName);
+            if (clip == null || !Wake())
             {
                 return false;
             }
             _clip = clip;
             _time = 0f;
-            if (!Playing.Contains(this)) Playing.Add(this);
+            _stopped = false;
+            return true;
+        }
+
+        // An active Animator that was not: it starts over in the default state.
+        private bool Wake()
+        {
+            if (!isActiveAndEnabled)
+            {
+                _live = false;
+                return false;
+            }
+            if (!_live)
+            {
+                _live = true;
+                _stopped = false;
+                _clip = Clip(null);
+                _time = 0f;
+            }
             return true;
         }
 
         // Each frame after Update, as Unity's animation step: the playing clips go on, and the events they pass are sent to
-        // the scripts on the Animator's object. A clip that ends leaves the default state, which has no events.
+        // the scripts on the Animator's object.
         internal static void Advance(float deltaTime)
         {
-            foreach (var animator in Playing.ToList())
+            All.RemoveAll(a => !a);
+            foreach (var animator in All.ToList())
             {
-                if (!animator || animator._clip == null)
-                {
-                    Playing.Remove(animator);
-                    continue;
-                }
-                if (!animator.isActiveAndEnabled) continue;
+                if (!animator.Wake() || animator._stopped || animator._clip == null) continue;
                 var clip = animator._clip;
                 var from = animator._time;
                 animator._time += deltaTime;
                 var ended = animator._time >= clip.length;
                 if (ended)
                 {
-                    animator._clip = null;
-                    Playing.Remove(animator);
+                    animator._clip = animator.Clip(null);
+                    animator._time = 0f;
                 }
-                foreach (var evt in clip.events.Where(e => e.time >= from && (e.time < animator._time || ended)))
+                foreach (var evt in clip.events.Where(e => e.time >= from && (e.time < from + deltaTime || ended)))
                 {
                     animator.Send(evt.functionName);
                 }
@@ -232,7 +262,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            Playing.Clear();
+            All.Clear();
         }
 
         private void Send(string functionName)

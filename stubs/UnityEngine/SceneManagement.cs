@@ -188,7 +188,8 @@ namespace UnityEngine.SceneManagement
             if (typeof(Component).IsAssignableFrom(type))
             {
                 // A reference to another scene object: a manager, controller or camera at the top of a loaded scene.
-                var existing = typeof(Transform).IsAssignableFrom(type) || IsPrefab(fieldName) ? null : Engine.GameObjects.Where(g => g.transform.parent == null).SelectMany(g => g.Components).FirstOrDefault(type.IsInstanceOfType);
+                var isScene = (typeof(MonoBehaviour).IsAssignableFrom(type) || type == typeof(Camera)) && !IsPrefab(fieldName);
+                var existing = !isScene ? null : Engine.GameObjects.Where(g => g.transform.parent == null).SelectMany(g => g.Components).FirstOrDefault(type.IsInstanceOfType);
                 if (existing != null || type.IsAbstract) return existing;
                 var child = Child(fieldName, owner, typeof(Transform).IsAssignableFrom(type) ? new[] { type } : Type.EmptyTypes);
                 if (typeof(Transform).IsAssignableFrom(type)) return child.transform;

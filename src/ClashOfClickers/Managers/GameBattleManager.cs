@@ -1078,7 +1078,7 @@ namespace ClashOfClickers.Managers
         {
 			int[] enemyPowerups = EconomyManager.Instance.GetEnemyPowerups(UserManager.Instance.Stage + 1);
 			_iaUsePowerups.Init(enemyPowerups, (int chosenInd) => { 
-			
+				PowerupManager.Instance.TryUsePowerup(chosenInd, false);
 			}, EconomyManager.Instance.GetIAEnemyUsePowerup(UserManager.Instance.Stage));
         }
 
