@@ -139,7 +139,13 @@ namespace Player
                     }
                 }
             };
-            ScreenScene("SCR_BattleHUD", typeof(BattleHUDScreenController), typeof(BattleHUDScreenView));
+            SceneManager.Table["SCR_BattleHUD"] = () =>
+            {
+                var view = ScreenObjects(typeof(BattleHUDScreenController), typeof(BattleHUDScreenView), true);
+                // Each enemy hero's two skill icons on each row: the skills that hit the player and those that help the enemy.
+                Children(view, "enemySkillsAffectingPlayerImages", 6, typeof(SkillIconControl));
+                Children(view, "enemySkillsAffectingEnemyImages", 6, typeof(SkillIconControl));
+            };
             SceneManager.Table["SCR_BattleResult"] = () =>
             {
                 var view = ScreenObjects(typeof(BattleResultScreenController), typeof(BattleResultScreenView), true);
