@@ -75,8 +75,9 @@ namespace Player
                         Touch(target, TouchPhase.Stationary);
                         Frames(1);
                     }
-                    EventSystem.current.Release(press, target);
+                    // The click comes as the finger leaves, when the button is up.
                     Touch(target, TouchPhase.Ended);
+                    EventSystem.current.Release(press, target);
                     Frames(1);
                     break;
                 case "drag":
