@@ -12,6 +12,8 @@ namespace Game.Tests
     {
         private static List<int> StartAI(IAUseInBattle ai, DocIAEnemy doc, params int[] options)
         {
+            // A battle that a game played before left behind would also hear the events.
+            UnityEngine.Engine.Reset();
             List<int> used = new List<int>();
             ai.Init(options, used.Add, doc);
             return used;
