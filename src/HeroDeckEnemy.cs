@@ -44,8 +44,8 @@ public class HeroDeckEnemy : HeroDeck
     public override void SetHero(int heroId)
     {
         base.SetHero(heroId);
-        // Any reassignment, including to -1, marks the hero as not alive until set otherwise.
-        IsAlive = false;
+        // A hero put in the slot is alive until it dies in battle; an emptied slot is not.
+        IsAlive = heroId != -1;
         if (heroId != -1)
         {
             SetType();

@@ -228,5 +228,37 @@ namespace Game.Tests
                 Assert.Empty(play.Errors);
             }
         }
+        [Fact]
+        public void AHerosCombatSkillActsForItsOwnSideFromTheHeroBarAndFromTheEnemyAI()
+        {
+            using (var play = new Play(user =>
+            {
+                user.ModifyResource1(new CocInt("1000000"));
+                user.SetStage(2);
+                DeckHero(user, PoolManager.HeroType.BERSERKER, 0, 1f);
+            }))
+            {
+                var modifiers = BehaviourModifiersManager.Instance;
+                var enemyHero = false;
+                GameBattleManager.Instance.SpawnHeroEnemy += (sender, e) => enemyHero = true;
+                play.Do("hold BuildingA 3", "hold BuildingB 3");
+                StartBattle(play);
+                var player = modifiers.DamagePlayerUnitsModifierValues[0];
+                var enemy = modifiers.DamageEnemyUnitsModifierValues[0];
+                var hero = EconomyManager.Instance.GetHeroes((int)PoolManager.HeroType.BERSERKER);
+                Assert.Equal((int)HeroesManager.SkillType.Combat, hero.Skill1Type);
+                var skill = EconomyManager.Instance.GetBehaviourModifiers(hero.Skill1);
+                Assert.Equal("DAMAGE_SELF_ALLUNITS", skill.Type);
+
+                play.Do("tap battleHeroDeckButton1/heroButton", "wait 0.5");
+                Assert.Equal(player + skill.ValueFunctionals[0], modifiers.DamagePlayerUnitsModifierValues[0], 4);
+                Assert.Equal(enemy, modifiers.DamageEnemyUnitsModifierValues[0], 4);
+                Assert.True(WaitFor(play, () => enemyHero, 30));
+                Assert.Equal((int)PoolManager.HeroType.BERSERKER, HeroesManager.Instance.DeckEnemyHeroes[0].HeroType);
+                Assert.Equal(enemy + skill.ValueFunctionals[HeroesManager.Instance.DeckEnemyHeroes[0].Rank], modifiers.DamageEnemyUnitsModifierValues[0], 4);
+                Assert.Equal(player + skill.ValueFunctionals[0], modifiers.DamagePlayerUnitsModifierValues[0], 4);
+                Assert.Empty(play.Errors);
+            }
+        }
     }
 }

@@ -1064,6 +1064,7 @@ namespace ClashOfClickers.Managers
 
                 if (ExistsInDeck(HeroesManager.Instance.DeckEnemyHeroes, heroEnemy.HeroId))
                 {
+                    DeckEnemyHeroes[heroEnemy.HeroId].IsAlive = false;
                     BehaviourModifiersManager.Instance.ComputeGlobalPassiveModifiers();
                     BehaviourModifiersManager.Instance.ComputeGlobalCombatModifiers();
                 }
@@ -1170,15 +1171,15 @@ namespace ClashOfClickers.Managers
                     doc = EconomyManager.Instance.GetHeroes(heroDeck.HeroType);
                     if (doc.Skill1Type == 0) // Combat
                     {
-                        BehaviourModifiersManager.Instance.RunSkillHero(doc.Skill1, heroDeck.GetSkillLevel(1), true);
+                        BehaviourModifiersManager.Instance.RunSkillHero(doc.Skill1, heroDeck.GetSkillLevel(1), false);
                     }
                     if (doc.Skill2Type == 0) // Combat
                     {
-                        BehaviourModifiersManager.Instance.RunSkillHero(doc.Skill2, heroDeck.GetSkillLevel(2), true);
+                        BehaviourModifiersManager.Instance.RunSkillHero(doc.Skill2, heroDeck.GetSkillLevel(2), false);
                     }
                     if (doc.Skill3Type == 0) // Combat
                     {
-                        BehaviourModifiersManager.Instance.RunSkillHero(doc.Skill3, heroDeck.GetSkillLevel(3), true);
+                        BehaviourModifiersManager.Instance.RunSkillHero(doc.Skill3, heroDeck.GetSkillLevel(3), false);
                     }
                 }
             }
