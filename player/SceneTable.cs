@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using ClashOfClickers;
 using ClashOfClickers.Managers;
 using ClashOfClickers.Pooling;
@@ -71,7 +72,7 @@ namespace Player
                 new GameObject("HeroSkillsAssetsManager", typeof(HeroSkillsAssetsManager));
                 new GameObject("ItemsAssetsManager", typeof(ItemsAssetsManager));
                 new GameObject("LeaderboardAchievementsManager", typeof(LeaderboardAchievementsManager));
-                new GameObject("InAppsManager", typeof(InAppsManager));
+                Set(new GameObject("InAppsManager", typeof(InAppsManager)).GetComponent<InAppsManager>(), "_delayInit", true);
                 new GameObject("TutorialData", typeof(TutorialData));
             };
             SceneManager.Table["SCR_Builder"] = () =>
@@ -135,9 +136,23 @@ namespace Player
             SceneManager.Table["SCR_BuilderShopMain"] = () =>
             {
                 var view = ScreenObjects(typeof(BuilderShopMainScreenController), typeof(BuilderShopMainScreenView), true);
-                Children(view, "pageGameObjects", BuilderShopMainScreenView.NumShopPages);
+                var pages = Enumerable.Range(0, BuilderShopMainScreenView.NumShopPages).Select(i => Children(view, "pageGameObjects", 1)).ToArray();
                 Children(view, "pageSelectButtons", BuilderShopMainScreenView.NumShopPages, typeof(CocButton));
-                Children(view, "shopGemsRowControls", 5, typeof(ShopGemsRowControl));
+                Children(pages[0], "gachaPanelContentTransform", 1);
+                Children(pages[1], "itemsPanelContentTransform", 1);
+                var itemsRow = Prefab(view, "shopItemsRowPrefab", typeof(ShopItemsRowControl));
+                var dealRoot = Children(itemsRow, "dealRoot", 1);
+                Children(dealRoot, "payDealButton", 1, typeof(CocButton));
+                foreach (var text in new[] { "dealNumberItemsUnits", "dealPriceItemsUnits", "dealTimer" })
+                {
+                    Children(dealRoot, text, 1, typeof(Text));
+                }
+                for (var i = 0; i < 5; i++)
+                {
+                    var gemDealRoot = Children(Children(pages[2], "shopGemsRowControls", 1, typeof(ShopGemsRowControl)), "gemDealRoot", 1);
+                    Children(gemDealRoot, "gemDealPercentText", 1, typeof(Text));
+                    Children(gemDealRoot, "gemDealTimerText", 1, typeof(Text));
+                }
             };
             ScreenScene("SCR_BuilderPrestige", typeof(BuilderPanelPrestigeScreenController), typeof(BuilderPanelPrestigeScreenView));
             SceneManager.Table["SCR_BuilderSkillTree"] = () =>
@@ -173,6 +188,22 @@ namespace Player
             var prefabs = new List<PoolManager.PoolData.PrefabData> { new PoolManager.PoolData.PrefabData { prefab = prefab, amount = 1 } };
             pools.poolList.Add(new PoolManager.PoolData { type = type, prefabs = prefabs });
             return prefab;
+        }
+
+        // A prefab template of the view: an inactive holder keeps it from playing, as an asset never plays.
+        private static GameObject Prefab(GameObject view, string name, params Type[] components)
+        {
+            var holder = Children(view, "Prefabs", 1);
+            holder.SetActive(false);
+            return Children(holder, name, 1, components);
+        }
+
+        // An inspector value: the serialized field of that name, set on the component (or the class it derives from).
+        private static void Set(object target, string field, object value)
+        {
+            var type = target.GetType();
+            while (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null) type = type.BaseType;
+            type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
         }
 
         // Objects under the parent, named after the serialized field (or array) of the parent that they fill.
