@@ -129,7 +129,21 @@ namespace Player
                 var view = ScreenObjects(typeof(BuilderHeroInfoScreenController), typeof(BuilderHeroInfoScreenView), true);
                 Children(view, "pageGameObjects", BuilderHeroInfoScreenView.NumHeroPages);
             };
-            ScreenScene("SCR_BuilderMerchant", typeof(BuilderMerchantScreenController), typeof(BuilderMerchantScreenView));
+            SceneManager.Table["SCR_BuilderMerchant"] = () =>
+            {
+                var view = ScreenObjects(typeof(BuilderMerchantScreenController), typeof(BuilderMerchantScreenView), true);
+                Set(view.GetComponent<BuilderMerchantScreenView>(), "_maximumNumberOfferings", 5);
+                var reward = Children(view, "rewardObject", 1);
+                Children(reward, "rewardControlInput", 1, typeof(ControlInput));
+                Children(reward, "chest", 1, typeof(Image), typeof(Animator));
+                Children(reward, "reward2xButton", 1, typeof(ControlInput));
+                Children(reward, "tapToOpen", 1);
+                Children(reward, "screenFlash", 1, typeof(Animation));
+                var description = Children(reward, "rewardDescription", 1);
+                Children(description, "rewardDescriptionText", 1, typeof(Text));
+                Children(description, "rewardDescriptionIcon", 1, typeof(Image));
+                Children(description, "rewardDescriptionValue", 1, typeof(Text));
+            };
             ScreenScene("SCR_BuilderGacha", typeof(BuilderGachaScreenController), typeof(BuilderGachaScreenView));
             ScreenScene("SCR_BuilderPrefight", typeof(BuilderPrefightScreenController), typeof(BuilderPrefightScreenView));
             ScreenScene("SCR_BuilderReward", typeof(BuilderRewardScreenController), typeof(BuilderRewardScreenView));
