@@ -176,6 +176,8 @@ namespace Player
                 Children(view, "pageSelectControlInputs", BuilderSkillTreeScreenView.NumMetaSkillsPages, typeof(ControlInput));
                 Children(view, "pageSelectButtons", BuilderSkillTreeScreenView.NumMetaSkillsPages, typeof(Button));
                 Children(view, "metaSkillNodes", EconomyManager.Instance.GetMetaSkillsCount(), typeof(MetaSkillTreeNode));
+                var refund = Children(view, "refundControlInput", 1, typeof(Button)).GetComponent<Button>();
+                refund.onClick.AddListener(UnityEngine.Object.FindObjectOfType<BuilderSkillTreeScreenController>().ShowRefundPopup);
             };
             ScreenScene("SCR_Popups", typeof(PopupsScreenController), typeof(PopupsScreenView));
             ScreenScene("SCR_Tutorial", typeof(TutorialScreenController), typeof(TutorialScreenView));

@@ -133,6 +133,11 @@ namespace ClashOfClickers.UI
             }
         }
 
+        public void ShowRefundPopup()
+        {
+            PopupsScreenController.SkillTreeRefundPopup.Show();
+        }
+
         public void HighlightSkill(int id)
         {
             _builderSkillTreeScreenView.OnTreeNodeClick(id);
