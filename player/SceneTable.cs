@@ -71,7 +71,10 @@ namespace Player
                 new GameObject("HeroAssetsManager", typeof(HeroAssetsManager));
                 new GameObject("HeroSkillsAssetsManager", typeof(HeroSkillsAssetsManager));
                 new GameObject("ItemsAssetsManager", typeof(ItemsAssetsManager));
-                new GameObject("LeaderboardAchievementsManager", typeof(LeaderboardAchievementsManager));
+                var achievements = new GameObject("LeaderboardAchievementsManager", typeof(LeaderboardAchievementsManager)).GetComponent<LeaderboardAchievementsManager>();
+                Set(achievements, "_leaderboardId", "stage");
+                Set(achievements, "_achievementsId", Enum.GetNames(typeof(LeaderboardAchievementsManager.Achieve)));
+                new GameObject("LocalNotificationsManager", typeof(LocalNotificationsManager));
                 Set(new GameObject("InAppsManager", typeof(InAppsManager)).GetComponent<InAppsManager>(), "_delayInit", true);
                 new GameObject("TutorialData", typeof(TutorialData));
             };

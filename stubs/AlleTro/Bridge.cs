@@ -1,8 +1,9 @@
 // Stand-in for the native device bridge (AlleTro.Bridge): there is no device, store, Game Center or
 // ad network here. Billing is unavailable, so a purchase fails and nothing is owned, unless a test
-// adds a product id to PaidProducts. Game Center is never signed in. An ad that is fetched is
-// available, and one that is shown plays and closes at once. Scheduled notifications are kept in
-// Notifications; links, mails, messages and analytics events are logged.
+// adds a product id to PaidProducts. Game Center signs in a local player when asked, and keeps
+// and logs the reported scores (Scores) and unlocked achievements (Achievements). An ad that is
+// fetched is available, and one that is shown plays and closes at once. Scheduled notifications
+// are kept in Notifications and logged, as are cancels, links, mails, messages and analytics events.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -16,6 +17,10 @@ namespace AlleTro
 
         // The local notifications scheduled and not cancelled: seconds from scheduling, and text.
         public static readonly List<(int Seconds, string Text)> Notifications = new List<(int Seconds, string Text)>();
+
+        // The local player's score on each leaderboard, and the achievements unlocked.
+        public static readonly Dictionary<string, int> Scores = new Dictionary<string, int>();
+        public static readonly List<string> Achievements = new List<string>();
 
         private static readonly Dictionary<string, ProductTemplate> Products = new Dictionary<string, ProductTemplate>();
 
@@ -150,27 +155,32 @@ namespace AlleTro
 
         public static void initGameCenterManager()
         {
-            OnGameCenterAuth?.Invoke(false);
+            Debug.Log("Bridge: local player signed in");
+            OnGameCenterAuth?.Invoke(true);
         }
 
         public static void loadCurrentPlayerScore(string leaderboardId)
         {
-            OnScoreLoaded?.Invoke(false, 0);
+            int score;
+            Scores.TryGetValue(leaderboardId, out score);
+            OnScoreLoaded?.Invoke(true, score);
         }
 
         public static void showLeaderboard(string leaderboardId)
         {
-            Debug.Log("Bridge: leaderboard " + leaderboardId + " (not signed in)");
+            Debug.Log("Bridge: leaderboard " + leaderboardId);
         }
 
         public static void reportScore(int score, string leaderboardId)
         {
-            Debug.Log("Bridge: score " + score + " for " + leaderboardId + " (not signed in)");
+            Scores[leaderboardId] = score;
+            Debug.Log("Bridge: score " + score + " for " + leaderboardId);
         }
 
         public static void UnlockAchievement(string achievementId)
         {
-            Debug.Log("Bridge: achievement " + achievementId + " (not signed in)");
+            if (!Achievements.Contains(achievementId)) Achievements.Add(achievementId);
+            Debug.Log("Bridge: achievement " + achievementId + " unlocked");
         }
 
         // Local notifications.
@@ -182,11 +192,13 @@ namespace AlleTro
         public static void ScheduleNotification(int seconds, string text, bool sound, int badgeNumber, string title)
         {
             Notifications.Add((seconds, text));
+            Debug.Log("Bridge: notification in " + seconds + " s: " + text);
         }
 
         public static void CancelAllLocalNotifications()
         {
             Notifications.Clear();
+            Debug.Log("Bridge: notifications cancelled");
         }
 
         // There is no app icon here to show a badge on.

@@ -142,6 +142,7 @@ namespace ClashOfClickers.Managers
             Singleton<EconomyManager>.Instance.OnPPEconomyChange += OnPPEconomyChange;
 
             Singleton<NativeManager>.Instance.InitGameCenter();
+            Singleton<NativeManager>.Instance.InitScore();
         }
 
         public void ShowLeaderboard()

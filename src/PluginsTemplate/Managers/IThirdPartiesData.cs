@@ -12,5 +12,6 @@ namespace PluginsTemplate.Managers
         int GetHighScore();
         void SetHighScore(int score);
         List<string> GetUnlockedAchievements();
+        void AddUnlockedAchievement(string id);
     }
 }

@@ -32,7 +32,7 @@ namespace PluginsTemplate.Managers
             {
                 if (paused)
                 {
-                    if(Singleton<UserManager>.Instance.UserSettingsNotifications)
+                    if(Singleton<UserManager>.Instance.NotificationOn)
                         ScheduleAllLocalNotifications();
                 }
                 else

@@ -125,6 +125,7 @@ namespace PluginsTemplate.Managers
             if (!IsInitialized())
                 return;
 
+            _nativeData.AddUnlockedAchievement(id);
             if (_autenticated)
                 Bridge.UnlockAchievement(id);
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using ClashOfClickers.Managers;
 using UnityEngine;
@@ -6,12 +7,13 @@ namespace PluginsTemplate.Managers
 {
     /// <summary>
     /// The game's leaderboard is its stage: the high score is the best stage reached, or a higher
-    /// score loaded from the leaderboard and kept in PlayerPrefs. Achievements are unlocked as soon
-    /// as they are earned, so none are left pending here.
+    /// score loaded from the leaderboard and kept in PlayerPrefs. The achievements earned are kept in
+    /// PlayerPrefs too, so that they can be sent again once the player is signed in.
     /// </summary>
     public class ThirdPartiesData : IThirdPartiesData
     {
         private const string HighScoreKey = "HighScore";
+        private const string AchievementsKey = "Achievements";
 
         public string GetLeaderboardID()
         {
@@ -30,7 +32,13 @@ namespace PluginsTemplate.Managers
 
         public List<string> GetUnlockedAchievements()
         {
-            return new List<string>();
+            return new List<string>(PlayerPrefs.GetString(AchievementsKey, string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
+        }
+
+        public void AddUnlockedAchievement(string id)
+        {
+            if (!GetUnlockedAchievements().Contains(id))
+                PlayerPrefs.SetString(AchievementsKey, PlayerPrefs.GetString(AchievementsKey, string.Empty) + id + ";");
         }
     }
 }
