@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using TaldeNor.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -42,10 +43,23 @@ namespace Player
         // Unity's part at launch: the boot scene, then its first frame.
         public void Start()
         {
+            NewProcess();
             Engine.Reset();
             SceneTable.Register();
             SceneManager.LoadScene(BootScene);
             Frames(1);
+        }
+
+        // A launch is a new process: the static events of the game and of the device stand-ins hold no listener of an
+        // earlier session (the engine's own statics are Engine.Reset's).
+        private static void NewProcess()
+        {
+            var types = new[] { typeof(ScreenManager).Assembly, typeof(AlleTro.Bridge).Assembly }.SelectMany(a => a.GetTypes())
+                .Where(t => !t.ContainsGenericParameters && !(t.Namespace ?? "").StartsWith("UnityEngine"));
+            foreach (var field in types.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)))
+            {
+                if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsInitOnly) field.SetValue(null, null);
+            }
         }
 
         public void Stop()
