@@ -54,5 +54,169 @@ namespace Game.Tests
                 Assert.Empty(play.Errors);
             }
         }
+
+        [Fact]
+        public void MerchantPaysAnOpenedOfferAndTheRewardedAdOpensTheNextOne()
+        {
+            using (var play = new Play(user => user.PendingInstantOfferings.Add(EconomyManager.Instance.Offerings.IndexOf(Offer("Gems")))))
+            {
+                var gems = UserManager.Instance.Resource3Hard;
+
+                play.Do("tap Merchant", "wait 2", "tap openControlInput", "wait 1", "tap rewardControlInput", "wait 2", "tap rewardControlInput", "wait 1");
+                Assert.Equal(gems + (int)Offer("Gems").Val, UserManager.Instance.Resource3Hard);
+                Assert.Empty(UserManager.Instance.PendingInstantOfferings);
+
+                // A new offer each cooldown; the ad (the stand-in plays it to the end) opens it.
+                play.Do("wait " + (EconomyManager.GlobalParameters.MerchantCooldownTime + 1f), "tap playAdControlInput", "wait 1");
+                var row = BuilderMerchantScreenController.ScreenController.BuilderMerchantScreenView.MerchantOccupiedRowsList.Single();
+                var pending = row.CurrentDocOfferingExtended.docOffering.Time > 0f ? UserManager.Instance.PendingTemporalOfferings : UserManager.Instance.PendingInstantOfferings;
+                Assert.Equal(new[] { EconomyManager.Instance.Offerings.IndexOf(row.CurrentDocOfferingExtended.docOffering) }, pending);
+                Assert.Contains("descriptionText", play.Do("screen"));
+                Assert.Empty(play.Errors);
+            }
+        }
+
+        [Fact]
+        public void PrestigePaysItsPointsAndTheSkillTreeBuysAndRefunds()
+        {
+            using (var play = new Play(user =>
+            {
+                user.ModifyResource2Total(10000);
+                user.ModifyResource3Hard(500);
+                user.SetStage(8);
+            }))
+            {
+                var points = PrestigeManager.Instance.GetPrestigePrestigePoints();
+                var gems = UserManager.Instance.Resource3Hard;
+
+                play.Do("tap buttonPrestigeControlInput", "wait 2", "tap doPrestigeBtt", "wait 1", "tap acceptButtonControlInput", "wait 8", "tap okButtonControlInput", "wait 2");
+                Assert.Equal(new CocInt(100), points);
+                Assert.Equal(points, UserManager.Instance.PrestigePoints);
+                Assert.Equal(1, UserManager.Instance.NumPrestigeDone);
+                Assert.Equal(PrestigeManager.Instance.GetPrestigeStage(), UserManager.Instance.Stage);
+
+                var skill = MetaSkillManager.Instance.GetFirstMetaSkillAfterPowerUps();
+                var price = MetaSkillManager.Instance.GetMetaSkillPriceForNextLevel(skill);
+                play.Do("tap buttonPrestigeControlInput", "wait 2", "tap skillTreeBtt", "wait 2", "tap metaSkillNodes/controlInput#" + skill, "tap buySkillControlInput", "wait 1");
+                Assert.Equal(1, UserManager.Instance.MetaSkillState[skill]);
+                Assert.Equal(points - price, UserManager.Instance.PrestigePoints);
+
+                var refund = MetaSkillManager.Instance.GetRefundPrice();
+                var shown = play.Do("tap refundControlInput", "wait 1", "screen");
+                play.Do("tap acceptButtonControlInput", "wait 1");
+                Assert.Contains("refundPopupPriceText: " + refund, shown);
+                Assert.Equal(gems - refund, UserManager.Instance.Resource3Hard);
+                Assert.Equal(points, UserManager.Instance.PrestigePoints);
+                Assert.Empty(play.Errors);
+            }
+        }
+
+        [Fact]
+        public void SettingsToggleAndGoingToTheBackgroundSchedulesTheOfflineNotificationUnlessTurnedOff()
+        {
+            using (var play = new Play(user => { }))
+            {
+                var offline = TimeSpan.FromMinutes(EconomyManager.GlobalParameters.MaxMinutesOffline * (1f + BehaviourModifiersManager.Instance.ResOfflineTimeModifierValue));
+
+                play.Do("pause");
+                Assert.Contains(((int)offline.TotalSeconds, TextsInGameData.Instance.LOCAL_NOTIFICATION_OFFLINE), Bridge.Notifications);
+                play.Do("resume");
+                Assert.Empty(Bridge.Notifications);
+
+                play.Do("tap settingsControlInput", "wait 1", "tap settingsSoundControlInput", "tap settingsMusicControlInput", "tap settingsNotificationControlInput",
+                        "tap settingsCloseControlInput", "wait 1", "pause");
+                Assert.False(UserManager.Instance.SoundOn);
+                Assert.False(UserManager.Instance.MusicOn);
+                Assert.False(UserManager.Instance.NotificationOn);
+                Assert.Empty(Bridge.Notifications);
+                play.Do("resume");
+                Assert.Empty(play.Errors);
+            }
+        }
+
+        [Fact]
+        public void APrestigeCountsOnlyTheC2GainedSinceTheLastOne()
+        {
+            using (var play = new Play(user => user.ModifyResource2Total(10000)))
+            {
+                GameBuilderManager.Instance.NotifyOnPrestige(null, EventArgs.Empty);
+                UserManager.Instance.ModifyResource2Total(2100);
+
+                Assert.Equal(new CocInt(10), PrestigeManager.Instance.GetPrestigePrestigePoints());
+                GameBuilderManager.Instance.NotifyOnPrestige(null, EventArgs.Empty);
+                Assert.Equal(new CocInt(110), UserManager.Instance.PrestigePoints);
+                Assert.Equal(new CocInt(110), UserManager.Instance.LifetimePrestigePoints);
+            }
+        }
+
+        [Fact]
+        public void ASkillNeedsItsDependencyAndTheRefundCostsThePointsSpentTimesTheFactorAndMoreGemsThanThat()
+        {
+            using (var play = new Play(user => user.ModifyPrestigePoints(20)))
+            {
+                var skills = MetaSkillManager.Instance;
+                var first = skills.GetFirstMetaSkillAfterPowerUps();
+                var next = Enumerable.Range(0, EconomyManager.Instance.GetMetaSkillsCount()).First(i => EconomyManager.Instance.GetMetaSkills(i).Dependency == first);
+
+                Assert.False(skills.TryToBuyMetaSkill(next));
+                Assert.True(skills.TryToBuyMetaSkill(first) && skills.TryToBuyMetaSkill(first) && skills.TryToBuyMetaSkill(next));
+                var spent = skills.GetMetaSkillPriceAtLevel(first, 0) + skills.GetMetaSkillPriceAtLevel(first, 1) + skills.GetMetaSkillPriceAtLevel(next, 0);
+                var refund = spent * (float)EconomyManager.GlobalParameters.MetaSkillTreeRefundPriceFactor;
+                Assert.Equal(refund, skills.GetRefundPrice());
+
+                UserManager.Instance.ModifyResource3Hard(refund - UserManager.Instance.Resource3Hard);
+                Assert.False(skills.TryRefundAllMetaSkills());
+                UserManager.Instance.ModifyResource3Hard(1);
+                Assert.True(skills.TryRefundAllMetaSkills());
+                Assert.Equal(new CocInt(1), UserManager.Instance.Resource3Hard);
+                Assert.Equal(new CocInt(20), UserManager.Instance.PrestigePoints);
+                // As MetaSkillManager says: every node after the first is reset, the first keeps its level.
+                Assert.Equal(0, UserManager.Instance.MetaSkillState[next]);
+                Assert.Equal(2, UserManager.Instance.MetaSkillState[first]);
+            }
+        }
+
+        [Fact]
+        public void AnOfferPaysItsDoubleValueAfterTheAdAndATimedOfferLastsItsTime()
+        {
+            using (var play = new Play(user => { }))
+            {
+                var gems = UserManager.Instance.Resource3Hard;
+                var swipe = Offer("SwipeProduction");
+
+                OfferingManager.Instance.GiveReward(new DocOfferingExtended(Offer("Gems")), true);
+                OfferingManager.Instance.GiveReward(new DocOfferingExtended(swipe), false);
+                play.Do("wait 1");
+                Assert.Equal(gems + (int)Offer("Gems").Val2x, UserManager.Instance.Resource3Hard);
+                Assert.Equal(swipe.Val, OfferingManager.Instance.TemporalBonusSwipeProduction);
+                play.Do("wait " + swipe.Time);
+                Assert.Equal(0f, OfferingManager.Instance.TemporalBonusSwipeProduction);
+                Assert.Empty(UserManager.Instance.TemporalOfferings);
+            }
+        }
+
+        [Fact]
+        public void AnEarnedAchievementIsUnlockedAtItsThresholdAndSentAgainAfterTheNextSignIn()
+        {
+            using (var play = new Play(user => user.ModifyPrestigePoints(998)))
+            {
+                Bridge.Achievements.Clear();
+                GameBuilderManager.Instance.UpdatePrestigePoints(1, false);
+                Assert.Empty(Bridge.Achievements);
+                GameBuilderManager.Instance.UpdatePrestigePoints(1, false);
+                Assert.Equal(new[] { "ArmyGhosts" }, Bridge.Achievements);
+
+                // One the boot does not check again: what is earned is sent again after the sign-in.
+                LeaderboardAchievementsManager.Instance.CheckAchievement(LeaderboardAchievementsManager.Achieve.Dreamteam);
+                Bridge.Achievements.Clear();
+                play.Restart();
+                Assert.Contains("Dreamteam", Bridge.Achievements);
+            }
+        }
+
+        private static DocOffering Offer(string description)
+        {
+            return EconomyManager.Instance.Offerings.First(o => o.Description == description);
+        }
     }
 }
