@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using AlleTro;
 using ClashOfClickers;
@@ -212,6 +213,95 @@ namespace Game.Tests
                 play.Restart();
                 Assert.Contains("Dreamteam", Bridge.Achievements);
             }
+        }
+
+        [Fact]
+        public void TheRatePromptWaitsForItsStageAndYesRates()
+        {
+            using (var play = new Play(user =>
+            {
+                user.SetStage(EconomyManager.GlobalParameters.RateMinimumStage - 1);
+                user.FirstPlayDate = DateTime.Now.AddDays(-3);
+            }))
+            {
+                var log = new List<string>();
+                Action<LogType, string> watch = (type, text) => log.Add(text);
+                Debug.logMessage += watch;
+
+                Calm(play);
+                Assert.False(PopupsScreenController.EnjoyingPopup.IsShowing);
+                BackToBuilder(play);
+                Assert.False(PopupsScreenController.EnjoyingPopup.IsShowing);
+                UserManager.Instance.SetStage(EconomyManager.GlobalParameters.RateMinimumStage);
+                Calm(play);
+                Assert.True(PopupsScreenController.EnjoyingPopup.IsShowing);
+                Assert.Equal(1, UserManager.Instance.NumberTimesPopUpRateShown);
+
+                play.Do("tap yesControlInput", "wait 1", "tap acceptControlInput", "wait 1");
+                Debug.logMessage -= watch;
+                Assert.True(UserManager.Instance.RateCompleted);
+                Assert.Contains(log, l => l.StartsWith("Bridge: open url https://play.google.com/store"));
+                Assert.Empty(play.Errors);
+            }
+        }
+
+        [Fact]
+        public void NoAndLaterPostponeTheRatePromptAndNoWithFeedbackSendsAMail()
+        {
+            using (var play = new Play(user =>
+            {
+                user.SetStage(EconomyManager.GlobalParameters.RateMinimumStage);
+                user.FirstPlayDate = DateTime.Now.AddDays(-3);
+            }))
+            {
+                BackToBuilder(play);
+                Calm(play);
+                play.Do("tap noControlInput", "wait 1", "tap cancelControlInput", "wait 1");
+                Assert.True(UserManager.Instance.RatePostponed);
+                Assert.False(UserManager.Instance.RateCompleted);
+                BackToBuilder(play);
+                Calm(play);
+                Assert.False(PopupsScreenController.EnjoyingPopup.IsShowing);
+
+                // Once the postponement is over it asks again: later on the rating, then no with feedback.
+                UserManager.Instance.PopUpRateLastShown = DateTime.Now.AddSeconds(-EconomyManager.GlobalParameters.RateSecondsAfterFirstDayPopUpShown);
+                BackToBuilder(play);
+                Calm(play);
+                play.Do("tap yesControlInput", "wait 1", "tap cancelControlInput", "wait 1");
+                Assert.Equal(2, UserManager.Instance.NumberTimesPopUpRateShown);
+                Assert.False(UserManager.Instance.RateCompleted);
+                Assert.True((DateTime.Now - UserManager.Instance.PopUpRateLastShown).TotalSeconds < 5);
+
+                UserManager.Instance.PopUpRateLastShown = DateTime.Now.AddSeconds(-EconomyManager.GlobalParameters.RateSecondsAfterFirstDayPopUpShown);
+                BackToBuilder(play);
+                Calm(play);
+                var mails = 0;
+                Action<LogType, string> watch = (type, text) => mails += text.StartsWith("Bridge: mail to") ? 1 : 0;
+                Debug.logMessage += watch;
+                play.Do("tap noControlInput", "wait 1", "tap acceptControlInput", "wait 1");
+                Debug.logMessage -= watch;
+                Assert.Equal(1, mails);
+                Assert.Equal(1, UserManager.Instance.GetRateComboSolutionTimes(User.RateComboSolution.No_Yes));
+                Assert.False(UserManager.Instance.RateCompleted);
+                Assert.Empty(play.Errors);
+            }
+        }
+
+        // What the battle's result screen does on the way back: the builder's HUD comes in again.
+        private static void BackToBuilder(Play play)
+        {
+            ScreenManager.Instance.CloseScreen(BuilderHUDScreenController.ScreenController);
+            play.Do("wait 1");
+            ScreenManager.Instance.ShowScreen(BuilderHUDScreenController.ScreenController, new ScreenManager.ShowParameters(20, 0f, 0f, true));
+            play.Do("wait 1");
+        }
+
+        // The prompt waits for calm to last a while on the real clock.
+        private static void Calm(Play play)
+        {
+            play.Do("wait 0.1");
+            System.Threading.Thread.Sleep(TimeSpan.FromSeconds(EconomyManager.GlobalParameters.RateCalmConditionsDelay + 0.1f));
+            play.Do("wait 0.1");
         }
 
         private static DocOffering Offer(string description)
