@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using ClashOfClickers;
 using ClashOfClickers.Managers;
 using ClashOfClickers.Pooling;
@@ -31,11 +32,13 @@ namespace Player
                 new GameObject("Loading", typeof(RectTransform), typeof(Loading));
                 var pools = new GameObject("PoolManager", typeof(PoolManager)).GetComponent<PoolManager>();
                 pools.poolList = new List<PoolManager.PoolData>();
-                Pool(pools, PoolObjType.Villager, typeof(BuilderVillager), typeof(SpriteControl), typeof(Animator));
+                Set(Pool(pools, PoolObjType.Villager, typeof(BuilderVillager), typeof(SpriteControl), typeof(Animator)).GetComponent<BuilderUnits>(), "_type", BuilderUnits.UnitType.Villager);
                 Pool(pools, PoolObjType.BuilderAllyA, typeof(BuilderAlly), typeof(SpriteControl), typeof(Animator));
-                Pool(pools, PoolObjType.BuilderAllyB, typeof(BuilderAlly), typeof(SpriteControl), typeof(Animator));
-                Pool(pools, PoolObjType.BuilderAllyC, typeof(BuilderAlly), typeof(SpriteControl), typeof(Animator));
-                Pool(pools, PoolObjType.BuilderCrow, typeof(Crow), typeof(SpriteControl), typeof(Animator), typeof(Collider)).tag = "Crow";
+                Set(Pool(pools, PoolObjType.BuilderAllyB, typeof(BuilderAlly), typeof(SpriteControl), typeof(Animator)).GetComponent<BuilderUnits>(), "_type", BuilderUnits.UnitType.BuilderAllyB);
+                Set(Pool(pools, PoolObjType.BuilderAllyC, typeof(BuilderAlly), typeof(SpriteControl), typeof(Animator)).GetComponent<BuilderUnits>(), "_type", BuilderUnits.UnitType.BuilderAllyC);
+                var crow = Pool(pools, PoolObjType.BuilderCrow, typeof(Crow), typeof(SpriteControl), typeof(Animator), typeof(Collider));
+                crow.tag = "Crow";
+                Set(crow.GetComponent<BuilderUnits>(), "_type", BuilderUnits.UnitType.Crow);
                 Pool(pools, PoolObjType.BuilderFXBoard, typeof(BuilderFX));
                 foreach (var type in new[] { PoolObjType.AllyA, PoolObjType.AllyB, PoolObjType.AllyC })
                 {
@@ -78,10 +81,12 @@ namespace Player
             {
                 var view = ScreenObjects(typeof(BuilderScreenController), typeof(BuilderScreenView), false);
                 Children(view, "templeSpriteRenderer", 5, typeof(SpriteRenderer));
-                Children(view, "pathsBuildingA", 2, typeof(BezierSpline));
-                Children(view, "pathsBuildingB", 1, typeof(BezierSpline));
-                Children(view, "pathsBuildingC", 1, typeof(BezierSpline));
-                Children(view, "pathsCrow", 1, typeof(BezierSpline));
+                var ship = new Vector3(0, -4, 0);
+                Path(view, "pathsBuildingA", new Vector3(-4, -1, 0), ship);
+                Path(view, "pathsBuildingA", new Vector3(-5, -2, 0), ship);
+                Path(view, "pathsBuildingB", new Vector3(0, -1, 0), ship);
+                Path(view, "pathsBuildingC", new Vector3(4, -1, 0), ship);
+                Path(view, "pathsCrow", new Vector3(-10, 3, 0), new Vector3(10, 3, 0));
                 Children(view, "totemTransform", 1, typeof(Image));
                 Children(view, "buildingSprites", 3, typeof(Image));
                 Children(Children(view, "builderVillagersPositions", 1), "villagerPosition", EconomyManager.GlobalParameters.NumberOfVillagers);
@@ -200,6 +205,21 @@ namespace Player
             var prefabs = new List<PoolManager.PoolData.PrefabData> { new PoolManager.PoolData.PrefabData { prefab = prefab, amount = 1 } };
             pools.poolList.Add(new PoolManager.PoolData { type = type, prefabs = prefabs });
             return prefab;
+        }
+
+        // An inspector value: the serialized field of that name, set on the component (or the class it derives from).
+        private static void Set(object target, string field, object value)
+        {
+            var type = target.GetType();
+            while (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null) type = type.BaseType;
+            type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        }
+
+        // A path of the view: one straight Bezier segment, its control points a third of the way apart.
+        private static void Path(GameObject view, string name, Vector3 from, Vector3 to)
+        {
+            var points = new[] { from, Vector3.Lerp(from, to, 1f / 3), Vector3.Lerp(from, to, 2f / 3), to };
+            Set(Children(view, name, 1, typeof(BezierSpline)).GetComponent<BezierSpline>(), "_points", points);
         }
 
         // Objects under the parent, named after the serialized field (or array) of the parent that they fill.
