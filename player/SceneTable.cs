@@ -180,7 +180,11 @@ namespace Player
                 Children(view, "pageSelectButtons", BuilderSkillTreeScreenView.NumMetaSkillsPages, typeof(Button));
                 Children(view, "metaSkillNodes", EconomyManager.Instance.GetMetaSkillsCount(), typeof(MetaSkillTreeNode));
             };
-            ScreenScene("SCR_Popups", typeof(PopupsScreenController), typeof(PopupsScreenView));
+            SceneManager.Table["SCR_Popups"] = () =>
+            {
+                var view = ScreenObjects(typeof(PopupsScreenController), typeof(PopupsScreenView), true);
+                Children(Children(view, "resultFastForwardPopup", 1, typeof(PopupResultFastForward)), "rewardText", 1, typeof(Text));
+            };
             ScreenScene("SCR_Tutorial", typeof(TutorialScreenController), typeof(TutorialScreenView));
         }
 

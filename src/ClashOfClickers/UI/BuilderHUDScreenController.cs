@@ -607,6 +607,7 @@ namespace ClashOfClickers.UI {
 		private void OnFastForwardPerformedHandler()
 		{
 			UpdateBalanceSignal();
+			UpdateProgress();
 		}
 
 		/// <summary>
