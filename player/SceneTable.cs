@@ -1,7 +1,8 @@
 // The scene table: for the boot scene and each screen's scene, the objects it holds (a name, a tag where the code
-// compares tags, a collider where the code raycasts, the component types), and the pools' prefabs. No positions, no
-// art, no values: the engine stand-in gives each null serialized reference a blank object when the scene loads. An
-// object placed under a script and named after one of its serialized fields (or arrays) is what that field holds.
+// compares tags, a collider where the code raycasts, the component types), and the pools' prefabs. No art, and only
+// the inspector values a job needs (path points, a unit's type): the engine stand-in gives each null serialized
+// reference a blank object when the scene loads. An object placed under a script and named after one of its
+// serialized fields (or arrays) is what that field holds.
 using System;
 using System.Collections.Generic;
 using System.Linq;
