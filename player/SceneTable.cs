@@ -1,7 +1,8 @@
 // The scene table: for the boot scene and each screen's scene, the objects it holds (a name, a tag where the code
-// compares tags, a collider where the code raycasts, the component types), and the pools' prefabs. No positions, no
-// art, no values: the engine stand-in gives each null serialized reference a blank object when the scene loads. An
-// object placed under a script and named after one of its serialized fields (or arrays) is what that field holds.
+// compares tags, a collider where the code raycasts, the component types), and the pools' prefabs. No art, and only
+// the inspector values a job needs (path points, a unit's type): the engine stand-in gives each null serialized
+// reference a blank object when the scene loads. An object placed under a script and named after one of its
+// serialized fields (or arrays) is what that field holds.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -32,11 +33,13 @@ namespace Player
                 new GameObject("Loading", typeof(RectTransform), typeof(Loading));
                 var pools = new GameObject("PoolManager", typeof(PoolManager)).GetComponent<PoolManager>();
                 pools.poolList = new List<PoolManager.PoolData>();
-                Pool(pools, PoolObjType.Villager, typeof(BuilderVillager), typeof(SpriteControl), typeof(Animator));
+                Set(Pool(pools, PoolObjType.Villager, typeof(BuilderVillager), typeof(SpriteControl), typeof(Animator)).GetComponent<BuilderUnits>(), "_type", BuilderUnits.UnitType.Villager);
                 Pool(pools, PoolObjType.BuilderAllyA, typeof(BuilderAlly), typeof(SpriteControl), typeof(Animator));
-                Pool(pools, PoolObjType.BuilderAllyB, typeof(BuilderAlly), typeof(SpriteControl), typeof(Animator));
-                Pool(pools, PoolObjType.BuilderAllyC, typeof(BuilderAlly), typeof(SpriteControl), typeof(Animator));
-                Pool(pools, PoolObjType.BuilderCrow, typeof(Crow), typeof(SpriteControl), typeof(Animator), typeof(Collider)).tag = "Crow";
+                Set(Pool(pools, PoolObjType.BuilderAllyB, typeof(BuilderAlly), typeof(SpriteControl), typeof(Animator)).GetComponent<BuilderUnits>(), "_type", BuilderUnits.UnitType.BuilderAllyB);
+                Set(Pool(pools, PoolObjType.BuilderAllyC, typeof(BuilderAlly), typeof(SpriteControl), typeof(Animator)).GetComponent<BuilderUnits>(), "_type", BuilderUnits.UnitType.BuilderAllyC);
+                var crow = Pool(pools, PoolObjType.BuilderCrow, typeof(Crow), typeof(SpriteControl), typeof(Animator), typeof(Collider));
+                crow.tag = "Crow";
+                Set(crow.GetComponent<BuilderUnits>(), "_type", BuilderUnits.UnitType.Crow);
                 Pool(pools, PoolObjType.BuilderFXBoard, typeof(BuilderFX));
                 foreach (var type in new[] { PoolObjType.AllyA, PoolObjType.AllyB, PoolObjType.AllyC })
                 {
@@ -82,10 +85,12 @@ namespace Player
             {
                 var view = ScreenObjects(typeof(BuilderScreenController), typeof(BuilderScreenView), false);
                 Children(view, "templeSpriteRenderer", 5, typeof(SpriteRenderer));
-                Children(view, "pathsBuildingA", 2, typeof(BezierSpline));
-                Children(view, "pathsBuildingB", 1, typeof(BezierSpline));
-                Children(view, "pathsBuildingC", 1, typeof(BezierSpline));
-                Children(view, "pathsCrow", 1, typeof(BezierSpline));
+                var ship = new Vector3(0, -4, 0);
+                Path(view, "pathsBuildingA", new Vector3(-4, -1, 0), ship);
+                Path(view, "pathsBuildingA", new Vector3(-5, -2, 0), ship);
+                Path(view, "pathsBuildingB", new Vector3(0, -1, 0), ship);
+                Path(view, "pathsBuildingC", new Vector3(4, -1, 0), ship);
+                Path(view, "pathsCrow", new Vector3(-10, 3, 0), new Vector3(10, 3, 0));
                 Children(view, "totemTransform", 1, typeof(Image));
                 Children(view, "buildingSprites", 3, typeof(Image));
                 Children(Children(view, "builderVillagersPositions", 1), "villagerPosition", EconomyManager.GlobalParameters.NumberOfVillagers);
@@ -124,7 +129,21 @@ namespace Player
                     Children(view, "button" + button + "ControlInput", 1, typeof(ControlInput), typeof(Button), typeof(Image));
                 }
             };
-            ScreenScene("SCR_BuilderPanelUpgrades", typeof(BuilderPanelUpgradesScreenController), typeof(BuilderPanelUpgradesScreenView));
+            SceneManager.Table["SCR_BuilderPanelUpgrades"] = () =>
+            {
+                var view = ScreenObjects(typeof(BuilderPanelUpgradesScreenController), typeof(BuilderPanelUpgradesScreenView), true);
+                var row = Children(Children(view, "Prefabs", 1), "upgradeRowPrefab", 1, typeof(UpgradeRowControl));
+                row.transform.parent.gameObject.SetActive(false);
+                var panel = Children(view, "upgradePanel", 1, typeof(UpgradePanelControl));
+                for (var i = 0; i < 5; i++)
+                {
+                    var icon = Children(row, "upgradePerksIconImageList", 1, typeof(Image));
+                    Children(icon, "upgradePerksIconBlackBGList", 1, typeof(Image));
+                    Children(icon, "upgradePerksIconTextList", 1, typeof(Text));
+                    Children(Children(panel, "perksIcons", 1, typeof(Image)), "perksLocks", 1);
+                    Children(panel, "perksDescriptions", 1, typeof(Text));
+                }
+            };
             ScreenScene("SCR_BuilderShipUpgrades", typeof(BuilderShipUpgradesScreenController), typeof(BuilderShipUpgradesScreenView));
             ScreenScene("SCR_BuilderPanelHeroes", typeof(BuilderPanelHeroesScreenController), typeof(BuilderPanelHeroesScreenView));
             SceneManager.Table["SCR_BuilderHeroInfo"] = () =>
@@ -148,7 +167,20 @@ namespace Player
                 Children(description, "rewardDescriptionValue", 1, typeof(Text));
             };
             ScreenScene("SCR_BuilderGacha", typeof(BuilderGachaScreenController), typeof(BuilderGachaScreenView));
-            ScreenScene("SCR_BuilderPrefight", typeof(BuilderPrefightScreenController), typeof(BuilderPrefightScreenView));
+            SceneManager.Table["SCR_BuilderPrefight"] = () =>
+            {
+                var view = ScreenObjects(typeof(BuilderPrefightScreenController), typeof(BuilderPrefightScreenView), true);
+                Children(view, "signalBalanceAnchors", 2);
+                Children(view, "backgroundGraphic", 1, typeof(Image));
+                Children(view, "hwpGraphic", 1, typeof(Image));
+                for (var i = 1; i <= 3; i++)
+                {
+                    Children(Children(view, "deckCardGameObject" + i, 1), "deckCardControl" + i, 1, typeof(HeroCardControl));
+                    Children(Children(view, "giveItemControlInput", 1, typeof(ControlInput)), "giveItemText", 1, typeof(Text));
+                    Children(Children(view, "hwpCardGameObjects", 1), "hwpCardControls", 1, typeof(HeroCardControl));
+                    Children(Children(view, "hwpGiveItemControlInput", 1, typeof(ControlInput)), "hwpGiveItemIconImages", 1, typeof(Image));
+                }
+            };
             ScreenScene("SCR_BuilderReward", typeof(BuilderRewardScreenController), typeof(BuilderRewardScreenView));
             SceneManager.Table["SCR_BuilderShopMain"] = () =>
             {
@@ -182,7 +214,11 @@ namespace Player
                 var refund = Children(view, "refundControlInput", 1, typeof(Button)).GetComponent<Button>();
                 refund.onClick.AddListener(UnityEngine.Object.FindObjectOfType<BuilderSkillTreeScreenController>().ShowRefundPopup);
             };
-            ScreenScene("SCR_Popups", typeof(PopupsScreenController), typeof(PopupsScreenView));
+            SceneManager.Table["SCR_Popups"] = () =>
+            {
+                var view = ScreenObjects(typeof(PopupsScreenController), typeof(PopupsScreenView), true);
+                Children(Children(view, "resultFastForwardPopup", 1, typeof(PopupResultFastForward)), "rewardText", 1, typeof(Text));
+            };
             ScreenScene("SCR_Tutorial", typeof(TutorialScreenController), typeof(TutorialScreenView));
         }
 
@@ -223,6 +259,13 @@ namespace Player
             var type = target.GetType();
             while (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null) type = type.BaseType;
             type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        }
+
+        // A path of the view: one straight Bezier segment, its control points a third of the way apart.
+        private static void Path(GameObject view, string name, Vector3 from, Vector3 to)
+        {
+            var points = new[] { from, Vector3.Lerp(from, to, 1f / 3), Vector3.Lerp(from, to, 2f / 3), to };
+            Set(Children(view, name, 1, typeof(BezierSpline)).GetComponent<BezierSpline>(), "_points", points);
         }
 
         // Objects under the parent, named after the serialized field (or array) of the parent that they fill.
