@@ -57,6 +57,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AGemPackPaidForDuringItsDealGivesTheDealsExtraGemsAndOutsideItNone()
+        {
+            using (var play = new Play(user =>
+            {
+                user.GemsExtraGemsFisrtEventDateSet[2] = true;
+                user.GemsExtraGemsNextEvent[2] = DateTime.Now.AddMinutes(-1);
+            }))
+            {
+                var pack = EconomyManager.Instance.GetShopGems(2);
+                var gems = UserManager.Instance.Resource3Hard;
+                play.Do("wait 1");
+                Assert.True(EventManager.Instance.IsGemDealGemActive[2]);
+                Assert.False(EventManager.Instance.IsGemDealGemActive[1]);
+
+                Bridge.PaidProducts.Add(InAppsManager.Instance.GetProductID(2));
+                PurchasesManager.Instance.TryPurchaseGems(2);
+                Bridge.PaidProducts.Add(InAppsManager.Instance.GetProductID(1));
+                PurchasesManager.Instance.TryPurchaseGems(1);
+                Assert.Equal(gems + pack.Quantity * (1f + pack.DealGemExtraGemsPercent) + EconomyManager.Instance.GetShopGems(1).Quantity, UserManager.Instance.Resource3Hard);
+            }
+        }
+
+        [Fact]
         public void MerchantPaysAnOpenedOfferAndTheRewardedAdOpensTheNextOne()
         {
             using (var play = new Play(user => user.PendingInstantOfferings.Add(EconomyManager.Instance.Offerings.IndexOf(Offer("Gems")))))
