@@ -57,19 +57,25 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AGemPackPaidForDuringItsDealGivesTheDealsExtraGemsAndOutsideItNone()
+        public void ADealRunsItsMinutesThenWaitsItsCycleAndAGemPackPaidForDuringItsDealGivesTheExtraGems()
         {
+            var ended = DateTime.Now.AddMinutes(-61);
             using (var play = new Play(user =>
             {
                 user.GemsExtraGemsFisrtEventDateSet[2] = true;
                 user.GemsExtraGemsNextEvent[2] = DateTime.Now.AddMinutes(-1);
+                user.ItemsExtraItemsFisrtEventDateSet[0] = true;
+                user.ItemsExtraItemsNextEvent[0] = ended;
             }))
             {
                 var pack = EconomyManager.Instance.GetShopGems(2);
+                var item = EconomyManager.Instance.GetShopItems(0);
                 var gems = UserManager.Instance.Resource3Hard;
                 play.Do("wait 1");
                 Assert.True(EventManager.Instance.IsGemDealGemActive[2]);
                 Assert.False(EventManager.Instance.IsGemDealGemActive[1]);
+                Assert.False(EventManager.Instance.IsItemDealActive[0]);
+                Assert.Equal(ended.AddMinutes(item.DealDurationTime + item.DealWaitTime), UserManager.Instance.ItemsExtraItemsNextEvent[0]);
 
                 Bridge.PaidProducts.Add(InAppsManager.Instance.GetProductID(2));
                 PurchasesManager.Instance.TryPurchaseGems(2);
