@@ -81,12 +81,14 @@ namespace Player
                     break;
                 case "drag":
                     var from = Find(words[1], output);
-                    var to = from == null ? null : Find(words[2], output);
-                    if (to == null) break;
+                    if (from == null) break;
                     Touch(from, TouchPhase.Began);
+                    var drag = EventSystem.current.BeginDrag(from);
                     Frames(1);
+                    // What the drag shows (a drop zone) is there to be named once it has begun; an unknown name drops where it began.
+                    var to = Find(words[2], output) ?? from;
                     Touch(to, TouchPhase.Moved);
-                    EventSystem.current.Drag(from, to);
+                    EventSystem.current.Drop(drag, to);
                     Frames(1);
                     Touch(to, TouchPhase.Ended);
                     Frames(1);

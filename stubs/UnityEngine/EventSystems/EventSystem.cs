@@ -72,10 +72,9 @@ namespace UnityEngine.EventSystems
         }
 
         /// <summary>
-        /// A press on from, a drag over to and a release there: the drag events go to from's drag handler, the drop
-        /// to to's.
+        /// A press on from and a drag begun there: the drag events go to from's drag handler. Drop ends it.
         /// </summary>
-        public void Drag(GameObject from, GameObject to)
+        public PointerEventData BeginDrag(GameObject from)
         {
             PointerEventData data = Press(from);
             if (data.pointerDrag != null)
@@ -92,6 +91,14 @@ namespace UnityEngine.EventSystems
                 Send<IDragHandler>(data.pointerDrag, data, (h, d) => h.OnDrag(d));
             }
 
+            return data;
+        }
+
+        /// <summary>
+        /// The drag moves over to and is released there: the drop goes to to's drop handler.
+        /// </summary>
+        public void Drop(PointerEventData data, GameObject to)
+        {
             MoveTo(data, to);
             if (data.dragging)
             {
