@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using ClashOfClickers;
 using ClashOfClickers.Managers;
 using ClashOfClickers.Pooling;
@@ -67,7 +68,7 @@ namespace Player
                 new GameObject("GameBattleManager", typeof(GameBattleManager), typeof(AlliesSpawnManager), typeof(EnemiesSpawnManager), typeof(HeroAlliesSpawnManager),
                     typeof(HeroEnemiesSpawnManager), typeof(NotificationSpawnManager), typeof(FXBattleSpawnManager), typeof(FXPowerUpsSpawnManager));
                 new GameObject("GachaManager", typeof(GachaManager));
-                new GameObject("HeroAssetsManager", typeof(HeroAssetsManager));
+                HeroAssets(new GameObject("HeroAssetsManager", typeof(HeroAssetsManager)).GetComponent<HeroAssetsManager>());
                 new GameObject("HeroSkillsAssetsManager", typeof(HeroSkillsAssetsManager));
                 new GameObject("ItemsAssetsManager", typeof(ItemsAssetsManager));
                 new GameObject("LeaderboardAchievementsManager", typeof(LeaderboardAchievementsManager));
@@ -122,14 +123,126 @@ namespace Player
             };
             ScreenScene("SCR_BuilderPanelUpgrades", typeof(BuilderPanelUpgradesScreenController), typeof(BuilderPanelUpgradesScreenView));
             ScreenScene("SCR_BuilderShipUpgrades", typeof(BuilderShipUpgradesScreenController), typeof(BuilderShipUpgradesScreenView));
-            ScreenScene("SCR_BuilderPanelHeroes", typeof(BuilderPanelHeroesScreenController), typeof(BuilderPanelHeroesScreenView));
+            SceneManager.Table["SCR_BuilderPanelHeroes"] = () =>
+            {
+                var view = ScreenObjects(typeof(BuilderPanelHeroesScreenController), typeof(BuilderPanelHeroesScreenView), true);
+                Cards(Prefab(view), "heroCardControlPrefab", 1);
+                var scroll = Children(view, "panelHeroesScrollRect", 1, typeof(ScrollRect)).GetComponent<ScrollRect>();
+                scroll.content = Children(scroll.gameObject, "content", 1).GetComponent<RectTransform>();
+                var deckButtons = Children(view, "deckButtons", 1);
+                var block = Children(view, "deckButtonsBlockInputGameObject", 1);
+                Children(block, "deckButtonsBlockInputControlInput", 1, typeof(ControlInput));
+                for (var i = 1; i <= 3; i++)
+                {
+                    Children(view, "deckAreaPos" + i, 1);
+                    Children(deckButtons, "deckButtonControlInput" + i, 1, typeof(ControlInput));
+                    Children(view, "deckRemoveCardControlInput" + i, 1, typeof(ControlInput));
+                }
+                Children(view, "affinitiesSprites", 4);
+            };
             SceneManager.Table["SCR_BuilderHeroInfo"] = () =>
             {
                 var view = ScreenObjects(typeof(BuilderHeroInfoScreenController), typeof(BuilderHeroInfoScreenView), true);
-                Children(view, "pageGameObjects", BuilderHeroInfoScreenView.NumHeroPages);
+                Cards(Prefab(view), "heroCardControlPrefab", 1);
+                // The hero, its pages and what it shows on each.
+                var hero = Children(view, "screenHero", 1);
+                Cards(hero, "card", 1);
+                Named(hero, typeof(Text), "heroNameText", "rarityText", "damageText", "healthText", "levelText", "expText");
+                Named(hero, typeof(CocButton), "bioButton", "affinitiesButton");
+                Named(hero, typeof(RectTransform), "currentExpBar", "nextExpBar", "heroParent", "arrowsUp");
+                Named(hero, typeof(Image), "classIcon", "rarityUpCardGlow");
+                Children(Children(hero, "nextRarity", 1), "nextRarityText", 1, typeof(Text));
+                Children(Children(hero, "heroHealGameObject", 1), "heroHealButtonControlInput", 1, typeof(CocButton));
+                Children(Children(hero, "heroReviveGameObject", 1), "heroReviveApplesButtonControlInput", 1, typeof(CocButton));
+                Children(hero, "pageSelectButtons", BuilderHeroInfoScreenView.NumHeroPages, typeof(CocButton));
+                Children(hero, "pageGameObjects", BuilderHeroInfoScreenView.NumHeroPages);
+                var pages = hero.transform.Cast<Transform>().Where(t => t.name == "pageGameObjects").Select(t => t.gameObject).ToArray();
+                // Skills: the skill sheet.
+                Children(pages[0], "sheetSkillsIcons", 3, typeof(SkillIconControl));
+                foreach (var texts in new[] { "skillNames", "skillDescriptions", "levelTexts" })
+                {
+                    Children(pages[0], texts, 3, typeof(Text));
+                }
+                Children(pages[0], "skillDescriptionStars", 3);
+                // Upgrade: the cards picked to merge, and the slots that open the selection.
+                var merge = view.GetComponent<BuilderHeroInfoScreenView>().MaxCardsToMerge;
+                var slots = Children(pages[1], "upgradeCardsSlotsRoot", 1);
+                Cards(slots, "upgradeCards", merge);
+                Children(slots, "removeHeroFromMergeListButtons", merge, typeof(CocButton));
+                Children(slots, "upgradeCardsGlows", merge, typeof(Image));
+                Children(slots, "screenSelectButtons", merge, typeof(CocButton));
+                Named(Children(pages[1], "upgradeBottomTextRectTransform", 1), typeof(Text), "upgradeHeroText", "maxLevelText", "addHeroesText", "xpText");
+                Children(Children(pages[1], "mergeButton", 1, typeof(CocButton)), "mergeButtonText", 1, typeof(Text));
+                // Ascend: the skills to raise, what each costs, and the buttons.
+                Children(pages[2], "skillsButtons", 3, typeof(CocButton));
+                Children(pages[2], "skillsIcons", 3, typeof(SkillIconControl));
+                foreach (var images in new[] { "glows", "skillsLevelUpGlows", "skillsStars" })
+                {
+                    Children(pages[2], images, 3, typeof(Image));
+                }
+                Children(pages[2], "skillLevelTexts", 3, typeof(Text));
+                for (var skill = 1; skill <= 3; skill++)
+                {
+                    for (var i = 0; i < 2; i++)
+                    {
+                        var background = Children(pages[2], "collectableBackgroundsSkill" + skill, 1, typeof(Image));
+                        Children(background, "collectableIconsSkill" + skill, 1, typeof(Image));
+                        Children(background, "collectableAmountsSkill" + skill, 1, typeof(Text));
+                    }
+                    Children(pages[2], "tooltipsSkill" + skill, 1);
+                }
+                Named(pages[2], typeof(Text), "improveSkillsText", "heroReadyText", "skillsUpgradeLockedText");
+                Children(pages[2], "ascendLocked", 1);
+                Children(Children(pages[2], "ascendButtonSkill", 1, typeof(CocButton)), "ascendButtonSkillText", 1, typeof(Text));
+                Children(Children(pages[2], "ascendButtonRarity", 1, typeof(CocButton)), "ascendButtonRarityText", 1, typeof(Text));
+                // The selection of the heroes to merge.
+                var select = Children(view, "screenSelectHeroes", 1);
+                var scroll = Children(select, "panelHeroesScrollRect", 1, typeof(ScrollRect)).GetComponent<ScrollRect>();
+                scroll.content = Children(scroll.gameObject, "content", 1, typeof(GridLayoutGroup)).GetComponent<RectTransform>();
+                Cards(select, "heroCardSelectionPanel", 1);
+                Named(select, typeof(CocButton), "confirmSelectHeroesButton", "closeSelectHeroesButton");
+                Named(select, typeof(Text), "upgradeCostText", "upgradeExpText", "selectHeroesXpText", "heroNameSelectionPanel", "raritySelectionPanel", "selectHeroesLevelText",
+                    "selectHeroesPowerText", "selectHeroesLifeText");
+                Named(select, typeof(RectTransform), "selectHeroesCurrentExp", "selectHeroesExpBar");
+                Named(Children(select, "arrowsUpSelectionPanel", 1), typeof(Image), "arrowUpSelectionLevel", "arrowUpSelectionStrentgh", "arrowUpSelectionLife");
             };
             ScreenScene("SCR_BuilderMerchant", typeof(BuilderMerchantScreenController), typeof(BuilderMerchantScreenView));
-            ScreenScene("SCR_BuilderGacha", typeof(BuilderGachaScreenController), typeof(BuilderGachaScreenView));
+            SceneManager.Table["SCR_BuilderGacha"] = () =>
+            {
+                var view = ScreenObjects(typeof(BuilderGachaScreenController), typeof(BuilderGachaScreenView), true);
+                var panel = Children(view, "gachaAnimationPanelObject", 1, typeof(Image));
+                Children(Children(panel, "tapToSummonObjects", 1), "tapToSummonControlInput", 1, typeof(ControlInput));
+                Children(panel, "tapToSkipControlInput", 1, typeof(ControlInput));
+                var currency = Children(panel, "currencyGameObject", 1);
+                Children(currency, "currencyIconSprite", 1, typeof(Image));
+                Children(currency, "currencyText", 1, typeof(Text));
+                var afterSpin = Children(panel, "afterSpinObjects", 1);
+                Children(afterSpin, "continueControlInput", 1, typeof(ControlInput));
+                Children(afterSpin, "roundsLeftText", 1, typeof(Text));
+                var hero = Children(afterSpin, "rewardInfoHero", 1);
+                foreach (var text in new[] { "Name", "RarityText", "StrengthText", "HealthText", "CountText" })
+                {
+                    Children(hero, "rewardHeroInfo" + text, 1, typeof(Text));
+                }
+                Children(hero, "rewardHeroInfoRarityBackgroundImage", 1, typeof(Image));
+                Children(Children(hero, "rewardHeroSprite", 1), "heroPivot", 1);
+                var item = Children(afterSpin, "rewardInfoItem", 1);
+                foreach (var text in new[] { "Name", "Explanation", "Count" })
+                {
+                    Children(item, "rewardItemInfo" + text, 1, typeof(Text));
+                }
+                Children(item, "rewardItemSprite", 1, typeof(Image));
+                Children(item, "rewardItemBackground", 1, typeof(Image));
+                var again = Children(afterSpin, "summonAgainButtonsObject", 1);
+                Children(again, "summonAgainButton", 1, typeof(CocButton));
+                Children(again, "summonAgainCurrencyIcon", 1, typeof(Image));
+                Children(again, "summonAgainPrice", 1, typeof(Text));
+                var more = Children(again, "summonMoreFatherObject", 1);
+                Children(more, "summonMoreButton", 1, typeof(CocButton));
+                Children(more, "summonMoreCurrencyIcon", 1, typeof(Image));
+                Children(more, "summonMorePrice", 1, typeof(Text));
+                Children(more, "summonMoreQuantityText", 1, typeof(Text));
+            };
             ScreenScene("SCR_BuilderPrefight", typeof(BuilderPrefightScreenController), typeof(BuilderPrefightScreenView));
             ScreenScene("SCR_BuilderReward", typeof(BuilderRewardScreenController), typeof(BuilderRewardScreenView));
             SceneManager.Table["SCR_BuilderShopMain"] = () =>
@@ -138,6 +251,26 @@ namespace Player
                 Children(view, "pageGameObjects", BuilderShopMainScreenView.NumShopPages);
                 Children(view, "pageSelectButtons", BuilderShopMainScreenView.NumShopPages, typeof(CocButton));
                 Children(view, "shopGemsRowControls", 5, typeof(ShopGemsRowControl));
+                var row = Children(Prefab(view), "gachaShopRowPrefab", 1, typeof(ShopGachaRowControl));
+                var free = Children(row, "freeArea", 1);
+                Children(free, "freeReadyText", 1, typeof(Text));
+                Children(free, "freeNextInText", 1, typeof(Text));
+                Children(free, "freeNextInTimerText", 1, typeof(Text));
+                Children(free, "freeCocButton", 1, typeof(CocButton));
+                var pay = Children(row, "payArea", 1);
+                foreach (var price in new[] { "pay1", "payMore" })
+                {
+                    Children(pay, price + "Text", 1, typeof(Text));
+                    Children(pay, price + "CocButton", 1, typeof(CocButton));
+                    Children(pay, price + "PriceText", 1, typeof(Text));
+                }
+                Children(Children(row, "gachaMultipleBonusGameObject", 1), "gachaMultipleBonusText", 1, typeof(Text));
+                // The gacha info: a button a summon row, its click wired in the scene.
+                for (var i = 0; i < EconomyManager.Instance.GetGachasCount(); i++)
+                {
+                    var gacha = i;
+                    Children(view, "gachaInfoButton", 1, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => PopupsScreenController.GachaInfoPopup.Show(true, true, gacha));
+                }
             };
             ScreenScene("SCR_BuilderPrestige", typeof(BuilderPanelPrestigeScreenController), typeof(BuilderPanelPrestigeScreenView));
             SceneManager.Table["SCR_BuilderSkillTree"] = () =>
@@ -148,8 +281,67 @@ namespace Player
                 Children(view, "pageSelectButtons", BuilderSkillTreeScreenView.NumMetaSkillsPages, typeof(Button));
                 Children(view, "metaSkillNodes", EconomyManager.Instance.GetMetaSkillsCount(), typeof(MetaSkillTreeNode));
             };
-            ScreenScene("SCR_Popups", typeof(PopupsScreenController), typeof(PopupsScreenView));
+            SceneManager.Table["SCR_Popups"] = () =>
+            {
+                var view = ScreenObjects(typeof(PopupsScreenController), typeof(PopupsScreenView), true);
+                var reward = Children(Prefab(Children(view, "gachaInfoPopup", 1, typeof(PopupGachaInfo))), "rewardControlPrefab", 1, typeof(GachaInfoPanelRewardControl));
+                var affinity = Children(view, "affinityBonusPopup", 1, typeof(PopupAffinityBonus));
+                Children(affinity, "affinityHeroTexts", 1, typeof(Text));
+                Children(affinity, "affinityBonusTexts", 1, typeof(Text));
+                Children(Children(reward, "itemReward", 1), "itemRewardImage", 1, typeof(Image));
+            };
             ScreenScene("SCR_Tutorial", typeof(TutorialScreenController), typeof(TutorialScreenView));
+        }
+
+        // The hero assets, one entry a hero type, each with its idle animation (a prefab, inactive).
+        private static void HeroAssets(HeroAssetsManager manager)
+        {
+            var entry = typeof(HeroAssetsManager).GetNestedType("HeroAssets", BindingFlags.NonPublic);
+            var types = Enum.GetValues(typeof(PoolManager.HeroType));
+            var assets = Array.CreateInstance(entry, types.Length);
+            foreach (PoolManager.HeroType type in types)
+            {
+                var asset = Activator.CreateInstance(entry, true);
+                Set(asset, "hero", type);
+                Set(asset, "heroIdleAnimation", Children(Prefab(manager.gameObject), type + "Idle", 1, typeof(SpriteRenderer)));
+                assets.SetValue(asset, (int)type);
+            }
+            Set(manager, "_heroAssetsReferences", assets);
+        }
+
+        // The holder of a prefab's template: inactive, as a prefab asset never plays; its clones play.
+        private static GameObject Prefab(GameObject parent)
+        {
+            var holder = Children(parent, "Prefabs", 1);
+            holder.SetActive(false);
+            return holder;
+        }
+
+        // Hero cards: the dead state holds its timer and the life bar its fill, as the card toggles them.
+        private static void Cards(GameObject parent, string name, int count)
+        {
+            for (var i = 0; i < count; i++)
+            {
+                var card = Children(parent, name, 1, typeof(HeroCardControl), typeof(Image));
+                Children(Children(card, "deadStateGameObject", 1), "deadStateTimer", 1, typeof(Text));
+                Children(Children(card, "lifeBar", 1), "lifeBarImage", 1, typeof(Image));
+            }
+        }
+
+        // One object a name under the parent, each with the component.
+        private static void Named(GameObject parent, Type component, params string[] names)
+        {
+            foreach (var name in names)
+            {
+                Children(parent, name, 1, component);
+            }
+        }
+
+        private static void Set(object target, string field, object value)
+        {
+            var type = target.GetType();
+            while (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null) type = type.BaseType;
+            type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
         }
 
         // A screen's scene: its controller, and its view (a UI view on a RectTransform, the world views not).

@@ -163,13 +163,13 @@ namespace ClashOfClickers.Managers
 		}
 
 		/// <summary>
-		/// Returns the sprite pair for a skill. Passive skills are looked up through the behaviour
-		/// modifier list and power-ups through the meta skill list, both by index into the economy
-		/// data. Any other SkillType returns null.
+		/// Returns the sprite pair for a skill. Combat and passive skills are looked up through the
+		/// behaviour modifier list and power-ups through the meta skill list, both by index into the
+		/// economy data.
 		/// </summary>
 		public SkillSprites GetSkillSprite(HeroesManager.SkillType skillType, int skillIndex)
 		{
-			if (skillType == HeroesManager.SkillType.Passive)
+			if (skillType == HeroesManager.SkillType.Combat || skillType == HeroesManager.SkillType.Passive)
 			{
 				string type = Managers.EconomyManager.Instance.GetBehaviourModifiers(skillIndex).Type;
 
@@ -305,17 +305,16 @@ namespace ClashOfClickers.Managers
 					default: return null;
 				}
 			}
-			// Reached only for SkillType values other than Passive and PowerUp.
 			return null;
 		}
 
 		/// <summary>
 		/// Gives the enum member name of a skill for analytics, using the same lookups as
-		/// GetSkillSprite. It returns null for any SkillType other than Passive and PowerUp.
+		/// GetSkillSprite.
 		/// </summary>
 		public string GetSkillAnalName(HeroesManager.SkillType skillType, int skillIndex)
 		{
-			if (skillType == HeroesManager.SkillType.Passive)
+			if (skillType == HeroesManager.SkillType.Combat || skillType == HeroesManager.SkillType.Passive)
 			{
 				string type = EconomyManager.Instance.GetBehaviourModifiers(skillIndex).Type;
 				

@@ -444,16 +444,16 @@ namespace ClashOfClickers.Managers
 
 
         /// <summary>
-        /// The rank is raised and level and experience are reset before the price is read.
-        /// GetAscendPrice is therefore evaluated on the new rank, not the rank being left.
+        /// The price is read before the rank is raised and level and experience are reset, so the
+        /// rank being left is charged, the price the hero info shows and CanPayAscend checks.
         /// </summary>
         public void Ascend(HeroData hero)
         {
+            CocInt priceHeroRankUp = GetAscendPrice(hero);
+
             hero.Rank++;
             hero.Level = 0;
             hero.ExperiencePoints = 0;
-
-            CocInt priceHeroRankUp = GetAscendPrice(hero);
 
             GameBuilderManager.Instance.UpdateResource2(-priceHeroRankUp, false, false, "UpgradeRarity");
             AnalyticsManager.Instance.SendEventHeroAscend(hero);

@@ -332,7 +332,7 @@ namespace ClashOfClickers.UI
 
                 // Stats come from the first tier of this rarity, which is what a newly won hero
                 // shows.
-                DocTierLevel currentHeroDoc = Singleton<EconomyManager>.Instance.GetDocTierHeroes(reward.Rarity, reward.Type, 0);
+                DocTierLevel currentHeroDoc = Singleton<EconomyManager>.Instance.GetDocTierHeroes(reward.Rarity, reward.SubType, 0);
                 _rewardHeroInfoStrengthText.text = "x" + currentHeroDoc.Damage.ToString();
                 _rewardHeroInfoHealthText.text = "x" + currentHeroDoc.Health.ToString();
                 _rewardHeroInfoCountText.text = "x" + reward.Count.ToString();
