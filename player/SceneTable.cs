@@ -220,19 +220,12 @@ namespace Player
                 Children(afterSpin, "continueControlInput", 1, typeof(ControlInput));
                 Children(afterSpin, "roundsLeftText", 1, typeof(Text));
                 var hero = Children(afterSpin, "rewardInfoHero", 1);
-                foreach (var text in new[] { "Name", "RarityText", "StrengthText", "HealthText", "CountText" })
-                {
-                    Children(hero, "rewardHeroInfo" + text, 1, typeof(Text));
-                }
+                Named(hero, typeof(Text), "rewardHeroInfoName", "rewardHeroInfoRarityText", "rewardHeroInfoStrengthText", "rewardHeroInfoHealthText", "rewardHeroInfoCountText");
                 Children(hero, "rewardHeroInfoRarityBackgroundImage", 1, typeof(Image));
                 Children(Children(hero, "rewardHeroSprite", 1), "heroPivot", 1);
                 var item = Children(afterSpin, "rewardInfoItem", 1);
-                foreach (var text in new[] { "Name", "Explanation", "Count" })
-                {
-                    Children(item, "rewardItemInfo" + text, 1, typeof(Text));
-                }
-                Children(item, "rewardItemSprite", 1, typeof(Image));
-                Children(item, "rewardItemBackground", 1, typeof(Image));
+                Named(item, typeof(Text), "rewardItemInfoName", "rewardItemInfoExplanation", "rewardItemInfoCount");
+                Named(item, typeof(Image), "rewardItemSprite", "rewardItemBackground");
                 var again = Children(afterSpin, "summonAgainButtonsObject", 1);
                 Children(again, "summonAgainButton", 1, typeof(CocButton));
                 Children(again, "summonAgainCurrencyIcon", 1, typeof(Image));
@@ -240,8 +233,7 @@ namespace Player
                 var more = Children(again, "summonMoreFatherObject", 1);
                 Children(more, "summonMoreButton", 1, typeof(CocButton));
                 Children(more, "summonMoreCurrencyIcon", 1, typeof(Image));
-                Children(more, "summonMorePrice", 1, typeof(Text));
-                Children(more, "summonMoreQuantityText", 1, typeof(Text));
+                Named(more, typeof(Text), "summonMorePrice", "summonMoreQuantityText");
             };
             ScreenScene("SCR_BuilderPrefight", typeof(BuilderPrefightScreenController), typeof(BuilderPrefightScreenView));
             ScreenScene("SCR_BuilderReward", typeof(BuilderRewardScreenController), typeof(BuilderRewardScreenView));
@@ -253,9 +245,7 @@ namespace Player
                 Children(view, "shopGemsRowControls", 5, typeof(ShopGemsRowControl));
                 var row = Children(Prefab(view), "gachaShopRowPrefab", 1, typeof(ShopGachaRowControl));
                 var free = Children(row, "freeArea", 1);
-                Children(free, "freeReadyText", 1, typeof(Text));
-                Children(free, "freeNextInText", 1, typeof(Text));
-                Children(free, "freeNextInTimerText", 1, typeof(Text));
+                Named(free, typeof(Text), "freeReadyText", "freeNextInText", "freeNextInTimerText");
                 Children(free, "freeCocButton", 1, typeof(CocButton));
                 var pay = Children(row, "payArea", 1);
                 foreach (var price in new[] { "pay1", "payMore" })
