@@ -142,6 +142,23 @@ namespace ClashOfClickers.Managers
         {
         }
 
+        void OnApplicationPause(bool paused)
+        {
+            if (paused)
+                OnApplicationQuit();
+        }
+
+        // The builder session ends when the app goes to the background or quits, so offline time
+        // counts from then; in battle it ended when the battle began.
+        void OnApplicationQuit()
+        {
+            if (this._gameBuilderState == GameBuilderState.Playing || this._gameBuilderState == GameBuilderState.GoToPrefight || this._gameBuilderState == GameBuilderState.Prefight)
+            {
+                Singleton<UserManager>.Instance.LastBuilderSessionDate = TimeUtil.Instance.Now();
+                Singleton<UserManager>.Instance.SavePlayerData();
+            }
+        }
+
         // Public Events
 
         public delegate void AllowGenerationBuilderMenuHandler (object sender, EventArgs e);
@@ -672,8 +689,8 @@ namespace ClashOfClickers.Managers
                     this._unitsBuilding.UnProduce(type, amount, prodResource1, strengthUnit * amount);
                     BuilderHUDScreenController.ScreenController.UpdateStrength(-strengthUnit * amount, Singleton<UserManager>.Instance.Strength, 0.5f);
                     BuilderHUDScreenController.ScreenController.UpdateBalanceSignal();
-                    BuilderPrefightScreenController.ScreenController.UpdateUnitAAmount(-amount);
-                    BuilderPrefightScreenController.ScreenController.UpdateCurrentStrength(strengthUnit * -amount);
+                    BuilderPrefightScreenController.ScreenController.UpdateUnitAAmount(0);
+                    BuilderPrefightScreenController.ScreenController.UpdateCurrentStrength(0);
                     BuilderPrefightScreenController.ScreenController.UpdateBalanceSignal();
                     BuilderPrefightScreenController.ScreenController.UpdateDifficultyText();
                     Singleton<UserManager>.Instance.ModifyTotalUnitsWeight(-amount, Singleton<UserManager>.Instance.UnitAWeight);
@@ -684,8 +701,8 @@ namespace ClashOfClickers.Managers
                     this._unitsBuilding.UnProduce(type, amount, prodResource1, strengthUnit * amount);
                     BuilderHUDScreenController.ScreenController.UpdateStrength(-strengthUnit * amount, Singleton<UserManager>.Instance.Strength, 0.5f);
                     BuilderHUDScreenController.ScreenController.UpdateBalanceSignal();
-                    BuilderPrefightScreenController.ScreenController.UpdateUnitBAmount(-amount);
-                    BuilderPrefightScreenController.ScreenController.UpdateCurrentStrength(strengthUnit * -amount);
+                    BuilderPrefightScreenController.ScreenController.UpdateUnitBAmount(0);
+                    BuilderPrefightScreenController.ScreenController.UpdateCurrentStrength(0);
                     BuilderPrefightScreenController.ScreenController.UpdateBalanceSignal();
                     BuilderPrefightScreenController.ScreenController.UpdateDifficultyText();
                     Singleton<UserManager>.Instance.ModifyTotalUnitsWeight(-amount, Singleton<UserManager>.Instance.UnitBWeight);
@@ -696,8 +713,8 @@ namespace ClashOfClickers.Managers
                     this._unitsBuilding.UnProduce(type, amount, prodResource1, strengthUnit * amount);
                     BuilderHUDScreenController.ScreenController.UpdateStrength(-strengthUnit * amount, Singleton<UserManager>.Instance.Strength, 0.5f);
                     BuilderHUDScreenController.ScreenController.UpdateBalanceSignal();
-                    BuilderPrefightScreenController.ScreenController.UpdateUnitCAmount(-amount);
-                    BuilderPrefightScreenController.ScreenController.UpdateCurrentStrength(strengthUnit * -amount);
+                    BuilderPrefightScreenController.ScreenController.UpdateUnitCAmount(0);
+                    BuilderPrefightScreenController.ScreenController.UpdateCurrentStrength(0);
                     BuilderPrefightScreenController.ScreenController.UpdateBalanceSignal();
                     BuilderPrefightScreenController.ScreenController.UpdateDifficultyText();
                     Singleton<UserManager>.Instance.ModifyTotalUnitsWeight(-amount, Singleton<UserManager>.Instance.UnitCWeight);
