@@ -120,6 +120,14 @@ namespace Player
                 {
                     Children(view, "balanceFrameImages" + building, 3);
                 }
+                // A timer for each timed offer that can run at once (the merchant lets one more start while one runs).
+                var timers = Children(view, "offeringTimersObject", 1);
+                for (var i = 0; i < 2; i++)
+                {
+                    var timer = Children(timers, "offeringTimer", 1, typeof(Image));
+                    Children(timer, "offeringIcon", 1, typeof(Image));
+                    Children(timer, "offeringTime", 1, typeof(Text));
+                }
             };
             SceneManager.Table["SCR_BuilderHUDMenu"] = () =>
             {

@@ -222,6 +222,7 @@ namespace Game.Tests
                 play.Do("wait " + swipe.Time);
                 Assert.Equal(0f, OfferingManager.Instance.TemporalBonusSwipeProduction);
                 Assert.Empty(UserManager.Instance.TemporalOfferings);
+                Assert.Empty(play.Errors);
             }
         }
 
