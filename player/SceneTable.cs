@@ -1,8 +1,8 @@
 // The scene table: for the boot scene and each screen's scene, the objects it holds (a name, a tag where the code
 // compares tags, a collider where the code raycasts, the component types), and the pools' prefabs. No art, and only
-// the values a job needs (positions, archetypes, animation clips and their events): the engine stand-in gives each
-// null serialized reference a blank object when the scene loads. An object placed under a script and named after one
-// of its serialized fields (or arrays) is what that field holds.
+// the inspector values a job needs (path points, a unit's type, positions, archetypes, animation clips and their
+// events): the engine stand-in gives each null serialized reference a blank object when the scene loads. An object
+// placed under a script and named after one of its serialized fields (or arrays) is what that field holds.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,11 +35,13 @@ namespace Player
                 new GameObject("Loading", typeof(RectTransform), typeof(Loading));
                 var pools = new GameObject("PoolManager", typeof(PoolManager)).GetComponent<PoolManager>();
                 pools.poolList = new List<PoolManager.PoolData>();
-                Pool(pools, PoolObjType.Villager, typeof(BuilderVillager), typeof(SpriteControl), typeof(Animator));
+                Set(Pool(pools, PoolObjType.Villager, typeof(BuilderVillager), typeof(SpriteControl), typeof(Animator)).GetComponent<BuilderUnits>(), "_type", BuilderUnits.UnitType.Villager);
                 Pool(pools, PoolObjType.BuilderAllyA, typeof(BuilderAlly), typeof(SpriteControl), typeof(Animator));
-                Pool(pools, PoolObjType.BuilderAllyB, typeof(BuilderAlly), typeof(SpriteControl), typeof(Animator));
-                Pool(pools, PoolObjType.BuilderAllyC, typeof(BuilderAlly), typeof(SpriteControl), typeof(Animator));
-                Pool(pools, PoolObjType.BuilderCrow, typeof(Crow), typeof(SpriteControl), typeof(Animator), typeof(Collider)).tag = "Crow";
+                Set(Pool(pools, PoolObjType.BuilderAllyB, typeof(BuilderAlly), typeof(SpriteControl), typeof(Animator)).GetComponent<BuilderUnits>(), "_type", BuilderUnits.UnitType.BuilderAllyB);
+                Set(Pool(pools, PoolObjType.BuilderAllyC, typeof(BuilderAlly), typeof(SpriteControl), typeof(Animator)).GetComponent<BuilderUnits>(), "_type", BuilderUnits.UnitType.BuilderAllyC);
+                var crow = Pool(pools, PoolObjType.BuilderCrow, typeof(Crow), typeof(SpriteControl), typeof(Animator), typeof(Collider));
+                crow.tag = "Crow";
+                Set(crow.GetComponent<BuilderUnits>(), "_type", BuilderUnits.UnitType.Crow);
                 Pool(pools, PoolObjType.BuilderFXBoard, typeof(BuilderFX));
                 // A warrior's sprite wakes before its fighter, which reads the animator on enable; each prefab fights as its archetype.
                 foreach (var arquetype in new[] { Fighter.FighterArquetype.A, Fighter.FighterArquetype.B, Fighter.FighterArquetype.C })
@@ -77,7 +79,7 @@ namespace Player
                 }
                 // Each hero type's prefab: a sprite over a back and a front armature, each with its animator.
                 pools.heroList = new List<PoolManager.HeroData>();
-                var lifeBar = Prefab(pools.gameObject, "LifeBar", typeof(Transform)).gameObject;
+                var lifeBar = Children(Prefab(pools.gameObject), "LifeBar", 1);
                 Children(lifeBar, "LifeBarFore", 1);
                 Children(Children(lifeBar, "CanvasNumber", 1), "Text", 1, typeof(Text));
                 foreach (PoolManager.HeroType type in Enum.GetValues(typeof(PoolManager.HeroType)))
@@ -107,18 +109,23 @@ namespace Player
                 HeroAssets(new GameObject("HeroAssetsManager", typeof(HeroAssetsManager)).GetComponent<HeroAssetsManager>());
                 new GameObject("HeroSkillsAssetsManager", typeof(HeroSkillsAssetsManager));
                 new GameObject("ItemsAssetsManager", typeof(ItemsAssetsManager));
-                new GameObject("LeaderboardAchievementsManager", typeof(LeaderboardAchievementsManager));
-                new GameObject("InAppsManager", typeof(InAppsManager));
+                var achievements = new GameObject("LeaderboardAchievementsManager", typeof(LeaderboardAchievementsManager)).GetComponent<LeaderboardAchievementsManager>();
+                Set(achievements, "_leaderboardId", "stage");
+                Set(achievements, "_achievementsId", Enum.GetNames(typeof(LeaderboardAchievementsManager.Achieve)));
+                new GameObject("LocalNotificationsManager", typeof(LocalNotificationsManager));
+                Set(new GameObject("InAppsManager", typeof(InAppsManager)).GetComponent<InAppsManager>(), "_delayInit", true);
                 new GameObject("TutorialData", typeof(TutorialData));
             };
             SceneManager.Table["SCR_Builder"] = () =>
             {
                 var view = ScreenObjects(typeof(BuilderScreenController), typeof(BuilderScreenView), false);
                 Children(view, "templeSpriteRenderer", 5, typeof(SpriteRenderer));
-                Children(view, "pathsBuildingA", 2, typeof(BezierSpline));
-                Children(view, "pathsBuildingB", 1, typeof(BezierSpline));
-                Children(view, "pathsBuildingC", 1, typeof(BezierSpline));
-                Children(view, "pathsCrow", 1, typeof(BezierSpline));
+                var ship = new Vector3(0, -4, 0);
+                Path(view, "pathsBuildingA", new Vector3(-4, -1, 0), ship);
+                Path(view, "pathsBuildingA", new Vector3(-5, -2, 0), ship);
+                Path(view, "pathsBuildingB", new Vector3(0, -1, 0), ship);
+                Path(view, "pathsBuildingC", new Vector3(4, -1, 0), ship);
+                Path(view, "pathsCrow", new Vector3(-10, 3, 0), new Vector3(10, 3, 0));
                 Children(view, "totemTransform", 1, typeof(Image));
                 Children(view, "buildingSprites", 3, typeof(Image));
                 Children(Children(view, "builderVillagersPositions", 1), "villagerPosition", EconomyManager.GlobalParameters.NumberOfVillagers);
@@ -170,6 +177,14 @@ namespace Player
                 {
                     Children(view, "balanceFrameImages" + building, 3);
                 }
+                // A timer for each timed offer that can run at once (the merchant lets one more start while one runs).
+                var timers = Children(view, "offeringTimersObject", 1);
+                for (var i = 0; i < 2; i++)
+                {
+                    var timer = Children(timers, "offeringTimer", 1, typeof(Image));
+                    Children(timer, "offeringIcon", 1, typeof(Image));
+                    Children(timer, "offeringTime", 1, typeof(Text));
+                }
             };
             SceneManager.Table["SCR_BuilderHUDMenu"] = () =>
             {
@@ -195,14 +210,132 @@ namespace Player
                 }
             };
             ScreenScene("SCR_BuilderShipUpgrades", typeof(BuilderShipUpgradesScreenController), typeof(BuilderShipUpgradesScreenView));
-            ScreenScene("SCR_BuilderPanelHeroes", typeof(BuilderPanelHeroesScreenController), typeof(BuilderPanelHeroesScreenView));
+            SceneManager.Table["SCR_BuilderPanelHeroes"] = () =>
+            {
+                var view = ScreenObjects(typeof(BuilderPanelHeroesScreenController), typeof(BuilderPanelHeroesScreenView), true);
+                Cards(Prefab(view), "heroCardControlPrefab", 1);
+                var scroll = Children(view, "panelHeroesScrollRect", 1, typeof(ScrollRect)).GetComponent<ScrollRect>();
+                scroll.content = Children(scroll.gameObject, "content", 1).GetComponent<RectTransform>();
+                var deckButtons = Children(view, "deckButtons", 1);
+                var block = Children(view, "deckButtonsBlockInputGameObject", 1);
+                Children(block, "deckButtonsBlockInputControlInput", 1, typeof(ControlInput));
+                for (var i = 1; i <= 3; i++)
+                {
+                    Children(view, "deckAreaPos" + i, 1);
+                    Children(deckButtons, "deckButtonControlInput" + i, 1, typeof(ControlInput));
+                    Children(view, "deckRemoveCardControlInput" + i, 1, typeof(ControlInput));
+                }
+                Children(view, "affinitiesSprites", 4);
+            };
             SceneManager.Table["SCR_BuilderHeroInfo"] = () =>
             {
                 var view = ScreenObjects(typeof(BuilderHeroInfoScreenController), typeof(BuilderHeroInfoScreenView), true);
-                Children(view, "pageGameObjects", BuilderHeroInfoScreenView.NumHeroPages);
+                Cards(Prefab(view), "heroCardControlPrefab", 1);
+                // The hero, its pages and what it shows on each.
+                var hero = Children(view, "screenHero", 1);
+                Cards(hero, "card", 1);
+                Named(hero, typeof(Text), "heroNameText", "rarityText", "damageText", "healthText", "levelText", "expText");
+                Named(hero, typeof(CocButton), "bioButton", "affinitiesButton");
+                Named(hero, typeof(RectTransform), "currentExpBar", "nextExpBar", "heroParent", "arrowsUp");
+                Named(hero, typeof(Image), "classIcon", "rarityUpCardGlow");
+                Children(Children(hero, "nextRarity", 1), "nextRarityText", 1, typeof(Text));
+                Children(Children(hero, "heroHealGameObject", 1), "heroHealButtonControlInput", 1, typeof(CocButton));
+                Children(Children(hero, "heroReviveGameObject", 1), "heroReviveApplesButtonControlInput", 1, typeof(CocButton));
+                Children(hero, "pageSelectButtons", BuilderHeroInfoScreenView.NumHeroPages, typeof(CocButton));
+                Children(hero, "pageGameObjects", BuilderHeroInfoScreenView.NumHeroPages);
+                var pages = hero.transform.Cast<Transform>().Where(t => t.name == "pageGameObjects").Select(t => t.gameObject).ToArray();
+                // Skills: the skill sheet.
+                Children(pages[0], "sheetSkillsIcons", 3, typeof(SkillIconControl));
+                foreach (var texts in new[] { "skillNames", "skillDescriptions", "levelTexts" })
+                {
+                    Children(pages[0], texts, 3, typeof(Text));
+                }
+                Children(pages[0], "skillDescriptionStars", 3);
+                // Upgrade: the cards picked to merge, and the slots that open the selection.
+                var merge = view.GetComponent<BuilderHeroInfoScreenView>().MaxCardsToMerge;
+                var slots = Children(pages[1], "upgradeCardsSlotsRoot", 1);
+                Cards(slots, "upgradeCards", merge);
+                Children(slots, "removeHeroFromMergeListButtons", merge, typeof(CocButton));
+                Children(slots, "upgradeCardsGlows", merge, typeof(Image));
+                Children(slots, "screenSelectButtons", merge, typeof(CocButton));
+                Named(Children(pages[1], "upgradeBottomTextRectTransform", 1), typeof(Text), "upgradeHeroText", "maxLevelText", "addHeroesText", "xpText");
+                Children(Children(pages[1], "mergeButton", 1, typeof(CocButton)), "mergeButtonText", 1, typeof(Text));
+                // Ascend: the skills to raise, what each costs, and the buttons.
+                Children(pages[2], "skillsButtons", 3, typeof(CocButton));
+                Children(pages[2], "skillsIcons", 3, typeof(SkillIconControl));
+                foreach (var images in new[] { "glows", "skillsLevelUpGlows", "skillsStars" })
+                {
+                    Children(pages[2], images, 3, typeof(Image));
+                }
+                Children(pages[2], "skillLevelTexts", 3, typeof(Text));
+                for (var skill = 1; skill <= 3; skill++)
+                {
+                    for (var i = 0; i < 2; i++)
+                    {
+                        var background = Children(pages[2], "collectableBackgroundsSkill" + skill, 1, typeof(Image));
+                        Children(background, "collectableIconsSkill" + skill, 1, typeof(Image));
+                        Children(background, "collectableAmountsSkill" + skill, 1, typeof(Text));
+                    }
+                    Children(pages[2], "tooltipsSkill" + skill, 1);
+                }
+                Named(pages[2], typeof(Text), "improveSkillsText", "heroReadyText", "skillsUpgradeLockedText");
+                Children(pages[2], "ascendLocked", 1);
+                Children(Children(pages[2], "ascendButtonSkill", 1, typeof(CocButton)), "ascendButtonSkillText", 1, typeof(Text));
+                Children(Children(pages[2], "ascendButtonRarity", 1, typeof(CocButton)), "ascendButtonRarityText", 1, typeof(Text));
+                // The selection of the heroes to merge.
+                var select = Children(view, "screenSelectHeroes", 1);
+                var scroll = Children(select, "panelHeroesScrollRect", 1, typeof(ScrollRect)).GetComponent<ScrollRect>();
+                scroll.content = Children(scroll.gameObject, "content", 1, typeof(GridLayoutGroup)).GetComponent<RectTransform>();
+                Cards(select, "heroCardSelectionPanel", 1);
+                Named(select, typeof(CocButton), "confirmSelectHeroesButton", "closeSelectHeroesButton");
+                Named(select, typeof(Text), "upgradeCostText", "upgradeExpText", "selectHeroesXpText", "heroNameSelectionPanel", "raritySelectionPanel", "selectHeroesLevelText",
+                    "selectHeroesPowerText", "selectHeroesLifeText");
+                Named(select, typeof(RectTransform), "selectHeroesCurrentExp", "selectHeroesExpBar");
+                Named(Children(select, "arrowsUpSelectionPanel", 1), typeof(Image), "arrowUpSelectionLevel", "arrowUpSelectionStrentgh", "arrowUpSelectionLife");
             };
-            ScreenScene("SCR_BuilderMerchant", typeof(BuilderMerchantScreenController), typeof(BuilderMerchantScreenView));
-            ScreenScene("SCR_BuilderGacha", typeof(BuilderGachaScreenController), typeof(BuilderGachaScreenView));
+            SceneManager.Table["SCR_BuilderMerchant"] = () =>
+            {
+                var view = ScreenObjects(typeof(BuilderMerchantScreenController), typeof(BuilderMerchantScreenView), true);
+                Set(view.GetComponent<BuilderMerchantScreenView>(), "_maximumNumberOfferings", 5);
+                var reward = Children(view, "rewardObject", 1);
+                Children(reward, "rewardControlInput", 1, typeof(ControlInput));
+                Children(reward, "chest", 1, typeof(Image), typeof(Animator));
+                Children(reward, "reward2xButton", 1, typeof(ControlInput));
+                Children(reward, "tapToOpen", 1);
+                Children(reward, "screenFlash", 1, typeof(Animation));
+                var description = Children(reward, "rewardDescription", 1);
+                Children(description, "rewardDescriptionText", 1, typeof(Text));
+                Children(description, "rewardDescriptionIcon", 1, typeof(Image));
+                Children(description, "rewardDescriptionValue", 1, typeof(Text));
+            };
+            SceneManager.Table["SCR_BuilderGacha"] = () =>
+            {
+                var view = ScreenObjects(typeof(BuilderGachaScreenController), typeof(BuilderGachaScreenView), true);
+                var panel = Children(view, "gachaAnimationPanelObject", 1, typeof(Image));
+                Children(Children(panel, "tapToSummonObjects", 1), "tapToSummonControlInput", 1, typeof(ControlInput));
+                Children(panel, "tapToSkipControlInput", 1, typeof(ControlInput));
+                var currency = Children(panel, "currencyGameObject", 1);
+                Children(currency, "currencyIconSprite", 1, typeof(Image));
+                Children(currency, "currencyText", 1, typeof(Text));
+                var afterSpin = Children(panel, "afterSpinObjects", 1);
+                Children(afterSpin, "continueControlInput", 1, typeof(ControlInput));
+                Children(afterSpin, "roundsLeftText", 1, typeof(Text));
+                var hero = Children(afterSpin, "rewardInfoHero", 1);
+                Named(hero, typeof(Text), "rewardHeroInfoName", "rewardHeroInfoRarityText", "rewardHeroInfoStrengthText", "rewardHeroInfoHealthText", "rewardHeroInfoCountText");
+                Children(hero, "rewardHeroInfoRarityBackgroundImage", 1, typeof(Image));
+                Children(Children(hero, "rewardHeroSprite", 1), "heroPivot", 1);
+                var item = Children(afterSpin, "rewardInfoItem", 1);
+                Named(item, typeof(Text), "rewardItemInfoName", "rewardItemInfoExplanation", "rewardItemInfoCount");
+                Named(item, typeof(Image), "rewardItemSprite", "rewardItemBackground");
+                var again = Children(afterSpin, "summonAgainButtonsObject", 1);
+                Children(again, "summonAgainButton", 1, typeof(CocButton));
+                Children(again, "summonAgainCurrencyIcon", 1, typeof(Image));
+                Children(again, "summonAgainPrice", 1, typeof(Text));
+                var more = Children(again, "summonMoreFatherObject", 1);
+                Children(more, "summonMoreButton", 1, typeof(CocButton));
+                Children(more, "summonMoreCurrencyIcon", 1, typeof(Image));
+                Named(more, typeof(Text), "summonMorePrice", "summonMoreQuantityText");
+            };
             SceneManager.Table["SCR_BuilderPrefight"] = () =>
             {
                 var view = ScreenObjects(typeof(BuilderPrefightScreenController), typeof(BuilderPrefightScreenView), true);
@@ -226,9 +359,42 @@ namespace Player
             SceneManager.Table["SCR_BuilderShopMain"] = () =>
             {
                 var view = ScreenObjects(typeof(BuilderShopMainScreenController), typeof(BuilderShopMainScreenView), true);
-                Children(view, "pageGameObjects", BuilderShopMainScreenView.NumShopPages);
+                var pages = Enumerable.Range(0, BuilderShopMainScreenView.NumShopPages).Select(i => Children(view, "pageGameObjects", 1)).ToArray();
                 Children(view, "pageSelectButtons", BuilderShopMainScreenView.NumShopPages, typeof(CocButton));
-                Children(view, "shopGemsRowControls", 5, typeof(ShopGemsRowControl));
+                Children(pages[0], "gachaPanelContentTransform", 1);
+                Children(pages[1], "itemsPanelContentTransform", 1);
+                var prefabs = Prefab(view);
+                var itemsRow = Children(prefabs, "shopItemsRowPrefab", 1, typeof(ShopItemsRowControl));
+                var dealRoot = Children(itemsRow, "dealRoot", 1);
+                Children(dealRoot, "payDealButton", 1, typeof(CocButton));
+                foreach (var text in new[] { "dealNumberItemsUnits", "dealPriceItemsUnits", "dealTimer" })
+                {
+                    Children(dealRoot, text, 1, typeof(Text));
+                }
+                for (var i = 0; i < 5; i++)
+                {
+                    var gemDealRoot = Children(Children(pages[2], "shopGemsRowControls", 1, typeof(ShopGemsRowControl)), "gemDealRoot", 1);
+                    Children(gemDealRoot, "gemDealPercentText", 1, typeof(Text));
+                    Children(gemDealRoot, "gemDealTimerText", 1, typeof(Text));
+                }
+                var row = Children(prefabs, "gachaShopRowPrefab", 1, typeof(ShopGachaRowControl));
+                var free = Children(row, "freeArea", 1);
+                Named(free, typeof(Text), "freeReadyText", "freeNextInText", "freeNextInTimerText");
+                Children(free, "freeCocButton", 1, typeof(CocButton));
+                var pay = Children(row, "payArea", 1);
+                foreach (var price in new[] { "pay1", "payMore" })
+                {
+                    Children(pay, price + "Text", 1, typeof(Text));
+                    Children(pay, price + "CocButton", 1, typeof(CocButton));
+                    Children(pay, price + "PriceText", 1, typeof(Text));
+                }
+                Children(Children(row, "gachaMultipleBonusGameObject", 1), "gachaMultipleBonusText", 1, typeof(Text));
+                // The gacha info: a button a summon row, its click wired in the scene.
+                for (var i = 0; i < EconomyManager.Instance.GetGachasCount(); i++)
+                {
+                    var gacha = i;
+                    Children(view, "gachaInfoButton", 1, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => PopupsScreenController.GachaInfoPopup.Show(true, true, gacha));
+                }
             };
             ScreenScene("SCR_BuilderPrestige", typeof(BuilderPanelPrestigeScreenController), typeof(BuilderPanelPrestigeScreenView));
             SceneManager.Table["SCR_BuilderSkillTree"] = () =>
@@ -238,8 +404,19 @@ namespace Player
                 Children(view, "pageSelectControlInputs", BuilderSkillTreeScreenView.NumMetaSkillsPages, typeof(ControlInput));
                 Children(view, "pageSelectButtons", BuilderSkillTreeScreenView.NumMetaSkillsPages, typeof(Button));
                 Children(view, "metaSkillNodes", EconomyManager.Instance.GetMetaSkillsCount(), typeof(MetaSkillTreeNode));
+                var refund = Children(view, "refundControlInput", 1, typeof(Button)).GetComponent<Button>();
+                refund.onClick.AddListener(UnityEngine.Object.FindObjectOfType<BuilderSkillTreeScreenController>().ShowRefundPopup);
             };
-            ScreenScene("SCR_Popups", typeof(PopupsScreenController), typeof(PopupsScreenView));
+            SceneManager.Table["SCR_Popups"] = () =>
+            {
+                var view = ScreenObjects(typeof(PopupsScreenController), typeof(PopupsScreenView), true);
+                var reward = Children(Prefab(Children(view, "gachaInfoPopup", 1, typeof(PopupGachaInfo))), "rewardControlPrefab", 1, typeof(GachaInfoPanelRewardControl));
+                Children(Children(reward, "itemReward", 1), "itemRewardImage", 1, typeof(Image));
+                var affinity = Children(view, "affinityBonusPopup", 1, typeof(PopupAffinityBonus));
+                Children(affinity, "affinityHeroTexts", 1, typeof(Text));
+                Children(affinity, "affinityBonusTexts", 1, typeof(Text));
+                Children(Children(view, "resultFastForwardPopup", 1, typeof(PopupResultFastForward)), "rewardText", 1, typeof(Text));
+            };
             ScreenScene("SCR_Tutorial", typeof(TutorialScreenController), typeof(TutorialScreenView));
         }
 
@@ -277,25 +454,38 @@ namespace Player
             {
                 var asset = Activator.CreateInstance(entry, true);
                 Set(asset, "hero", type);
-                Set(asset, "heroIdleAnimation", Prefab(manager.gameObject, type + "Idle", typeof(SpriteRenderer)).gameObject);
+                Set(asset, "heroIdleAnimation", Children(Prefab(manager.gameObject), type + "Idle", 1, typeof(SpriteRenderer)));
                 assets.SetValue(asset, (int)type);
             }
             Set(manager, "_heroAssetsReferences", assets);
         }
 
-        // A prefab's template: an inactive holder keeps it from playing; its clones play.
-        private static Component Prefab(GameObject parent, string name, Type component, params Type[] others)
+        // The holder of a prefab's template: inactive, as a prefab asset never plays; its clones play.
+        private static GameObject Prefab(GameObject parent)
         {
             var holder = Children(parent, "Prefabs", 1);
             holder.SetActive(false);
-            return Children(holder, name, 1, others.Prepend(component).ToArray()).GetComponent(component);
+            return holder;
         }
 
-        private static void Set(object target, string field, object value)
+        // Hero cards: the dead state holds its timer and the life bar its fill, as the card toggles them.
+        private static void Cards(GameObject parent, string name, int count)
         {
-            var type = target.GetType();
-            while (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null) type = type.BaseType;
-            type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+            for (var i = 0; i < count; i++)
+            {
+                var card = Children(parent, name, 1, typeof(HeroCardControl), typeof(Image));
+                Children(Children(card, "deadStateGameObject", 1), "deadStateTimer", 1, typeof(Text));
+                Children(Children(card, "lifeBar", 1), "lifeBarImage", 1, typeof(Image));
+            }
+        }
+
+        // One object a name under the parent, each with the component.
+        private static void Named(GameObject parent, Type component, params string[] names)
+        {
+            foreach (var name in names)
+            {
+                Children(parent, name, 1, component);
+            }
         }
 
         // A screen's scene: its controller, and its view (a UI view on a RectTransform, the world views not).
@@ -319,6 +509,21 @@ namespace Player
             var prefabs = new List<PoolManager.PoolData.PrefabData> { new PoolManager.PoolData.PrefabData { prefab = prefab, amount = 1 } };
             pools.poolList.Add(new PoolManager.PoolData { type = type, prefabs = prefabs });
             return prefab;
+        }
+
+        // An inspector value: the serialized field of that name, set on the component (or the class it derives from).
+        private static void Set(object target, string field, object value)
+        {
+            var type = target.GetType();
+            while (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null) type = type.BaseType;
+            type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        }
+
+        // A path of the view: one straight Bezier segment, its control points a third of the way apart.
+        private static void Path(GameObject view, string name, Vector3 from, Vector3 to)
+        {
+            var points = new[] { from, Vector3.Lerp(from, to, 1f / 3), Vector3.Lerp(from, to, 2f / 3), to };
+            Set(Children(view, name, 1, typeof(BezierSpline)).GetComponent<BezierSpline>(), "_points", points);
         }
 
         // Objects under the parent, named after the serialized field (or array) of the parent that they fill.
