@@ -176,6 +176,7 @@ namespace Player
                 foreach (var building in new[] { "A", "B", "C" })
                 {
                     Children(view, "balanceFrameImages" + building, 3);
+                    Children(view, "building" + building + "Transform", 1, typeof(Image));
                 }
                 // A timer for each timed offer that can run at once (the merchant lets one more start while one runs).
                 var timers = Children(view, "offeringTimersObject", 1);
@@ -417,7 +418,24 @@ namespace Player
                 Children(affinity, "affinityBonusTexts", 1, typeof(Text));
                 Children(Children(view, "resultFastForwardPopup", 1, typeof(PopupResultFastForward)), "rewardText", 1, typeof(Text));
             };
-            ScreenScene("SCR_Tutorial", typeof(TutorialScreenController), typeof(TutorialScreenView));
+            SceneManager.Table["SCR_Tutorial"] = () =>
+            {
+                // Each text and check under the panel or container that the view shows and hides.
+                var view = ScreenObjects(typeof(TutorialScreenController), typeof(TutorialScreenView), true);
+                Children(Children(view, "messagePanel", 1), "messageText", 1, typeof(Text));
+                Children(view, "interstitials", 5);
+                var missions = Children(view, "missionPanel", 1, typeof(Image));
+                Children(missions, "missionInfoText", 1, typeof(Text));
+                Children(missions, "missionResultText", 1, typeof(Text));
+                Children(missions, "missionCheck", 1, typeof(Image));
+                foreach (var mission in new[] { "orbRecollection", "purchaseUpgrade", "recruitUnits", "winBattle" })
+                {
+                    var container = Children(view, mission + "Container", 1, typeof(Image));
+                    Children(container, mission + "Check", 1, typeof(Image));
+                    Children(container, mission + "Name", 1, typeof(Text));
+                    Children(container, mission + "Text", 1, typeof(Text));
+                }
+            };
         }
 
         // A warrior walks; its swing's blow lands halfway, and the swing ends with the clip.
