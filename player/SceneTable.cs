@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using ClashOfClickers;
+using ClashOfClickers.Documents;
 using ClashOfClickers.Managers;
 using ClashOfClickers.Pooling;
 using ClashOfClickers.UI;
@@ -114,7 +115,16 @@ namespace Player
                 Set(achievements, "_achievementsId", Enum.GetNames(typeof(LeaderboardAchievementsManager.Achieve)));
                 new GameObject("LocalNotificationsManager", typeof(LocalNotificationsManager));
                 Set(new GameObject("InAppsManager", typeof(InAppsManager)).GetComponent<InAppsManager>(), "_delayInit", true);
-                new GameObject("TutorialData", typeof(TutorialData));
+                // The first battle of the tutorial: a few enemies of one hit point waiting on the enemies' half, one combo
+                // that sends the player's troops and no more enemies.
+                var tutorial = new GameObject("TutorialData", typeof(TutorialData)).GetComponent<TutorialData>();
+                tutorial.FirstBattleEnemyStats = new DocUnitStats { Damage = 10f, Hp = 100f };
+                var combo = new DocComboFight.ComboFight { StepTime = 1.5f, StepTaps = new[] { 5, 5 }, AlliesPerSpawn = 3, EnemiesPerSpawn = 0 };
+                tutorial.FirstBattleComboFight = new DocComboFight { Combos = new[] { combo } };
+                foreach (var x in new[] { -2f, -1f, 0f, 1f, 2f })
+                {
+                    Children(tutorial.gameObject, "FirstBattleEnemyPos", 1).transform.position = new Vector3(x, 4f, 0f);
+                }
             };
             SceneManager.Table["SCR_Builder"] = () =>
             {
