@@ -323,6 +323,11 @@ namespace Player
             {
                 var view = ScreenObjects(typeof(BuilderGachaScreenController), typeof(BuilderGachaScreenView), true);
                 var panel = Children(view, "gachaAnimationPanelObject", 1, typeof(Image));
+                // The summon's spin: it starts, the lightning strikes and the reward shows, and it ends; the GachaHelper on
+                // the animation's object passes each on to the screen.
+                Children(panel, "gachaAnimation", 1, typeof(Animation), typeof(GachaHelper));
+                Set(view.GetComponent<BuilderGachaScreenView>(), "_gachaOpenAnimationClip",
+                    Clip("GachaOpen", 1f, ("OnAnimationStarted", 0f), ("PlayLightning", 0.5f), ("OnHeroRevealed", 0.5f), ("OnAnimationFinished", 1f)));
                 Children(Children(panel, "tapToSummonObjects", 1), "tapToSummonControlInput", 1, typeof(ControlInput));
                 Children(panel, "tapToSkipControlInput", 1, typeof(ControlInput));
                 var currency = Children(panel, "currencyGameObject", 1);

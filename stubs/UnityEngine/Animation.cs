@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's animation components (Animator, Animation, AnimationState, AnimationClip,
 // AnimationEvent, RuntimeAnimatorController): nothing moves; each records what is asked of it, and a played clip runs
 // for its length of game time. The Animator plays the clip of the state a trigger or Play names and raises the clip's
-// events at their times.
+// events at their times; so does the Animation for the clip it plays.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -58,8 +58,11 @@ namespace UnityEngine
         public float time
         {
             get { return Time.time - _startTime; }
-            set { _startTime = Time.time - value; }
+            set { _startTime = Time.time - value; eventsFrom = value; }
         }
+
+        // The clip's events from this time on are still to come: a jump of the time skips those before it.
+        internal float eventsFrom;
 
         public float normalizedTime
         {
@@ -70,8 +73,14 @@ namespace UnityEngine
 
     public class Animation : Behaviour
     {
+        private static readonly List<Animation> All = new List<Animation>();
         private readonly Dictionary<string, AnimationState> _states = new Dictionary<string, AnimationState>();
         private AnimationState _playing;
+
+        public Animation()
+        {
+            All.Add(this);
+        }
 
         // The default clip: the scene gives every Animation one, here a blank clip.
         public AnimationClip clip { get; set; } = new AnimationClip();
@@ -135,6 +144,29 @@ namespace UnityEngine
             {
                 state.time = 0f;
             }
+        }
+
+        // Each frame after Update: the events that the playing clip's time passed, up to its end, go to the object's scripts.
+        internal static void Advance()
+        {
+            All.RemoveAll(a => !a);
+            foreach (var animation in All.ToList())
+            {
+                var state = animation._playing;
+                if (state == null || !animation.isActiveAndEnabled || state.eventsFrom > state.length) continue;
+                var from = state.eventsFrom;
+                var to = state.time;
+                state.eventsFrom = to >= state.length ? float.MaxValue : to;
+                foreach (var evt in state.clip.events.Where(e => e.time >= from && (e.time < to || to >= state.length)))
+                {
+                    Animator.Send(animation.gameObject, evt.functionName);
+                }
+            }
+        }
+
+        internal static void Reset()
+        {
+            All.Clear();
         }
     }
 
@@ -255,7 +287,7 @@ namespace UnityEngine
                 }
                 foreach (var evt in clip.events.Where(e => e.time >= from && (e.time < from + deltaTime || ended)))
                 {
-                    animator.Send(evt.functionName);
+                    Send(animator.gameObject, evt.functionName);
                 }
             }
         }
@@ -265,10 +297,10 @@ namespace UnityEngine
             All.Clear();
         }
 
-        private void Send(string functionName)
+        internal static void Send(GameObject gameObject, string functionName)
         {
             var receivers = gameObject.GetComponents<MonoBehaviour>().Where(mb => Engine.FindMethod(mb.GetType(), functionName, 0) != null).ToList();
-            if (receivers.Count == 0) Debug.LogError("'" + name + "' AnimationEvent '" + functionName + "' has no receiver!");
+            if (receivers.Count == 0) Debug.LogError("'" + gameObject.name + "' AnimationEvent '" + functionName + "' has no receiver!");
             foreach (var mb in receivers) Engine.SendMessage(mb, functionName, null);
         }
     }

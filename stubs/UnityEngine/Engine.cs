@@ -84,6 +84,7 @@ namespace UnityEngine
             }
             Resume(Phase.Update);
             Animator.Advance(Time.deltaTime);
+            Animation.Advance();
             CallAll("LateUpdate");
             Resume(Phase.EndOfFrame);
             foreach (var pair in Destroys.Where(p => p.Value <= Time.time).ToList())
@@ -133,6 +134,7 @@ namespace UnityEngine
             Time.fixedDeltaTime = 0.02f;
             SceneManager.Reset();
             Animator.Reset();
+            Animation.Reset();
         }
 
         internal static void AtNextFrame(Action action)
