@@ -81,10 +81,11 @@ namespace ClashOfClickers.UI
 			{
 				//force reward
 				int randomRewardIndex = Singleton<GachaManager>.Instance.GetRandomRewardIndexFromGacha(hardCurrencyGachaIndex);
-				// The reward is copied before it is edited, so setting Rarity and Count does not
-				// alter the economy's stored entry. It is then forced to rarity 1 with a count of
-				// 1.
+				// The reward is copied before it is edited, so setting Type, Rarity and Count does
+				// not alter the economy's stored entry. It is then forced to one hero of rarity 1,
+				// the hero that the USE_HERO step puts in the deck.
 				DocGachaReward forcedReward = Singleton<EconomyManager>.Instance.GetGachaReward(hardCurrencyGachaIndex, randomRewardIndex).GetCopy();
+				forcedReward.Type = (int)GachaManager.GachaRewardType.HERO;
 				forcedReward.Rarity = 1;
 				forcedReward.Count = 1;
 				Singleton<GachaManager>.Instance.SetNextReward(forcedReward);
