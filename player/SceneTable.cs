@@ -435,8 +435,14 @@ namespace Player
             };
             SceneManager.Table["SCR_Tutorial"] = () =>
             {
-                // Each text and check under the panel or container that the view shows and hides.
+                // Each text and check under the panel or container that the view shows and hides; the overlay's parts start
+                // hidden, as the steps show each when they need it.
                 var view = ScreenObjects(typeof(TutorialScreenController), typeof(TutorialScreenView), true);
+                Children(view, "screenMask", 1, typeof(ControlInput));
+                Named(view, typeof(Image), "graphicMask", "pointer");
+                Named(view, typeof(Text), "bigInfoText", "smallInfoText");
+                Children(view, "screenBackground", 1);
+                Children(view, "prefightMask", 1);
                 Children(Children(view, "messagePanel", 1), "messageText", 1, typeof(Text));
                 Children(view, "interstitials", 5);
                 var missions = Children(view, "missionPanel", 1, typeof(Image));
@@ -449,6 +455,10 @@ namespace Player
                     Children(container, mission + "Check", 1, typeof(Image));
                     Children(container, mission + "Name", 1, typeof(Text));
                     Children(container, mission + "Text", 1, typeof(Text));
+                }
+                foreach (Transform part in view.transform)
+                {
+                    part.gameObject.SetActive(false);
                 }
             };
         }
