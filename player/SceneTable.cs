@@ -115,11 +115,12 @@ namespace Player
                 Set(achievements, "_achievementsId", Enum.GetNames(typeof(LeaderboardAchievementsManager.Achieve)));
                 new GameObject("LocalNotificationsManager", typeof(LocalNotificationsManager));
                 Set(new GameObject("InAppsManager", typeof(InAppsManager)).GetComponent<InAppsManager>(), "_delayInit", true);
-                // The first battle of the tutorial: a few enemies of one hit point waiting on the enemies' half, one combo
-                // that sends the player's troops and no more enemies.
+                // The first battle of the tutorial: its enemies have one hit point (from the first level's unit stats), a few
+                // of them wait on the enemies' half and the rest of the stage's army comes as the one combo level sends it
+                // (the first level of the fight combo sheet).
                 var tutorial = new GameObject("TutorialData", typeof(TutorialData)).GetComponent<TutorialData>();
                 tutorial.FirstBattleEnemyStats = new DocUnitStats { Damage = 10f, Hp = 100f };
-                var combo = new DocComboFight.ComboFight { StepTime = 1.5f, StepTaps = new[] { 5, 5 }, AlliesPerSpawn = 3, EnemiesPerSpawn = 0 };
+                var combo = new DocComboFight.ComboFight { StepTime = 1.5f, StepTaps = new[] { 5, 5 }, AlliesPerSpawn = 3, EnemiesPerSpawn = 5 };
                 tutorial.FirstBattleComboFight = new DocComboFight { Combos = new[] { combo } };
                 foreach (var x in new[] { -2f, -1f, 0f, 1f, 2f })
                 {
