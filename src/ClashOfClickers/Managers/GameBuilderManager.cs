@@ -519,18 +519,19 @@ namespace ClashOfClickers.Managers
                 case BuildingType.A:
 
                     // During free production with no Resource1 left, the cost passed to Produce is
-                    // zero; otherwise the cost is capped at the current Resource1.
+                    // zero; otherwise the units' cost is capped at the current Resource1.
                     if (!this._freeUnitProduction || Singleton<UserManager>.Instance.Resource1 > new CocInt(0))
                     {              
-                        // CompareTo returning 1 means Resource1 is strictly greater, so exactly
-                        // equal funds take the else branch. That branch passes the same value.
-                        if (Singleton<UserManager>.Instance.Resource1.CompareTo(prodResource1) == 1)
+                        // CompareTo returning 1 means Resource1 is strictly greater than the units'
+                        // cost, so exactly equal funds take the else branch, which passes each unit
+                        // its share of Resource1: the same value.
+                        if (Singleton<UserManager>.Instance.Resource1.CompareTo(prodResource1 * amount) == 1)
                         {
                             this._unitsBuilding.Produce(type, amount, prodResource1, strengthUnit * amount);
                         }
                         else
                         {
-                            this._unitsBuilding.Produce(type, amount, Singleton<UserManager>.Instance.Resource1, strengthUnit * amount);
+                            this._unitsBuilding.Produce(type, amount, Singleton<UserManager>.Instance.Resource1 / amount, strengthUnit * amount);
                         }
                     }
                     else
@@ -559,13 +560,13 @@ namespace ClashOfClickers.Managers
 
                     if (!this._freeUnitProduction || Singleton<UserManager>.Instance.Resource1 > new CocInt(0))
                     {
-                        if (Singleton<UserManager>.Instance.Resource1.CompareTo(prodResource1) == 1)
+                        if (Singleton<UserManager>.Instance.Resource1.CompareTo(prodResource1 * amount) == 1)
                         {
                             this._unitsBuilding.Produce(type, amount, prodResource1, strengthUnit * amount);
                         }
                         else
                         {
-                            this._unitsBuilding.Produce(type, amount, Singleton<UserManager>.Instance.Resource1, strengthUnit * amount);
+                            this._unitsBuilding.Produce(type, amount, Singleton<UserManager>.Instance.Resource1 / amount, strengthUnit * amount);
                         }
                     }
                     else
@@ -590,13 +591,13 @@ namespace ClashOfClickers.Managers
 
                     if (!this._freeUnitProduction || Singleton<UserManager>.Instance.Resource1 > new CocInt(0))
                     {
-                        if (Singleton<UserManager>.Instance.Resource1.CompareTo(prodResource1) == 1)
+                        if (Singleton<UserManager>.Instance.Resource1.CompareTo(prodResource1 * amount) == 1)
                         {
                             this._unitsBuilding.Produce(type, amount, prodResource1, strengthUnit * amount);
                         }
                         else
                         {
-                            this._unitsBuilding.Produce(type, amount, Singleton<UserManager>.Instance.Resource1, strengthUnit * amount);
+                            this._unitsBuilding.Produce(type, amount, Singleton<UserManager>.Instance.Resource1 / amount, strengthUnit * amount);
                         }
                     }
                     else
