@@ -47,14 +47,13 @@ namespace Player
                 // A warrior's sprite wakes before its fighter, which reads the animator on enable; each prefab fights as its archetype.
                 foreach (var arquetype in new[] { Fighter.FighterArquetype.A, Fighter.FighterArquetype.B, Fighter.FighterArquetype.C })
                 {
-                    var ally = Pool(pools, PoolObjType.AllyA + (int)arquetype, typeof(SpriteControl), typeof(Animator), typeof(WarriorAlly), typeof(Rigidbody2D), typeof(CircleCollider2D));
-                    ally.tag = "AllyUnit";
-                    ally.GetComponent<Fighter>().Arquetype = arquetype;
-                    ally.GetComponent<Animator>().runtimeAnimatorController = WarriorAnimations;
-                    var enemy = Pool(pools, PoolObjType.EnemyA + (int)arquetype, typeof(SpriteControl), typeof(Animator), typeof(WarriorEnemy), typeof(Rigidbody2D), typeof(CircleCollider2D));
-                    enemy.tag = "EnemyUnit";
-                    enemy.GetComponent<Fighter>().Arquetype = arquetype;
-                    enemy.GetComponent<Animator>().runtimeAnimatorController = WarriorAnimations;
+                    foreach (var (first, fighter, tag) in new[] { (PoolObjType.AllyA, typeof(WarriorAlly), "AllyUnit"), (PoolObjType.EnemyA, typeof(WarriorEnemy), "EnemyUnit") })
+                    {
+                        var warrior = Pool(pools, first + (int)arquetype, typeof(SpriteControl), typeof(Animator), fighter, typeof(Rigidbody2D), typeof(CircleCollider2D));
+                        warrior.tag = tag;
+                        warrior.GetComponent<Fighter>().Arquetype = arquetype;
+                        warrior.GetComponent<Animator>().runtimeAnimatorController = WarriorAnimations;
+                    }
                 }
                 foreach (var type in new[] { PoolObjType.BattleFXFight, PoolObjType.BattleBattleDead, PoolObjType.BattleHeroDead, PoolObjType.BattleHeroDamageAlly, PoolObjType.BattleHeroDamageEnemy })
                 {
@@ -209,8 +208,7 @@ namespace Player
             SceneManager.Table["SCR_BuilderPanelUpgrades"] = () =>
             {
                 var view = ScreenObjects(typeof(BuilderPanelUpgradesScreenController), typeof(BuilderPanelUpgradesScreenView), true);
-                var row = Children(Children(view, "Prefabs", 1), "upgradeRowPrefab", 1, typeof(UpgradeRowControl));
-                row.transform.parent.gameObject.SetActive(false);
+                var row = Children(Prefab(view), "upgradeRowPrefab", 1, typeof(UpgradeRowControl));
                 var panel = Children(view, "upgradePanel", 1, typeof(UpgradePanelControl));
                 for (var i = 0; i < 5; i++)
                 {
@@ -558,9 +556,9 @@ namespace Player
         // An inspector value: the serialized field of that name, set on the component (or the class it derives from).
         private static void Set(object target, string field, object value)
         {
-            var type = target.GetType();
-            while (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null) type = type.BaseType;
-            type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+            FieldInfo info = null;
+            for (var type = target.GetType(); info == null; type = type.BaseType) info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            info.SetValue(target, value);
         }
 
         // A path of the view: one straight Bezier segment, its control points a third of the way apart.

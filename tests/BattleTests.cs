@@ -18,13 +18,6 @@ namespace Game.Tests
             play.Do("tap fightButton", "wait 2", "tap battleControlInput", "wait 5", "tap BattleHUDScreenView");
         }
 
-        // Runs the game a tenth of a second at a time until the condition holds, for at most that long.
-        private static bool WaitFor(Play play, Func<bool> condition, float seconds)
-        {
-            for (var t = 0f; t < seconds && !condition(); t += 0.1f) play.Do("wait 0.1");
-            return condition();
-        }
-
         private static int DeckHero(UserManager user, PoolManager.HeroType type, int slot, float hp)
         {
             var id = user.AddHero(type, 0);
@@ -71,7 +64,7 @@ namespace Game.Tests
                 var user = UserManager.Instance;
                 play.Do("hold BuildingA 2", "hold BuildingB 2", "hold BuildingC 3");
                 StartBattle(play);
-                Assert.True(WaitFor(play, () => BattleResultScreenController.ScreenController != null, 60));
+                Assert.True(play.WaitFor(() => BattleResultScreenController.ScreenController != null, 60));
                 var won = play.Do("wait 2", "screen");
                 Assert.Equal(1, user.Stage);
                 Assert.Contains(TextsInGameData.Instance.RESULT_VICTORY, won);
@@ -80,12 +73,12 @@ namespace Game.Tests
                 var reward = BattleRewardManager.Instance.GetTotalBasicReward(0);
                 play.Do("tap continueButton", "wait 8");
                 Assert.True(BuilderRewardScreenController.IsActive);
-                Assert.True(WaitFor(play, () => { play.Do("tap BuilderRewardScreenView"); return !BuilderRewardScreenController.IsActive; }, 30));
+                Assert.True(play.WaitFor(() => { play.Do("tap BuilderRewardScreenView"); return !BuilderRewardScreenController.IsActive; }, 30));
                 Assert.Equal((c2 + reward + BattleRewardManager.Instance.AccumulatedRewardCritic).ToString(), user.Resource2.ToString());
 
                 play.Do("wait 3", "tap BuildingA", "wait 1");
                 StartBattle(play);
-                Assert.True(WaitFor(play, () => BattleResultScreenController.ScreenController != null, 70));
+                Assert.True(play.WaitFor(() => BattleResultScreenController.ScreenController != null, 70));
                 var lost = play.Do("wait 2", "screen");
                 Assert.Equal(1, user.Stage);
                 Assert.Contains(TextsInGameData.Instance.RESULT_DEFEAT, lost);
@@ -104,7 +97,7 @@ namespace Game.Tests
                 play.Do("tap BuildingB", "wait 1");
                 Assert.Equal(1, UserManager.Instance.UnitBAmount);
                 StartBattle(play);
-                Assert.True(WaitFor(play, () => battle.WarriorAlliesSpawned.Count == 1 && battle.WarriorEnemiesSpawned.Count > 0, 10));
+                Assert.True(play.WaitFor(() => battle.WarriorAlliesSpawned.Count == 1 && battle.WarriorEnemiesSpawned.Count > 0, 10));
                 var ally = battle.WarriorAlliesSpawned[0];
                 var enemy = battle.WarriorEnemiesSpawned[0];
                 Assert.Equal(Fighter.FighterArquetype.B, ally.Arquetype);
@@ -124,7 +117,7 @@ namespace Game.Tests
                         hp[fighter] = fighter.Hp;
                     }
                 }
-                Assert.True(WaitFor(play, () => dead != null, 60));
+                Assert.True(play.WaitFor(() => dead != null, 60));
 
                 Assert.Contains(blows, b => b > 0);
                 Assert.All(blows, b => Assert.Equal(Math.Round(b), b, 3));
@@ -180,7 +173,7 @@ namespace Game.Tests
                 UnityEngine.Input.SetMouseButton(0, true);
                 play.Do("wait 0.016");
                 UnityEngine.Input.SetMouseButton(0, false);
-                Assert.True(WaitFor(play, () => zone != null, 3));
+                Assert.True(play.WaitFor(() => zone != null, 3));
 
                 var hit = present.Where(f => distance[f] < meteor.Area).ToList();
                 Assert.Equal(new UnityEngine.Vector2(target.x, target.y), new UnityEngine.Vector2(zone[5], zone[6]));
@@ -221,7 +214,7 @@ namespace Game.Tests
                 StartBattle(play);
                 var start = UnityEngine.Time.time;
 
-                Assert.True(WaitFor(play, () => fired != null, 60));
+                Assert.True(play.WaitFor(() => fired != null, 60));
                 Assert.True(UnityEngine.Time.time - start > ai.MinTimeToEnable - 0.1f);
                 Assert.Equal(options[0], fired.DeckInd);
                 Assert.Equal(expected, fired.PowerUp.ToString());
@@ -253,7 +246,7 @@ namespace Game.Tests
                 play.Do("tap battleHeroDeckButton1/heroButton", "wait 0.5");
                 Assert.Equal(player + skill.ValueFunctionals[0], modifiers.DamagePlayerUnitsModifierValues[0], 4);
                 Assert.Equal(enemy, modifiers.DamageEnemyUnitsModifierValues[0], 4);
-                Assert.True(WaitFor(play, () => enemyHero, 30));
+                Assert.True(play.WaitFor(() => enemyHero, 30));
                 Assert.Equal((int)PoolManager.HeroType.BERSERKER, HeroesManager.Instance.DeckEnemyHeroes[0].HeroType);
                 Assert.Equal(enemy + skill.ValueFunctionals[HeroesManager.Instance.DeckEnemyHeroes[0].Rank], modifiers.DamageEnemyUnitsModifierValues[0], 4);
                 Assert.Equal(player + skill.ValueFunctionals[0], modifiers.DamagePlayerUnitsModifierValues[0], 4);

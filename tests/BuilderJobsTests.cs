@@ -284,11 +284,8 @@ namespace Game.Tests
 
         private static Crow WaitForTheCrow(Play play)
         {
-            var seconds = Economy.BuilderCrowReward.MaxTimeInSeconds + 1;
-            for (var i = 0; i < seconds && UnityEngine.Object.FindObjectOfType<Crow>() == null; i++) play.Do("wait 1");
-            var crow = UnityEngine.Object.FindObjectOfType<Crow>();
-            Assert.NotNull(crow);
-            return crow;
+            Assert.True(play.WaitFor(() => UnityEngine.Object.FindObjectOfType<Crow>() != null, Economy.BuilderCrowReward.MaxTimeInSeconds + 1));
+            return UnityEngine.Object.FindObjectOfType<Crow>();
         }
     }
 }

@@ -49,6 +49,13 @@ namespace Game.Tests
             return output.ToString();
         }
 
+        // Runs the game a tenth of a second at a time until the condition holds, for at most that long.
+        public bool WaitFor(Func<bool> condition, float seconds)
+        {
+            for (var t = 0f; t < seconds && !condition(); t += 0.1f) Do("wait 0.1");
+            return condition();
+        }
+
         public void Dispose()
         {
             Debug.logMessage -= Watch;

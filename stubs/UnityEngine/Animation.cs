@@ -157,10 +157,7 @@ namespace UnityEngine
                 var from = state.eventsFrom;
                 var to = state.time;
                 state.eventsFrom = to >= state.length ? float.MaxValue : to;
-                foreach (var evt in state.clip.events.Where(e => e.time >= from && (e.time < to || to >= state.length)))
-                {
-                    Animator.Send(animation.gameObject, evt.functionName);
-                }
+                Animator.RaiseEvents(animation.gameObject, state.clip, from, to, to >= state.length);
             }
         }
 
@@ -285,10 +282,7 @@ namespace UnityEngine
                     animator._clip = animator.Clip(null);
                     animator._time = 0f;
                 }
-                foreach (var evt in clip.events.Where(e => e.time >= from && (e.time < from + deltaTime || ended)))
-                {
-                    Send(animator.gameObject, evt.functionName);
-                }
+                RaiseEvents(animator.gameObject, clip, from, from + deltaTime, ended);
             }
         }
 
@@ -297,11 +291,15 @@ namespace UnityEngine
             All.Clear();
         }
 
-        internal static void Send(GameObject gameObject, string functionName)
+        // The clip's events from its time from up to its time to (to its end, once it has ended) go to the object's scripts.
+        internal static void RaiseEvents(GameObject gameObject, AnimationClip clip, float from, float to, bool ended)
         {
-            var receivers = gameObject.GetComponents<MonoBehaviour>().Where(mb => Engine.FindMethod(mb.GetType(), functionName, 0) != null).ToList();
-            if (receivers.Count == 0) Debug.LogError("'" + gameObject.name + "' AnimationEvent '" + functionName + "' has no receiver!");
-            foreach (var mb in receivers) Engine.SendMessage(mb, functionName, null);
+            foreach (var evt in clip.events.Where(e => e.time >= from && (e.time < to || ended)))
+            {
+                var receivers = gameObject.GetComponents<MonoBehaviour>().Where(mb => Engine.FindMethod(mb.GetType(), evt.functionName, 0) != null).ToList();
+                if (receivers.Count == 0) Debug.LogError("'" + gameObject.name + "' AnimationEvent '" + evt.functionName + "' has no receiver!");
+                foreach (var mb in receivers) Engine.SendMessage(mb, evt.functionName, null);
+            }
         }
     }
 }
