@@ -163,6 +163,13 @@ namespace Player
                 // Each enemy hero's two skill icons on each row: the skills that hit the player and those that help the enemy.
                 Children(view, "enemySkillsAffectingPlayerImages", 6, typeof(SkillIconControl));
                 Children(view, "enemySkillsAffectingEnemyImages", 6, typeof(SkillIconControl));
+                // The points the resurrection's seven buddies spawn at, one after another.
+                Children(view, "resurrectionBuddiesSpawnPoint", 7);
+                // Each deck button's number, under the object the button shows and hides.
+                for (var i = 1; i <= 3; i++)
+                {
+                    Children(Children(Children(view, "battleHeroDeckButton" + i, 1, typeof(BattleHeroDeckButton)), "heroDeckNumberGameObject", 1), "heroDeckNumberText", 1, typeof(Text));
+                }
             };
             SceneManager.Table["SCR_BattleResult"] = () =>
             {
@@ -172,7 +179,7 @@ namespace Player
                 for (var i = 0; i < 3; i++)
                 {
                     var card = Children(view, "heroCardControlsParent", 1);
-                    Children(card, "heroCardControls", 1, typeof(HeroCardControl));
+                    Cards(card, "heroCardControls", 1);
                     Children(Children(card, "skillsBackgrounds", 1), "skillIcon", 3, typeof(SkillIconControl));
                 }
             };
@@ -188,6 +195,7 @@ namespace Player
                     Children(view, "balanceFrameImages" + building, 3);
                     Children(view, "building" + building + "Transform", 1, typeof(Image));
                 }
+                Children(Children(view, "merchantNotificationGameObject", 1), "merchantNotificationText", 1, typeof(Text));
                 // A timer for each timed offer that can run at once (the merchant lets one more start while one runs).
                 var timers = Children(view, "offeringTimersObject", 1);
                 for (var i = 0; i < 2; i++)
@@ -359,9 +367,9 @@ namespace Player
                 Children(view, "hwpGraphic", 1, typeof(Image));
                 for (var i = 1; i <= 3; i++)
                 {
-                    Children(Children(view, "deckCardGameObject" + i, 1), "deckCardControl" + i, 1, typeof(HeroCardControl));
+                    Cards(Children(view, "deckCardGameObject" + i, 1), "deckCardControl" + i, 1);
                     Children(Children(view, "giveItemControlInput", 1, typeof(ControlInput)), "giveItemText", 1, typeof(Text));
-                    Children(Children(view, "hwpCardGameObjects", 1), "hwpCardControls", 1, typeof(HeroCardControl));
+                    Cards(Children(view, "hwpCardGameObjects", 1), "hwpCardControls", 1);
                     Children(Children(view, "hwpGiveItemControlInput", 1, typeof(ControlInput)), "hwpGiveItemIconImages", 1, typeof(Image));
                 }
             };

@@ -66,7 +66,7 @@ public class HeroDeckPlayer : HeroDeck
         {
             return 0;
         }
-        return Singleton<UserManager>.Instance.GetAllyHeroDataById(HeroId).GetSkillLevel(numSkill);
+        return Singleton<UserManager>.Instance.GetAllyHeroDataById(HeroId).GetSkillLevel(numSkill - 1);
     }
 
     public override void SetHero(int heroId)

@@ -129,12 +129,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AMeteorFromTheHeroBarHurtsTheEnemiesInItsAreaByItsDataValue()
+        public void AMeteorFromTheHeroBarHurtsTheEnemiesInItsAreaByItsDataValueAndAResurrectionSendsItsBuddies()
         {
             using (var play = new Play(user =>
             {
                 user.ModifyResource1(new CocInt("1000000"));
                 DeckHero(user, PoolManager.HeroType.BERSERKER, 0, 1f);
+                DeckHero(user, PoolManager.HeroType.ODIN, 1, 1f);
             }))
             {
                 var battle = GameBattleManager.Instance;
@@ -184,6 +185,12 @@ namespace Game.Tests
                     Assert.True(after[enemy] < before[enemy]);
                     Assert.Equal(before[enemy] + (1 - distance[enemy] / meteor.Area) * meteor.Values[1] * full, after[enemy], 4);
                 }
+
+                // The second hero's power-up: the resurrection, whose buddies spawn one after another on the HUD's points.
+                var resurrection = false;
+                PowerupManager.Instance.OnPowerupSpawn += (sender, e) => resurrection |= e.PowerUp == PowerupManager.PowerupList.RESURRECTION_POWERUP;
+                play.Do("tap battleHeroDeckButton2/heroButton", "wait 1", "tap battleHeroDeckButton2/skillButton3", "tap BattleHUDScreenView", "wait 2");
+                Assert.True(resurrection);
                 Assert.Empty(play.Errors);
             }
         }
@@ -228,7 +235,8 @@ namespace Game.Tests
             {
                 user.ModifyResource1(new CocInt("1000000"));
                 user.SetStage(2);
-                DeckHero(user, PoolManager.HeroType.BERSERKER, 0, 1f);
+                // The first skill one level up, the others not: the combat skill acts at its own level.
+                user.GetAllyHeroDataById(DeckHero(user, PoolManager.HeroType.BERSERKER, 0, 1f)).SetSkillLevel(0, 1);
             }))
             {
                 var modifiers = BehaviourModifiersManager.Instance;
@@ -244,12 +252,12 @@ namespace Game.Tests
                 Assert.Equal("DAMAGE_SELF_ALLUNITS", skill.Type);
 
                 play.Do("tap battleHeroDeckButton1/heroButton", "wait 0.5");
-                Assert.Equal(player + skill.ValueFunctionals[0], modifiers.DamagePlayerUnitsModifierValues[0], 4);
+                Assert.Equal(player + skill.ValueFunctionals[1], modifiers.DamagePlayerUnitsModifierValues[0], 4);
                 Assert.Equal(enemy, modifiers.DamageEnemyUnitsModifierValues[0], 4);
                 Assert.True(play.WaitFor(() => enemyHero, 30));
                 Assert.Equal((int)PoolManager.HeroType.BERSERKER, HeroesManager.Instance.DeckEnemyHeroes[0].HeroType);
                 Assert.Equal(enemy + skill.ValueFunctionals[HeroesManager.Instance.DeckEnemyHeroes[0].Rank], modifiers.DamageEnemyUnitsModifierValues[0], 4);
-                Assert.Equal(player + skill.ValueFunctionals[0], modifiers.DamagePlayerUnitsModifierValues[0], 4);
+                Assert.Equal(player + skill.ValueFunctionals[1], modifiers.DamagePlayerUnitsModifierValues[0], 4);
                 Assert.Empty(play.Errors);
             }
         }

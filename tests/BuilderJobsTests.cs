@@ -268,6 +268,14 @@ namespace Game.Tests
                 var reward = Economy.GetFastForwardReward();
                 var target = Economy.GetFastForwardTargetStage();
                 Assert.True(target > 0);
+                // Each stage up to the target costs the army at the building's cost one level past that stage.
+                CocInt levels = 0;
+                for (var level = 1; level <= target; level++)
+                {
+                    Economy.CalculateBuildingCostAtLevel(level, out var atLevel);
+                    levels += atLevel;
+                }
+                Assert.Equal(levels * (float)EconomyManager.GlobalParameters.PlayerArmyAmountUnits, Economy.GetFastForwardCost(false));
 
                 var screens = play.Do("tap acceptControlInput", "wait 6", "screen");
 

@@ -165,7 +165,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ASkillIsUpgradedAtTheLevelCapWithTheItemsOfAllTheSkillsPicked()
+        public void ASkillIsUpgradedAtTheLevelCapWithTheItemsAndTheC2OfAllTheSkillsPicked()
         {
             int hero = 0;
             var requisites = new System.Collections.Generic.List<DocSkillsUpgradeRequisites>();
@@ -200,6 +200,20 @@ namespace Game.Tests
                 Assert.Equal(before.Select((count, i) => count - requisites[0].Amounts[i]), requisites[0].CollectableItems.Select(item => user.GetInventoryItemCount(Item(item))));
                 Assert.Equal((CocInt)0, user.Resource2);
                 Assert.False(HeroesManager.Instance.CanUpgradeSkill(data, 0));
+
+                // In hero info, two skills picked with the items of both ask for twice the price: one price upgrades one skill.
+                foreach (var item in requisites[1].CollectableItems.Concat(requisites[2].CollectableItems).Distinct())
+                {
+                    user.ModifyUserInventoryItem(Item(item), Amount(requisites[1], item) + Amount(requisites[2], item), "Test");
+                }
+                user.ModifyResource2(price);
+                var output = play.Do("tap buttonHeroesControlInput", "wait 2", "tap cardControlInput#0", "wait 2", "tap pageSelectButtons#2", "wait 1", "tap skillsButtons#1",
+                    "tap skillsButtons#2", "wait 1", "screen", "tap ascendButtonSkill", "wait 3");
+                Assert.Contains("ascendButtonSkillText: " + (2 * price).ToPrettyString(2), output);
+                Assert.Equal(new[] { 0, 0 }, new[] { data.GetSkillLevel(1), data.GetSkillLevel(2) });
+                play.Do("tap skillsButtons#2", "wait 1", "tap ascendButtonSkill", "wait 3");
+                Assert.Equal(new[] { 1, 0 }, new[] { data.GetSkillLevel(1), data.GetSkillLevel(2) });
+                Assert.Equal((CocInt)0, user.Resource2);
                 Assert.Empty(play.Errors);
             }
         }

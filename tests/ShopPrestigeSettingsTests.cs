@@ -125,18 +125,21 @@ namespace Game.Tests
                 Assert.Equal(1, UserManager.Instance.NumPrestigeDone);
                 Assert.Equal(PrestigeManager.Instance.GetPrestigeStage(), UserManager.Instance.Stage);
 
+                // The tree's first node and the one after it; a refund resets the second and pays its points back.
                 var skill = MetaSkillManager.Instance.GetFirstMetaSkillAfterPowerUps();
                 var price = MetaSkillManager.Instance.GetMetaSkillPriceForNextLevel(skill);
-                play.Do("tap buttonPrestigeControlInput", "wait 2", "tap skillTreeBtt", "wait 2", "tap metaSkillNodes/controlInput#" + skill, "tap buySkillControlInput", "wait 1");
-                Assert.Equal(1, UserManager.Instance.MetaSkillState[skill]);
-                Assert.Equal(points - price, UserManager.Instance.PrestigePoints);
+                play.Do("tap buttonPrestigeControlInput", "wait 2", "tap skillTreeBtt", "wait 2", "tap metaSkillNodes/controlInput#" + skill, "tap buySkillControlInput", "wait 1",
+                    "tap metaSkillNodes/controlInput#" + (skill + 1), "tap buySkillControlInput", "wait 1");
+                Assert.Equal(new[] { 1, 1 }, new[] { UserManager.Instance.MetaSkillState[skill], UserManager.Instance.MetaSkillState[skill + 1] });
+                Assert.Equal(points - price - MetaSkillManager.Instance.GetMetaSkillPriceAtLevel(skill + 1, 0), UserManager.Instance.PrestigePoints);
 
                 var refund = MetaSkillManager.Instance.GetRefundPrice();
                 var shown = play.Do("tap refundControlInput", "wait 1", "screen");
                 play.Do("tap acceptButtonControlInput", "wait 1");
                 Assert.Contains("refundPopupPriceText: " + refund, shown);
                 Assert.Equal(gems - refund, UserManager.Instance.Resource3Hard);
-                Assert.Equal(points, UserManager.Instance.PrestigePoints);
+                Assert.Equal(points - price, UserManager.Instance.PrestigePoints);
+                Assert.Equal(new[] { 1, 0 }, new[] { UserManager.Instance.MetaSkillState[skill], UserManager.Instance.MetaSkillState[skill + 1] });
                 Assert.Empty(play.Errors);
             }
         }
@@ -180,7 +183,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ASkillNeedsItsDependencyAndTheRefundCostsThePointsSpentTimesTheFactorAndMoreGemsThanThat()
+        public void ASkillNeedsItsDependencyAndTheRefundCostsThePointsItPaysBackTimesTheFactorAndMoreGemsThanThat()
         {
             using (var play = new Play(user => user.ModifyPrestigePoints(20)))
             {
@@ -190,8 +193,8 @@ namespace Game.Tests
 
                 Assert.False(skills.TryToBuyMetaSkill(next));
                 Assert.True(skills.TryToBuyMetaSkill(first) && skills.TryToBuyMetaSkill(first) && skills.TryToBuyMetaSkill(next));
-                var spent = skills.GetMetaSkillPriceAtLevel(first, 0) + skills.GetMetaSkillPriceAtLevel(first, 1) + skills.GetMetaSkillPriceAtLevel(next, 0);
-                var refund = spent * (float)EconomyManager.GlobalParameters.MetaSkillTreeRefundPriceFactor;
+                var kept = skills.GetMetaSkillPriceAtLevel(first, 0) + skills.GetMetaSkillPriceAtLevel(first, 1);
+                var refund = skills.GetMetaSkillPriceAtLevel(next, 0) * (float)EconomyManager.GlobalParameters.MetaSkillTreeRefundPriceFactor;
                 Assert.Equal(refund, skills.GetRefundPrice());
 
                 UserManager.Instance.ModifyResource3Hard(refund - UserManager.Instance.Resource3Hard);
@@ -199,8 +202,8 @@ namespace Game.Tests
                 UserManager.Instance.ModifyResource3Hard(1);
                 Assert.True(skills.TryRefundAllMetaSkills());
                 Assert.Equal(new CocInt(1), UserManager.Instance.Resource3Hard);
-                Assert.Equal(new CocInt(20), UserManager.Instance.PrestigePoints);
-                // As MetaSkillManager says: every node after the first is reset, the first keeps its level.
+                Assert.Equal(20 - kept, UserManager.Instance.PrestigePoints);
+                // As MetaSkillManager says: every node after the first is reset and paid back, the first keeps its level.
                 Assert.Equal(0, UserManager.Instance.MetaSkillState[next]);
                 Assert.Equal(2, UserManager.Instance.MetaSkillState[first]);
             }
@@ -236,6 +239,16 @@ namespace Game.Tests
                 Assert.Empty(Bridge.Achievements);
                 GameBuilderManager.Instance.UpdatePrestigePoints(1, false);
                 Assert.Equal(new[] { "ArmyGhosts" }, Bridge.Achievements);
+
+                // SacredTree: once the last node of the tree with a price left is maxed.
+                var skills = UserManager.Instance.MetaSkillState;
+                var last = skills.Count - 1;
+                for (var i = MetaSkillManager.Instance.GetFirstMetaSkillAfterPowerUps(); i <= last; i++) skills[i] = EconomyManager.Instance.GetMetaSkills(i).Prices.Length;
+                skills[last] -= 2;
+                Assert.True(MetaSkillManager.Instance.TryToBuyMetaSkill(last));
+                Assert.DoesNotContain("SacredTree", Bridge.Achievements);
+                Assert.True(MetaSkillManager.Instance.TryToBuyMetaSkill(last));
+                Assert.Contains("SacredTree", Bridge.Achievements);
 
                 // One the boot does not check again: what is earned is sent again after the sign-in.
                 LeaderboardAchievementsManager.Instance.CheckAchievement(LeaderboardAchievementsManager.Achieve.Dreamteam);

@@ -802,7 +802,7 @@ namespace ClashOfClickers.Managers {
 		}
 
 		public void CalculateNextBuildingCost(int level, ref CocInt buildingCostC1) {
-			formulaManager.CalculateNextBuildingCost(ref buildingCostC1);
+			formulaManager.CalculateBuildingCostAtLevel(level, out buildingCostC1);
 		}
 
 		public float CalculateBonusByMerge(HeroData baseHero, HeroData mergedHero) {

@@ -344,10 +344,10 @@ namespace ClashOfClickers.Managers
         }
 
 
-        public bool CanPayUpgradeSkill(HeroData hero)
+        public bool CanPayUpgradeSkill(HeroData hero, int skills = 1)
         {
             CocInt price = GetUpgradeSkillPrice(hero);
-            return price <= UserManager.Instance.Resource2;
+            return skills * price <= UserManager.Instance.Resource2;
         }
 
 

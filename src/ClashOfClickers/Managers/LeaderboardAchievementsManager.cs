@@ -93,12 +93,12 @@ namespace ClashOfClickers.Managers
             // SacredTree
             delegate
             {
-                // Stops at the first meta skill whose price at its current level is -1 and unlocks
-                // nothing; it unlocks only when no skill returns -1. With no skills at all it
-                // unlocks at once.
+                // Stops at the first meta skill that still has a price at its current level (-1 is
+                // maxed, or a powerup row with no prices) and unlocks nothing; it unlocks once every
+                // skill is maxed.
                 for(int metaIndex = 0;metaIndex < Singleton<UserManager>.Instance.MetaSkillState.Count; ++metaIndex)
                 {
-                    if (Singleton<MetaSkillManager>.Instance.GetMetaSkillPriceAtLevel(metaIndex, Singleton<UserManager>.Instance.MetaSkillState[metaIndex]) == new CocInt(-1L))
+                    if (Singleton<MetaSkillManager>.Instance.GetMetaSkillPriceAtLevel(metaIndex, Singleton<UserManager>.Instance.MetaSkillState[metaIndex]) != new CocInt(-1L))
                         return;
                 }
                 Singleton<NativeManager>.Instance.UnlockAchievements(Singleton<LeaderboardAchievementsManager>.Instance.AchievementsId[7]);

@@ -130,9 +130,9 @@ namespace ClashOfClickers.Managers
         public CocInt GetPriceToRefund()
         {
             CocInt paidForRefunds = new CocInt(0);
-            // Sums Prices[0..level-1] of every node from the first tree node on, which is the
-            // total paid for its current level. Powerup blocks are never included.
-            for (int i = GetFirstMetaSkillAfterPowerUps(); i < Singleton<UserManager>.Instance.MetaSkillState.Count; ++i)
+            // Sums Prices[0..level-1] of every node after the first tree node, which is the
+            // total paid for the levels a refund resets. Powerup blocks are never included.
+            for (int i = GetFirstMetaSkillAfterPowerUps() + 1; i < Singleton<UserManager>.Instance.MetaSkillState.Count; ++i)
             {
                 for (int j = 0; j < Singleton<UserManager>.Instance.MetaSkillState[i]; ++j)
                 {

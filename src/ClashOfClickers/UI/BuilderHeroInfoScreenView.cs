@@ -454,7 +454,7 @@ namespace ClashOfClickers.UI
     {
       // No glow runs and nothing is spent unless every selected skill can be upgraded and the
       // price can be paid.
-      if (Singleton<HeroesManager>.Instance.AreAllSkillsMaxedOrUpgradeable(_heroData, _currentSkillsSelected) && Singleton<HeroesManager>.Instance.CanPayUpgradeSkill(_heroData))
+      if (Singleton<HeroesManager>.Instance.AreAllSkillsMaxedOrUpgradeable(_heroData, _currentSkillsSelected) && Singleton<HeroesManager>.Instance.CanPayUpgradeSkill(_heroData, Array.FindAll(_currentSkillsSelected, s => s).Length))
       {
         _inputBlocker.SetActive(true);
 
@@ -1077,7 +1077,7 @@ namespace ClashOfClickers.UI
             _ascendButtonSkillText.text = (price == 0) ? Singleton<TextsInGameData>.Instance.SHOP_GACHA_FREE_LABEL
               : price.ToPrettyString(2);
             _ascendButtonSkill.ControlInput.Enabled = Singleton<HeroesManager>.Instance.AreAllSkillsMaxedOrUpgradeable(_heroData, _currentSkillsSelected)
-                                                     && Singleton<HeroesManager>.Instance.CanPayUpgradeSkill(_heroData);
+                                                     && Singleton<HeroesManager>.Instance.CanPayUpgradeSkill(_heroData, Array.FindAll(_currentSkillsSelected, s => s).Length);
           }
           else
           {

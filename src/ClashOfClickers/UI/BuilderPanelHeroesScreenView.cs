@@ -228,11 +228,11 @@ namespace ClashOfClickers.UI {
 
         #region CARDS
         public void RefreshAffinities(){
-            // An empty deck slot (Id not above zero) maps to type -1, so AffinityWith gets -1 for
+            // An empty deck slot (Id below zero) maps to type -1, so AffinityWith gets -1 for
             // that side instead of a lookup on a missing hero.
-            int h1 = (int)(Managers.UserManager.Instance.IdsDeckPlayerHeroes [0] > 0 ? (ClashOfClickers.Managers.PoolManager.HeroType)Managers.UserManager.Instance.GetAllyHeroDataById (Managers.UserManager.Instance.IdsDeckPlayerHeroes [0]).Type : (ClashOfClickers.Managers.PoolManager.HeroType)(-1));
-            int h2 = (int)(Managers.UserManager.Instance.IdsDeckPlayerHeroes [1] > 0 ? (ClashOfClickers.Managers.PoolManager.HeroType)Managers.UserManager.Instance.GetAllyHeroDataById (Managers.UserManager.Instance.IdsDeckPlayerHeroes [1]).Type : (ClashOfClickers.Managers.PoolManager.HeroType)(-1));
-            int h3 = (int)(Managers.UserManager.Instance.IdsDeckPlayerHeroes [2] > 0 ? (ClashOfClickers.Managers.PoolManager.HeroType)Managers.UserManager.Instance.GetAllyHeroDataById (Managers.UserManager.Instance.IdsDeckPlayerHeroes [2]).Type : (ClashOfClickers.Managers.PoolManager.HeroType)(-1));
+            int h1 = (int)(Managers.UserManager.Instance.IdsDeckPlayerHeroes [0] >= 0 ? (ClashOfClickers.Managers.PoolManager.HeroType)Managers.UserManager.Instance.GetAllyHeroDataById (Managers.UserManager.Instance.IdsDeckPlayerHeroes [0]).Type : (ClashOfClickers.Managers.PoolManager.HeroType)(-1));
+            int h2 = (int)(Managers.UserManager.Instance.IdsDeckPlayerHeroes [1] >= 0 ? (ClashOfClickers.Managers.PoolManager.HeroType)Managers.UserManager.Instance.GetAllyHeroDataById (Managers.UserManager.Instance.IdsDeckPlayerHeroes [1]).Type : (ClashOfClickers.Managers.PoolManager.HeroType)(-1));
+            int h3 = (int)(Managers.UserManager.Instance.IdsDeckPlayerHeroes [2] >= 0 ? (ClashOfClickers.Managers.PoolManager.HeroType)Managers.UserManager.Instance.GetAllyHeroDataById (Managers.UserManager.Instance.IdsDeckPlayerHeroes [2]).Type : (ClashOfClickers.Managers.PoolManager.HeroType)(-1));
 
             // Markers come in pairs for adjacent slots only: 0 and 1 for slot 1 with slot 2 in
             // both directions, 2 and 3 for slot 2 with slot 3. Slot 1 and slot 3 are never
@@ -455,8 +455,7 @@ namespace ClashOfClickers.UI {
 
         void SetupDeckRemoveButtons()
         {
-            // Here a slot counts as filled when its Id is 0 or more, while RefreshAffinities needs
-            // an Id above 0.
+            // A slot counts as filled when its Id is 0 or more, as in RefreshAffinities.
             _deckRemoveCardControlInput1.gameObject.SetActive(UserManager.Instance.IdsDeckPlayerHeroes[0] >= 0);
             _deckRemoveCardControlInput2.gameObject.SetActive(UserManager.Instance.IdsDeckPlayerHeroes[1] >= 0);
             _deckRemoveCardControlInput3.gameObject.SetActive(UserManager.Instance.IdsDeckPlayerHeroes[2] >= 0);

@@ -402,10 +402,7 @@ namespace ClashOfClickers.UI
 
         public void UpdateCurrentStrength(int increment)
         {
-            if ((UserManager.Instance.Strength + increment) < 0)
-                _builderPrefightScreenView.CurrentStrength.text = "0";
-            else
-                _builderPrefightScreenView.CurrentStrength.text = (UserManager.Instance.Strength + increment).ToString();
+            UpdatePowerMarker();
         }
 
         public void UpdateBalanceSignal()
