@@ -179,8 +179,9 @@ namespace ClashOfClickers.UI
 			if (UserManager.Instance.TutorialProgress.CompletedFreeTutorials[(int)FreeTutorials.SkillTree] || _runningFreeTutorial)
 				return;
 
-			// If any meta skill has already been bought, a refund price above zero means the
-			// player knows the skill tree. The tutorial is marked completed without ever running.
+			// If any meta skill past the tree's first node has been bought, a refund price above
+			// zero means the player knows the skill tree. The tutorial is marked completed without
+			// ever running.
 			if (MetaSkillManager.Instance.GetPriceToRefund () > new CocInt (0L)) {
 				UserManager.Instance.TutorialProgress.CompletedFreeTutorials [(int)FreeTutorials.SkillTree] = true;
 				return;
