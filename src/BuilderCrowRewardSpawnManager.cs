@@ -41,10 +41,11 @@ public class BuilderCrowRewardSpawnManager : SpawnManager
     public override void ReleaseAll()
     {
         // Release All.
-        for (int i = 0; i < _currentSpawns.Count; i++)
+        for (int i = _currentSpawns.Count - 1; i >= 0; i--)
         {
             Release(PoolObjType.BuilderCrow, _currentSpawns[i]);
         }
+        _currentSpawns.Clear();
     }
 
 
