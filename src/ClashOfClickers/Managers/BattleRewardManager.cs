@@ -152,7 +152,7 @@ namespace ClashOfClickers.Managers
                     UserManager.Instance.ModifyLifePotionM(_critReward.amount, "Totem");
                     break;
                 case CritRewardType.HARD_CURRENCY:
-                    _critReward.amount = (int) (EconomyManager.Instance.BattleRewardCriticalHit.HardCurrencyAmount * (1 + BehaviourModifiersManager.Instance.ResRewardHCModifierValue + BehaviourModifiersManager.Instance.RewardCriticHCProductionModifierValue + EconomyManager.Instance.GetPerkModifierValue(EconomyManager.PerkTypes.PerkTotemCriticCurrency2Modifier)));
+                    _critReward.amount = (int) (EconomyManager.Instance.BattleRewardCriticalHit.HardCurrencyAmount * (1 + BehaviourModifiersManager.Instance.ResRewardHCModifierValue + BehaviourModifiersManager.Instance.RewardCriticHCProductionModifierValue + EconomyManager.Instance.GetPerkModifierValue(EconomyManager.PerkTypes.PerkTotemCriticHardCurrencyModifier)));
                     GameBuilderManager.Instance.UpdateResource3Hard(_critReward.amount, "Totem");
                     break;
                 case CritRewardType.DOUBLE_REWARD:
@@ -160,7 +160,7 @@ namespace ClashOfClickers.Managers
                     // The reward is converted to int through its text. If it doesn't parse,
                     // totalBasicReward stays 0 and no bonus currency is paid.
                     int.TryParse(reward.ToString(), out totalBasicReward);
-                    _critReward.amount = (int) (totalBasicReward * (1 + BehaviourModifiersManager.Instance.RewardCriticC2ProductionModifierValue + EconomyManager.Instance.GetPerkModifierValue(EconomyManager.PerkTypes.PerkTotemCriticHardCurrencyModifier)));
+                    _critReward.amount = (int) (totalBasicReward * (1 + BehaviourModifiersManager.Instance.RewardCriticC2ProductionModifierValue + EconomyManager.Instance.GetPerkModifierValue(EconomyManager.PerkTypes.PerkTotemCriticCurrency2Modifier)));
                     GameBuilderManager.Instance.UpdateResource2(_critReward.amount);
                     // The unscaled reward is recorded as critical income before the caller's
                     // reward is raised by 10% through the ref parameter.
