@@ -345,6 +345,8 @@ namespace ClashOfClickers.Managers
             _iaEnemyUsePowerupOptions = new List<DocIAEnemy>();
             _unitStats = new List<DocUnitStats>();
             _offerings = new List<DocOffering>();
+            _behaviourModifiers = new List<DocBehaviourModifier>();
+            _metaSkills = new List<DocMetaSkill>();
             _heroes = new List<DocHero>();
             _heroesAffinity = new List<List<DocHeroesAffinity>>();
             _skillsUpgradeRequisites = new List<List<DocSkillsUpgradeRequisites>>();
