@@ -271,7 +271,7 @@ namespace ClashOfClickers.Managers
             if (level == 0)
                 return 0.0f;
             else
-                return Singleton<EconomyManager>.Instance.GetMetaSkills(metaSkill).Values[level];
+                return Singleton<EconomyManager>.Instance.GetMetaSkills(metaSkill).Values[level - 1];
         }
 
 
