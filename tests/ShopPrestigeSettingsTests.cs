@@ -216,14 +216,19 @@ namespace Game.Tests
             {
                 var gems = UserManager.Instance.Resource3Hard;
                 var swipe = Offer("SwipeProduction");
+                var critic = Offer("Critic");
 
                 OfferingManager.Instance.GiveReward(new DocOfferingExtended(Offer("Gems")), true);
                 OfferingManager.Instance.GiveReward(new DocOfferingExtended(swipe), false);
+                OfferingManager.Instance.GiveReward(new DocOfferingExtended(critic), false);
                 play.Do("wait 1");
                 Assert.Equal(gems + (int)Offer("Gems").Val2x, UserManager.Instance.Resource3Hard);
                 Assert.Equal(swipe.Val, OfferingManager.Instance.TemporalBonusSwipeProduction);
                 play.Do("wait " + swipe.Time);
                 Assert.Equal(0f, OfferingManager.Instance.TemporalBonusSwipeProduction);
+                Assert.Equal(critic.Val, OfferingManager.Instance.TemporalBonusCritic);
+                play.Do("wait " + (critic.Time - swipe.Time));
+                Assert.Equal(0f, OfferingManager.Instance.TemporalBonusCritic);
                 Assert.Empty(UserManager.Instance.TemporalOfferings);
                 Assert.Empty(play.Errors);
             }

@@ -291,11 +291,11 @@ namespace ClashOfClickers.Managers
         }
         #region Private Methods
         /// <summary>
-        /// Resets only the bonuses that _offeringActions can set. _temporalBonusCritic is not
-        /// touched here.
+        /// Resets only the bonuses that _offeringActions can set, including _temporalBonusCritic.
         /// </summary>
         private void ResetOfferingsBonifications()
         {
+            _temporalBonusCritic = 0.0f;
             _temporalBonusOfflineProduction = 0.0f;
             _temporalBonusOfflineC2Production = 0.0f;
             _temporalBonusReward = 0.0f;
@@ -366,11 +366,11 @@ namespace ClashOfClickers.Managers
                     if (accumulated >= probabilityFactor)
                     {
                         // A timed offering is refused only when the timed offerings already
-                        // running plus the timed rows on screen exceed
+                        // running plus the timed rows on screen reach
                         // _maximumNumberTemporalOffers. After a refusal the loop carries on, and
                         // because the sum is already past the random value, the next offering in
                         // order is taken.
-                        if (randomDocOffering.Time > 0.0f && UserManager.Instance.TemporalOfferings.Count + temporalOffers > _maximumNumberTemporalOffers)
+                        if (randomDocOffering.Time > 0.0f && UserManager.Instance.TemporalOfferings.Count + temporalOffers >= _maximumNumberTemporalOffers)
                         {
                             randomDocOffering = null;
                             continue;
