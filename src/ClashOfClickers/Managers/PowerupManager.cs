@@ -105,6 +105,12 @@ namespace ClashOfClickers.Managers
 
             if (pinfo == null || !CanUsePowerup(deckInd, isPlayer)) return;
 
+            if (!isPlayer)
+            {
+                StartCoroutine(WaitForZoneCoroutine(pinfo, isPlayer, deckInd));
+                return;
+            }
+
             if (_powerupWaitingInputCoroutine != null)
                 StopCoroutine(_powerupWaitingInputCoroutine);
 
@@ -278,7 +284,8 @@ namespace ClashOfClickers.Managers
         //----------------------------------------
         private IEnumerator WaitForZoneCoroutine(PowerupInfo pinfo, bool isPlayer, int deckInd)
         {
-            _heroWaitingPowerupDeckIndex = deckInd;
+            if (isPlayer)
+                _heroWaitingPowerupDeckIndex = deckInd;
 
             PowerupList powerupType;
             if (isPlayer)
