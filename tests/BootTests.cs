@@ -1,4 +1,5 @@
 using ClashOfClickers.Managers;
+using UnityEngine;
 using Xunit;
 using static ClashOfClickers.Documents.User;
 
@@ -38,6 +39,22 @@ namespace Game.Tests
                 Assert.Contains("BuilderHUDScreenController", screens);
                 Assert.Contains("BuilderHUDMenuScreenController", screens);
                 Assert.DoesNotContain("TutorialScreenController", screens);
+            }
+        }
+
+        [Fact]
+        public void AnUnreadableSaveIsLoggedAndNotWrittenOverAtStart()
+        {
+            using (var play = new Play(user => user.SetStage(3)))
+            {
+                // The save on disk is spoiled while the game is not saving, as between two starts.
+                UserManager.Instance.ActiveSave = false;
+                PlayerPrefs.SetString("ud", "not a save");
+                play.Restart();
+
+                Assert.NotEmpty(play.Errors);
+                Assert.Equal(0, UserManager.Instance.Stage);
+                Assert.Equal("not a save", PlayerPrefs.GetString("ud"));
             }
         }
     }

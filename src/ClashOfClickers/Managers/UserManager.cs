@@ -1273,9 +1273,10 @@ namespace ClashOfClickers.Managers
 		#region Private UserManager functions
 
 		/// <summary>
-		/// Loads the saved user from PlayerPrefs, decrypts it and deserializes it. Any failure is
-		/// swallowed, and then a missing save, an unreadable one, or one whose SoftLaunch flag is
-		/// false is replaced by a fresh default user that is written back at once.
+		/// Loads the saved user from PlayerPrefs, decrypts it and deserializes it. A missing save,
+		/// or one whose SoftLaunch flag is false, is replaced by a fresh default user that is written
+		/// back at once. An unreadable save is logged and replaced in memory only; saving is turned
+		/// off, so the stored copy is not written over at start.
 		/// </summary>
 		void LoadPlayerData()
 		{
@@ -1290,8 +1291,10 @@ namespace ClashOfClickers.Managers
 					userLoaded = true;
 				}
 			}
-			catch(Exception)
+			catch(Exception e)
 			{
+				Debug.LogException(e);
+				ActiveSave = false;
 			}
 			// Short-circuit order matters here: when nothing was loaded, _userData may still be
 			// null, so SoftLaunch is read only after userLoaded is known to be true.
