@@ -155,7 +155,7 @@ namespace ClashOfClickers.UI
 		{
             // Releases every spawned notification when the HUD is deactivated, so none carry over
             // into the next activation.
-            GameBuilderManager.Instance.NotificationSpawnManager.ReleaseAll();
+            GameBattleManager.Instance.NotificationSpawnManager.ReleaseAll();
 		}
 		
 		public override void OnControlsActivate(bool isEnable)
