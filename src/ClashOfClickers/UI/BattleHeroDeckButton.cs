@@ -134,6 +134,11 @@ namespace ClashOfClickers.UI
         public void Configure(int heroId, int deckIndex, Action onHeroClickAction = null, Action onSkillClickAction = null)
         {
             // Reset some variables.
+            if (_animateSkillsToPowerupModeCoroutine != null)
+            {
+                StopCoroutine(_animateSkillsToPowerupModeCoroutine);
+                _animateSkillsToPowerupModeCoroutine = null;
+            }
             _powerupSkillRectTransform = null;
 
             _heroId = heroId;
