@@ -259,15 +259,13 @@ namespace ClashOfClickers.UI
         {
             if (pressed)
             {
-                // _colorBlockAux is never applied to a button here, and this button has no icon
-                // image to tint.
-                _colorBlockAux.normalColor = _buttonPressedColor;
                 _imageShip.color = _buttonPressedColor;
+                _imageShipIcon.color = _buttonPressedColor;
             }
             else
             {
-                _colorBlockAux.normalColor = _buttonNormalColor;
                 _imageShip.color = _buttonNormalColor;
+                _imageShipIcon.color = _buttonNormalColor;
             }
         }
 
