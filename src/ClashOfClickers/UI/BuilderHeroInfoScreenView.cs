@@ -997,7 +997,7 @@ namespace ClashOfClickers.UI
           case "DIVINE_HEALING_POWERUP":
           case "RESURRECTION_POWERUP":
             float healAmount = Mathf.RoundToInt(metaSkill.Values[1] * 10000f) / 100f;
-						float lifeSacrificed_or_numTotalActivatedPerMatch = Mathf.RoundToInt(metaSkill.Values[ind] * 100f) / 100f;
+						float lifeSacrificed_or_numTotalActivatedPerMatch = Mathf.RoundToInt(metaSkill.Values[2] * 100f) / 100f;
 						_skillDescriptions[ind].text = string.Format(Singleton<TextsInGameData>.Instance.GetHeroPowerUpDescription(powerUpIndex), healAmount, lifeSacrificed_or_numTotalActivatedPerMatch);
             break;
         }
