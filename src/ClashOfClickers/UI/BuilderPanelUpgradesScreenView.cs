@@ -53,7 +53,7 @@ namespace ClashOfClickers.UI
 				UpgradeRowControl upgradeRow = Instantiate(_upgradeRowPrefab);
 				// The row is parented after instantiation; its position follows from the order
 				// rows are added under the root.
-				upgradeRow.transform.SetParent(_rootForUpgradeRows);
+				upgradeRow.transform.SetParent(_rootForUpgradeRows, false);
 				upgradeRow.ConfigUpgradeRow(i, _upgradeIconsSprites[i], perksSprites, onBuyButtonClickAction, onInfoButtonClickAction, _upgradePanelScrollRect);
 				_upgradeRowsList.Add(upgradeRow);
 			}
