@@ -231,7 +231,10 @@ namespace ClashOfClickers.UI
             {
                 for (int i = 0; i < _templeSpriteRenderer.Length; i++)
                 {
-                    _templeSpriteRenderer[i].material.SetFloat("_FlashAmount", 1 - (timer / duration));
+                    if (_templeSpriteRenderer[i] != null)
+                    {
+                        _templeSpriteRenderer[i].material.SetFloat("_FlashAmount", 1 - (timer / duration));
+                    }
                 }
 
                 timer += Time.deltaTime;
@@ -243,7 +246,10 @@ namespace ClashOfClickers.UI
             // zero.
             for (int i = 0; i < _templeSpriteRenderer.Length; i++)
             {
-                _templeSpriteRenderer[i].material.SetFloat("_FlashAmount", 0);
+                if (_templeSpriteRenderer[i] != null)
+                {
+                    _templeSpriteRenderer[i].material.SetFloat("_FlashAmount", 0);
+                }
             }
         }
     }
