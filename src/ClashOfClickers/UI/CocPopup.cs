@@ -228,6 +228,22 @@ namespace ClashOfClickers.UI
 						_showPanelScaleDuration,
 						_showPanelScaleEasing);
 				}
+				else
+				{
+					// Sin transición se aplican directamente los valores finales de la muestra
+					if (_popupBackgroundGraphic != null)
+					{
+						TweenManager.Instance.TryStopColorCurve(_popupBackgroundGraphic);
+						Color backgroundColor = _popupBackgroundGraphic.color;
+						backgroundColor.a = _showBlackBackgroundAlpha;
+						_popupBackgroundGraphic.color = backgroundColor;
+					}
+					
+					TweenManager.Instance.TryStopCanvasGroupAlphaCurve(_popupPanelCanvasGroup);
+					TweenManager.Instance.TryStopScaleCurve(_popupPanelGraphic);
+					_popupPanelCanvasGroup.alpha = 1f;
+					_popupPanelGraphic.transform.localScale = Vector3.one;
+				}
 			}
 			else
 			{
