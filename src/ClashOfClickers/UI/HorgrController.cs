@@ -227,9 +227,9 @@ namespace ClashOfClickers.UI
           
             var clampLevel = Mathf.Clamp( level - 1, 0, Sounds.ComboRunes.Length - 1 );
             
-            // The looping sound is swapped only when the level changes, so repeat taps at one
-            // level do not restart it.
-            if( _lastPlayedAudio != clampLevel )
+            // The looping sound is swapped only when the level changes or it is no longer playing,
+            // so repeat taps at one level do not restart it.
+            if( _lastPlayedAudio != clampLevel || !Sounds.ComboRunes[clampLevel].AudioSource.isPlaying )
             {
                 AudioManager.Instance.StopAudio( Sounds.ComboRunes[_lastPlayedAudio] );
                 AudioManager.Instance.PlayAudio( Sounds.ComboRunes[clampLevel], true ,1,0);
