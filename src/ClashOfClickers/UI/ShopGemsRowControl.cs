@@ -28,8 +28,8 @@ namespace ClashOfClickers.UI
 
     public void Configure(DocShopGems docShopGems)
     {
-      // Added without first removing, so each further Configure call on the same row adds another
-      // subscription and one click will try to buy more than once.
+      // Removing before adding keeps one click subscription per row when Configure runs again.
+      _payButton.ControlInput.OnInputClickEvent -= OnPayButtonClick;
       _payButton.ControlInput.OnInputClickEvent += OnPayButtonClick;
       this.docShopGems = docShopGems;
 
