@@ -487,9 +487,9 @@ namespace ClashOfClickers.UI{
 
             _tutorialFreePrestige.AddTutorialStep(new TutorialStepExecute(a => {
                 HeroesManager.Instance.FreeBuyMerge = false;
-                // This sets the confirmation flag to false again rather than turning it back on,
-                // so after the tutorial the merge still skips confirmation.
-                BuilderHeroInfoScreenController.ScreenController.AskForBuyMergeConfirmation = false;
+                // This turns the confirmation flag back on, so after the tutorial the merge asks
+                // for confirmation again.
+                BuilderHeroInfoScreenController.ScreenController.AskForBuyMergeConfirmation = true;
                 BuilderPanelHeroesScreenController.ScreenController.EnableCardDragging(true);
             }));
         }
