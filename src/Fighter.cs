@@ -542,9 +542,9 @@ public abstract class Fighter : MonoBehaviour
     protected void BeginAttack(Fighter other)
     {
         _attackerAimed = other;
-        // _reachedAttacker becomes true only when the new target is this fighter itself and it has
-        // reached its attacker; for any other target it starts false.
-        _reachedAttacker = _attackerAimed == this && _attackerAimed.ReachedAttacker();
+        // _reachedAttacker becomes true only when the new target is already aiming at this fighter
+        // and has reached it; for any other target it starts false.
+        _reachedAttacker = _attackerAimed._attackerAimed == this && _attackerAimed.ReachedAttacker();
         _spriteControl.SelfAnimator.SetBool("Idle", _reachedAttacker);
     }
     
