@@ -937,9 +937,9 @@ public class FormulaManager
         // tier 0.
         if (enemyHeroes.Ranks != null && enemyHeroes.Heroes.Length > 0 && enemyHeroes.Heroes.Length < 4)
         {
-            // The Mathf.Clamp arguments are (value 0, min 3, max length), which returns the hero
+            // The Mathf.Clamp arguments are (value length, min 0, max 3), which returns the hero
             // count when it is 3 or less.
-            enemyPower = enemyPower + (Mathf.Clamp (0, 3, enemyHeroes.Heroes.Length) * CalculateTierHeroHealthAtLevel (enemyHeroes.Ranks [0], 0, enemyHeroes.Level) * enemyStats.BigHp);
+            enemyPower = enemyPower + (Mathf.Clamp (enemyHeroes.Heroes.Length, 0, 3) * CalculateTierHeroHealthAtLevel (enemyHeroes.Ranks [0], 0, enemyHeroes.Level) * enemyStats.BigHp);
         }
     }
 
