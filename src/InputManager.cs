@@ -43,6 +43,7 @@ public class InputManager : Singleton<InputManager>
             if (Input.GetTouch(i).phase == TouchPhase.Began)
             {
                 _lastFrameTaps++;
+                _lastPos = _posNull;
             }
         }
 
