@@ -230,6 +230,11 @@ public class NotificationElement : MonoBehaviour
 			// Antes de liberar el pop cancelamos la subscripci n al evento de liberaci n a nivel global
 			RemoveListeners();
 
+			// Tweens still running are stopped so their callbacks cannot release the element again
+			TweenManager.Instance.TryStopPositionCurve(_graphicParent);
+			TweenManager.Instance.TryStopCanvasGroupAlphaCurve(_canvasGroup);
+			TweenManager.Instance.TryStopScaleCurve(_graphicParent);
+
 			transform.SetParent(_restoreParent);
 			
 			_notificationSpawnManager.ReleaseNotification(_poolSelfReference);
