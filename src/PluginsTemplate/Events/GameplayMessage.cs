@@ -26,11 +26,10 @@ namespace PluginsTemplate.Events
 
             public InnerMessage Add<T> (T t)
             {
-                // The key is the runtime type from t.GetType(), while Remove, Contains and Get use
-                // typeof(T). An object holding a string is therefore stored under string. A null t
-                // throws here.
-                if (!_variables.ContainsKey (t.GetType ())) {
-                    _variables.Add (t.GetType (), t);
+                // The key is typeof(T), the same type Remove, Contains and Get use. An object
+                // holding a string is therefore stored under object. A null t is stored as null.
+                if (!_variables.ContainsKey (typeof(T))) {
+                    _variables.Add (typeof(T), t);
                 }
 
                 // The first value wins: after Add(5) and Add(7) on the same id, Get<int> returns
