@@ -50,8 +50,6 @@ namespace PluginsTemplate.Managers
 
         public override void Init()
         {
-            base.Init();
-
             switch (_mediatorSelected)
             {
                 case MediatorType.HEYZAP:
@@ -64,8 +62,10 @@ namespace PluginsTemplate.Managers
 
                 default:
                     //Sin mediador por defecto, no se inicializará el adManager.
-                    break;
+                    return;
             }
+
+            base.Init();
 
             // Mode and placement IDs are handed over before the mediator's own Init runs.
             _mediator.SetData(_mode, _staticID, _videoID, _rewardedID);
@@ -137,11 +137,11 @@ namespace PluginsTemplate.Managers
             // it fire on the first load completion only, not on every later reload.
             Action aux = null;
             aux = () => {
-                    GetCallbacks("Ad", adType).OnLoadComplete -= aux;
+                    GetCallbacks(tag, adType).OnLoadComplete -= aux;
                     Show(tag, adType);
                 };
-            GetCallbacks("Ad", adType).OnLoadComplete += aux;
-            Fetch("Ad", adType);
+            GetCallbacks(tag, adType).OnLoadComplete += aux;
+            Fetch(tag, adType);
         }
 
         /// <summary>
