@@ -4,6 +4,7 @@ namespace UnityEngine
 {
     public class Texture2D : Texture
     {
+        public static Texture2D whiteTexture { get; } = new Texture2D();
     }
 
     public class Sprite : Object

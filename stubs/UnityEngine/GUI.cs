@@ -27,6 +27,8 @@ namespace UnityEngine
     public class GUIStyleState
     {
         public Color textColor { get; set; }
+
+        public Texture2D background { get; set; }
     }
 
     public class GUIContent

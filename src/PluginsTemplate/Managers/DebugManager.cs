@@ -81,6 +81,12 @@ namespace PluginsTemplate.Managers
 
     void DrawRect(Rect position, Color color, GUIContent content = null)
     {
+      if (textureStyle == null)
+      {
+        backgroundTexture = Texture2D.whiteTexture;
+        textureStyle = new GUIStyle();
+        textureStyle.normal.background = backgroundTexture;
+      }
       var backgroundColor = GUI.backgroundColor;
       GUI.backgroundColor = color;
       GUI.Box(position, content ?? GUIContent.none, textureStyle);
