@@ -19,6 +19,7 @@ public class PondFX : PowerUpFX
     private AnimationClip _pondDisableAnimationClip;
     private float _effectTime = 0;
     private float _secondsPassedSinceStart = 0;
+    private bool _isDisabling = false;
     [SerializeField]
     private float _depth = 110;
         
@@ -68,16 +69,17 @@ public class PondFX : PowerUpFX
         _pondGlow.gameObject.SetActive(false);
 
         _secondsPassedSinceStart = 0;
+        _isDisabling = false;
     }
 
     protected override void UpdateParticles()
     {
         _secondsPassedSinceStart += Time.deltaTime;
 
-        // This check repeats every frame after time is up, so a new disable coroutine can start on
-        // each frame until the object is released.
-        if(_secondsPassedSinceStart > _effectTime)
+        // Once time is up, the disable coroutine starts a single time until the object is reused.
+        if(!_isDisabling && _secondsPassedSinceStart > _effectTime)
         {
+            _isDisabling = true;
             OnFXFinished(PoolObjType.PondFX);
         }
     }
