@@ -29,8 +29,9 @@ namespace ClashOfClickers.Managers {
         }
 
         public override void ReleaseAll() {
-            // Forward loop; every entry is released as a BuilderFXBoard, whatever type it has.
-            for (int i = 0; i < _currentSpawns.Count; ++i) {
+            // Goes backwards, since each Release removes its entry; every entry is released as a
+            // BuilderFXBoard, whatever type it has.
+            for (int i = _currentSpawns.Count - 1; i >= 0; --i) {
                 Release(PoolObjType.BuilderFXBoard, _currentSpawns[i]);
             }
         }

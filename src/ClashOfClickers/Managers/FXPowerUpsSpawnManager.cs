@@ -42,7 +42,7 @@ namespace ClashOfClickers.Managers {
   
         
             
-            for (int i = 0; i < _currentSpawns.Count; i++) {
+            for (int i = _currentSpawns.Count - 1; i >= 0; i--) {
                 
                 PoolObjType poolObjType;
                 _poolObjTransformDictionary.TryGetValue(_currentSpawns[i], out poolObjType);
