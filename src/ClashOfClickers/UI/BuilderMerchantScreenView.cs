@@ -147,7 +147,7 @@ namespace ClashOfClickers.UI
 			{
 				MerchantRowControl MC = Instantiate(_merchantRowPrefab);
 				// Attached under the row root so the layout orders rows by sibling index.
-				MC.transform.SetParent(_rootForMerchantRows);
+				MC.transform.SetParent(_rootForMerchantRows, false);
 				// The controller is looked up through ScreenManager, so it must already be
 				// registered when this runs.
 				MC.ConfigMerchantRow(BuilderMerchantScreenController.ScreenController.ROW_STATE_HIDE, null, null, null, null, null, null, null);

@@ -67,7 +67,7 @@ namespace ClashOfClickers.UI
                 while (_rewardControls.Count < count)
                 {
                     GachaInfoPanelRewardControl rewardControl = Instantiate(_rewardControlPrefab);
-                    rewardControl.transform.SetParent(_rewardsParent);
+                    rewardControl.transform.SetParent(_rewardsParent, false);
                     _rewardControls.Add(rewardControl);
                 }
                 for (int i = 0; i < _rewardControls.Count; i++)
