@@ -15,6 +15,8 @@ public class HealingFX : PowerUpFX
 
     private float _secondsPassed = 0;
 
+    private bool _isDisabling = false;
+
     private Transform _originalParent;
 
     void Update()
@@ -44,6 +46,7 @@ public class HealingFX : PowerUpFX
     protected override void InitEffects()
     {
         _secondsPassed = 0f;
+        _isDisabling = false;
 
         _particleSystem.Play();
     }
@@ -52,10 +55,10 @@ public class HealingFX : PowerUpFX
     {
         _secondsPassed += Time.deltaTime;
 
-        // This check runs every frame after time is up, so OnFXFinished can start more than one
-        // release coroutine during the 2 second stop delay.
-        if (_secondsPassed > _effectTime)
+        // Once time is up, the release coroutine starts a single time until the object is reused.
+        if (!_isDisabling && _secondsPassed > _effectTime)
         {
+            _isDisabling = true;
             OnFXFinished(PoolObjType.HealingFX);
         }
     }
