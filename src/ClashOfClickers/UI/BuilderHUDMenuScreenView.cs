@@ -167,26 +167,23 @@ namespace ClashOfClickers.UI
             // Cogemos la posición buscada
             float x = _buttonsGraphic.rectTransform.anchoredPosition.x;
             float springTime = 0.3f;
-            // Showing moves up to _finalY - 250, hiding moves to _finalY, e.g. with _finalY at 0
-            // the show target is -250.
-            float finalYAux = show ? _finalY - 250 : _finalY;
-            // The start position of the tween is the opposite end from its target.
-            float initialYAux = show ? _finalY : _finalY - 250 ;
+            // Showing slides up from _finalY - 250 to _finalY, hiding slides back down, e.g. with
+            // _finalY at 0 the hidden position is -250.
+            float fromYAux = show ? _finalY - 250 : _finalY;
+            // The end position of the tween is the opposite end from its start.
+            float toYAux = show ? _finalY : _finalY - 250 ;
 
             // Hacemos la tween para subir el panel
             TweenManager.Instance.TryStopPositionCurve(_buttonsGraphic);
 
             if (animate)
             {
-				// Arguments are passed target first, then start, in the order this tween method
-				// takes them.
-				TweenManager.Instance.NewPositionCurve(_buttonsGraphic, new Vector2(x, finalYAux), new Vector2(x, initialYAux), springTime, TweenManager.Easing.EaseInOutQuart, delay);
+				TweenManager.Instance.NewPositionCurve(_buttonsGraphic, new Vector2(x, fromYAux), new Vector2(x, toYAux), springTime, TweenManager.Easing.EaseInOutQuart, delay);
             }
             else
             {
-                // Without animation the bar snaps to the start position, not the target, so a
-                // later animated call is what moves it.
-                _buttonsGraphic.rectTransform.anchoredPosition = new Vector2(x, initialYAux);
+                // Without animation the bar snaps to where the tween would end.
+                _buttonsGraphic.rectTransform.anchoredPosition = new Vector2(x, toYAux);
             }
         }
 
