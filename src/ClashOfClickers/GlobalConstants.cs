@@ -4,7 +4,7 @@ namespace ClashOfClickers
 	{
 		/// <summary>
 		/// Sheet and channel names must match the source names exactly, including spaces and
-		/// hyphens. "Upgrade Resources" and "UpgradePerks" follow different spacing, so neither can
+		/// hyphens. "Upgrade Resources" and "EnemyHeroes" follow different spacing, so neither can
 		/// be derived from the other.
 		/// </summary>
 		public const string ChnGame = "Game";
