@@ -253,7 +253,7 @@ namespace ClashOfClickers.Managers {
 			// Each upgrade owns five consecutive perk rows, so row = upgradeIndex * 5 +
 			// PerksLevel; upgrade 2 at perk level 3 reads row 13. PerksLevel must be below 5 here
 			// or the next upgrade's row is read.
-			DocUpgradePerk docUpgradePerk = formulaManager.GetUpgradePerks (upgradeIndex * 5 + dataUpgradeResources.PerksLevel);
+			DocUpgradePerk docUpgradePerk = formulaManager.GetUpgradePerks (upgradeIndex * GlobalConstants.NumPerksPerUpgrade + dataUpgradeResources.PerksLevel);
  			CocInt cost1 = _resourcesUpgradesCost1AccumulatedRatios[upgradeIndex] * docUpgradePerk.FactorCost;
 			if (applyBonus) {
 				// Evolve cost is the current level-up base cost times the perk row's FactorCost,
@@ -344,7 +344,7 @@ namespace ClashOfClickers.Managers {
 			if (dataSingleUpgradeResources.PerksLevel == 5 ){
 				return -1;
 			}
-			DocUpgradePerk docUpgradePerk = formulaManager.GetUpgradePerks (upgradeIndex * 5 + dataSingleUpgradeResources.PerksLevel);
+			DocUpgradePerk docUpgradePerk = formulaManager.GetUpgradePerks (upgradeIndex * GlobalConstants.NumPerksPerUpgrade + dataSingleUpgradeResources.PerksLevel);
 			return docUpgradePerk.RequiredUpgradeLevel;
 		}
 
@@ -383,7 +383,7 @@ namespace ClashOfClickers.Managers {
 		public bool TryToBuyUpgradeLevelUpOrEvolve(int upgradeIndex) {
 			DataSingleUpgradeResources dataSingleUpgradeResource = UserManager.Instance.UpgradeResources.DataUpgradeResourcesList[upgradeIndex];
 			if (IsNextUpgradeBuyEvolve(upgradeIndex)) {
-				DocUpgradePerk docUpgradePerk = formulaManager.GetUpgradePerks (upgradeIndex * 5 + dataSingleUpgradeResource.PerksLevel);
+				DocUpgradePerk docUpgradePerk = formulaManager.GetUpgradePerks (upgradeIndex * GlobalConstants.NumPerksPerUpgrade + dataSingleUpgradeResource.PerksLevel);
 				CocInt cost = GetUpgradeEvolveCost(upgradeIndex);
 				if (CanBuyUpgradeEvolve(cost)) {
 					// PerksLevel is raised before AddPerkBonusToTotal, but the perk document was
@@ -944,7 +944,7 @@ namespace ClashOfClickers.Managers {
 				for (int k = 0; k < dataSingleUpgradeResource.PerksLevel; ++k) {
 					// Replays every perk bought so far, five rows per upgrade, to rebuild totals
 					// from saved PerksLevel.
-					DocUpgradePerk docUpgradePerk = formulaManager.GetUpgradePerks (i * 5 + k);
+					DocUpgradePerk docUpgradePerk = formulaManager.GetUpgradePerks (i * GlobalConstants.NumPerksPerUpgrade + k);
 					AddPerkBonusToTotal (docUpgradePerk, i);
 				}
 			}

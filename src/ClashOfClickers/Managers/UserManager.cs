@@ -554,7 +554,7 @@ namespace ClashOfClickers.Managers
 			// New entries get ids that continue from the current count. For example, a save with
 			// 20 entries gains ids 20 to 24, which brings the list up to the fixed size of 25.
 			int dataId = _userData.UpgradeResources.DataUpgradeResourcesList.Count;
-			while(_userData.UpgradeResources.DataUpgradeResourcesList.Count < 25)
+			while(_userData.UpgradeResources.DataUpgradeResourcesList.Count < GlobalConstants.NumberUpgradeResources)
 			{
 				_userData.UpgradeResources.DataUpgradeResourcesList.Add(new User.DataSingleUpgradeResources(dataId, (CocInt)0, 0, 0, false, false));
 				dataId++;

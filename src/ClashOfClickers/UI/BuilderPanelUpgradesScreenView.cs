@@ -43,13 +43,13 @@ namespace ClashOfClickers.UI
 		public void InstantiateUpgradeRowPrefabs(Action<int> onBuyButtonClickAction, Action<int> onInfoButtonClickAction) {
 			// Calling this again replaces the list without destroying earlier row objects.
 			_upgradeRowsList = new List<UpgradeRowControl>();
-			for (int i = 0; i < 25; i++) {
+			for (int i = 0; i < GlobalConstants.NumberUpgradeResources; i++) {
 				Sprite[] perksSprites = new Sprite[5] {
-					_upgradePerksIconsSprites[(int)Singleton<ClashOfClickers.Managers.EconomyManager>.Instance.GetUpgradePerks(i * 5).PerkType],
-					_upgradePerksIconsSprites[(int)Singleton<ClashOfClickers.Managers.EconomyManager>.Instance.GetUpgradePerks((i * 5) + 1).PerkType],
-					_upgradePerksIconsSprites[(int)Singleton<ClashOfClickers.Managers.EconomyManager>.Instance.GetUpgradePerks((i * 5) + 2).PerkType],
-					_upgradePerksIconsSprites[(int)Singleton<ClashOfClickers.Managers.EconomyManager>.Instance.GetUpgradePerks((i * 5) + 3).PerkType],
-					_upgradePerksIconsSprites[(int)Singleton<ClashOfClickers.Managers.EconomyManager>.Instance.GetUpgradePerks((i * 5) + 4).PerkType]};
+					_upgradePerksIconsSprites[(int)Singleton<ClashOfClickers.Managers.EconomyManager>.Instance.GetUpgradePerks(i * GlobalConstants.NumPerksPerUpgrade).PerkType],
+					_upgradePerksIconsSprites[(int)Singleton<ClashOfClickers.Managers.EconomyManager>.Instance.GetUpgradePerks((i * GlobalConstants.NumPerksPerUpgrade) + 1).PerkType],
+					_upgradePerksIconsSprites[(int)Singleton<ClashOfClickers.Managers.EconomyManager>.Instance.GetUpgradePerks((i * GlobalConstants.NumPerksPerUpgrade) + 2).PerkType],
+					_upgradePerksIconsSprites[(int)Singleton<ClashOfClickers.Managers.EconomyManager>.Instance.GetUpgradePerks((i * GlobalConstants.NumPerksPerUpgrade) + 3).PerkType],
+					_upgradePerksIconsSprites[(int)Singleton<ClashOfClickers.Managers.EconomyManager>.Instance.GetUpgradePerks((i * GlobalConstants.NumPerksPerUpgrade) + 4).PerkType]};
 				UpgradeRowControl upgradeRow = Instantiate(_upgradeRowPrefab);
 				// The row is parented after instantiation; its position follows from the order
 				// rows are added under the root.
@@ -82,11 +82,11 @@ namespace ClashOfClickers.UI
 			// Uses the same 5-perks-per-upgrade layout as the rows, so the panel shows the same
 			// icons as the row for this index.
 			Sprite[] perksSprites = new Sprite[5] {
-				_upgradePerksIconsSprites[(int)Singleton<ClashOfClickers.Managers.EconomyManager>.Instance.GetUpgradePerks(upgradeIndex * 5).PerkType],
-				_upgradePerksIconsSprites[(int)Singleton<ClashOfClickers.Managers.EconomyManager>.Instance.GetUpgradePerks((upgradeIndex * 5) + 1).PerkType],
-				_upgradePerksIconsSprites[(int)Singleton<ClashOfClickers.Managers.EconomyManager>.Instance.GetUpgradePerks((upgradeIndex * 5) + 2).PerkType],
-				_upgradePerksIconsSprites[(int)Singleton<ClashOfClickers.Managers.EconomyManager>.Instance.GetUpgradePerks((upgradeIndex * 5) + 3).PerkType],
-				_upgradePerksIconsSprites[(int)Singleton<ClashOfClickers.Managers.EconomyManager>.Instance.GetUpgradePerks((upgradeIndex * 5) + 4).PerkType]};
+				_upgradePerksIconsSprites[(int)Singleton<ClashOfClickers.Managers.EconomyManager>.Instance.GetUpgradePerks(upgradeIndex * GlobalConstants.NumPerksPerUpgrade).PerkType],
+				_upgradePerksIconsSprites[(int)Singleton<ClashOfClickers.Managers.EconomyManager>.Instance.GetUpgradePerks((upgradeIndex * GlobalConstants.NumPerksPerUpgrade) + 1).PerkType],
+				_upgradePerksIconsSprites[(int)Singleton<ClashOfClickers.Managers.EconomyManager>.Instance.GetUpgradePerks((upgradeIndex * GlobalConstants.NumPerksPerUpgrade) + 2).PerkType],
+				_upgradePerksIconsSprites[(int)Singleton<ClashOfClickers.Managers.EconomyManager>.Instance.GetUpgradePerks((upgradeIndex * GlobalConstants.NumPerksPerUpgrade) + 3).PerkType],
+				_upgradePerksIconsSprites[(int)Singleton<ClashOfClickers.Managers.EconomyManager>.Instance.GetUpgradePerks((upgradeIndex * GlobalConstants.NumPerksPerUpgrade) + 4).PerkType]};
 
 			_upgradePanel.ConfigurePanel(upgradeIndex, _upgradeIconsSprites[upgradeIndex], new List<Sprite>(perksSprites));
 		}

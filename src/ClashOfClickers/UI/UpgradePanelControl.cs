@@ -88,7 +88,7 @@ namespace ClashOfClickers.UI
             {
                 // Perks are stored flat with five per upgrade, so upgrade 3, perk 1 reads entry
                 // 16.
-                DocUpgradePerk perk = Singleton<EconomyManager>.Instance.GetUpgradePerks(upgradeIndex * 5 + index);
+                DocUpgradePerk perk = Singleton<EconomyManager>.Instance.GetUpgradePerks(upgradeIndex * GlobalConstants.NumPerksPerUpgrade + index);
 
                 _perksIcons[index].overrideSprite = perksIcons[index];
                 _perksIcons[index].color = index >= currentPerkIndex ? _lockedPerkColor : _unlockedPerkColor;
