@@ -62,7 +62,6 @@ namespace ClashOfClickers.UI
         /// </summary>
         private Color _buttonNormalColor;
         private Color _buttonPressedColor;
-        private ColorBlock _colorBlockAux;
 
         [Header("Notifications")]
 		[SerializeField]
