@@ -51,11 +51,15 @@ namespace Game.Tests
                 hero = user.AddHero(HeroType.VALKYRIA, 0);
                 user.SetAllyHeroHp(hero, 0f);
                 user.IdsDeckPlayerHeroes[0] = hero;
+                for (var lesson = (int)FreeTutorials.Potions; lesson <= (int)FreeTutorials.SkillTree; lesson++)
+                    user.TutorialProgress.CompletedFreeTutorials[lesson] = true;
             }))
             {
                 var user = UserManager.Instance;
                 Assert.Contains("messageText: Tutorial/TUTORIAL_CONTEXT_APPLE_1", play.Do("screen"));
                 Assert.Equal(1, user.IdunApples);
+                var finished = new System.Collections.Generic.List<TaldeNor.UI.TutorialTimeline>();
+                TaldeNor.UI.TutorialManager.Instance.OnTutorialFinished += finished.Add;
 
                 var lesson = play.Do("tap buttonHeroesControlInput", "wait 2", "tap cardControlInput#0", "wait 2", "tap heroReviveApplesButtonControlInput", "wait 1",
                     "screen", "tap reviveHeroPopup/useButton", "wait 2");
@@ -64,6 +68,8 @@ namespace Game.Tests
                 Assert.True(user.TutorialProgress.CompletedFreeTutorials[(int)FreeTutorials.Apples]);
                 Assert.Equal(2, user.IdunApples);
                 Assert.False(ClashOfClickers.UI.TutorialScreenController.RunningFreeTutorial);
+                // The lesson was the last one left, so the free time's loop ends after it.
+                Assert.Equal(2, finished.Count);
                 Assert.DoesNotContain("no active", lesson);
                 Assert.Empty(play.Errors);
             }

@@ -374,9 +374,7 @@ namespace ClashOfClickers.UI
 		/// </summary>
 		public void RunTutorialFree()
 		{
-			// This count is only ever increased and is never reset before a new check. After the
-			// first pass with a pending tutorial it stays above zero, so the loop keeps going back
-			// to CHECK_TUTORIALS.
+			// Counts the tutorials still pending at the latest check; each check starts it at zero.
 			int pendingTutorials = 0;
 			
 			_tutorialFree = new TutorialTimeline(ClashOfClickers.Documents.User.TutorialState.FREE_TIME.ToString());
@@ -400,6 +398,7 @@ namespace ClashOfClickers.UI
 
 			_tutorialFree.AddTutorialStep(new TutorialStepExecute((param) =>
 			{
+				pendingTutorials = 0;
 				pendingTutorials += CheckIfShouldListenFreeTutorialEvents(ClashOfClickers.Documents.User.FreeTutorials.Apples, CheckIfShouldRunTutorialFreeApples, CheckIfShouldRunTutorialFreeApples, CheckIfShouldRunTutorialFreeApples, null) ? 1 : 0;
 				pendingTutorials += CheckIfShouldListenFreeTutorialEvents(ClashOfClickers.Documents.User.FreeTutorials.Potions, CheckIfShouldRunTutorialFreePotions, CheckIfShouldRunTutorialFreePotions, CheckIfShouldRunTutorialFreePotions, null) ? 1 : 0;
 				pendingTutorials += CheckIfShouldListenFreeTutorialEvents(ClashOfClickers.Documents.User.FreeTutorials.RankUp, CheckIfShouldRunTutorialFreeRankUp, CheckIfShouldRunTutorialFreeRankUp, CheckIfShouldRunTutorialFreeRankUp, CheckIfShouldRunTutorialFreeRankUp) ? 1 : 0;
